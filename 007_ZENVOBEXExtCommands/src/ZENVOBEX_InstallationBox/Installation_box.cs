@@ -1,0 +1,266 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
+
+{    [Transaction(TransactionMode.Manual)]
+
+    class Installation_box
+    {
+        ///<summary>
+        ///обработка коробок
+        ///
+        ///</summary>
+        public static Result Instbox(Document doc, List<RevitLinkInstance> link_checked, Command form, List<ElementId> list_box_id)
+        {
+            // Boxes still awaiting a type; entries are removed once a wall sets their type, so
+            // what remains at the end is reported as unprocessed.
+            List<FamilyInstance> doorbox_without = new List<FamilyInstance>();
+            List<FamilyInstance> doorbox_with = new List<FamilyInstance>();
+            List<ElementId> lst_id = new List<ElementId>();
+            string llst_id = "";
+            int noop = 0;
+            int with_mon = 0;
+            int with_spo = 0;
+            int with_pol = 0;
+            ////коллекция коробок в проекте
+
+
+            ElementId gk_1 = null;
+            try
+            {
+               // First() throws when no symbol of this family is loaded; the catch turns that into
+               // a message and stops before any transaction starts.
+               gk_1 = (from f in new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_ElectricalFixtures).Cast<FamilySymbol>()
+                                where f.FamilyName.Equals("CYNENIA_Коробка_установочная_КУ1301_для_установки_в_стену")
+                                select f).First().Id;
+}
+            catch
+            {
+                TaskDialog.Show("Ошибка", "Не загружено семейство CYNENIA_Коробка_установочная_КУ1301_для_установки_в_стену");
+                return Result.Failed;
+            }
+
+            ElementId doorbox_1 = null;
+            try
+            {
+                doorbox_1 = (from f in new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_ElectricalFixtures).Cast<FamilySymbol>()
+                                   where f.FamilyName.Equals("CYNENIA_EF_о_КУ_C_пл")
+                                   select f).First().Id;
+            }
+            catch
+            {
+                TaskDialog.Show("Ошибка", "Не загружено семейство CYNENIA_EF_о_КУ_C_пл");
+                return Result.Failed;
+            }
+
+
+            ElementId doorbox_2 = null;
+            try
+            {
+
+                doorbox_2 = (from f in new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_ElectricalFixtures).Cast<FamilySymbol >()
+                                   where f.FamilyName.Equals("CYNENIA_EF_о_КУ_C_сп")
+                                   select f).First().Id;
+            }
+            catch
+            {
+                TaskDialog.Show("Ошибка", "Не загружено семейство CYNENIA_EF_о_КУ_C_сп");
+                return Result.Failed;
+            }
+
+
+            ///сравниваем все коробки с элементами из проекта
+
+            foreach (ElementId b in list_box_id)
+            {
+                ////сравнение коробок в проекте с выделеными элементами                         
+
+                if (doc.GetElement(b) is FamilyInstance)
+                {
+                    // Only instances whose name contains "Рамка" contribute their nested
+                    // components; a selected box that is not inside such a frame is ignored here.
+                    if ((doc.GetElement(b) as FamilyInstance).GetSubComponentIds() != null && doc.GetElement(b).Name.Contains("Рамка"))
+
+                    {
+                        lst_id.AddRange((doc.GetElement(b) as FamilyInstance).GetSubComponentIds());
+                    }
+                }
+                else {
+                    continue;
+                }
+            }
+
+           // With no qualifying frames in the selection, every matching box in the whole document
+           // is processed instead.
+           if (lst_id.Count > 0)
+            {
+                // A box counts only if its family is one of the three box families and its parent
+                // component is a frame; a box with no parent would make SuperComponent null here.
+                doorbox_without = (from f in new FilteredElementCollector(doc, lst_id)
+
+                               .OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_ElectricalFixtures).Cast<FamilyInstance>()
+                               .Where(k => (k.Symbol.FamilyName.Equals("CYNENIA_EF_о_КУ_C_пл") ||
+                               k.Symbol.FamilyName.Equals("CYNENIA_EF_о_КУ_C_сп") ||
+                               k.Symbol.FamilyName.Equals("CYNENIA_Коробка_установочная_КУ1301_для_установки_в_стену")) && k.SuperComponent.Name.Contains("Рамка"))
+                               select f).ToList();
+            }
+            else
+            {
+                try
+                {
+                    doorbox_without = (from f in new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_ElectricalFixtures).Cast<FamilyInstance>()
+
+                                  .Where(k => (k.Symbol.FamilyName.Equals("CYNENIA_EF_о_КУ_C_пл") ||
+                                  k.Symbol.FamilyName.Equals("CYNENIA_EF_о_КУ_C_сп") ||
+                                    k.Symbol.FamilyName.Equals("CYNENIA_Коробка_установочная_КУ1301_для_установки_в_стену")) && k.SuperComponent.Name.Contains("Рамка"))
+                           select f).ToList();
+                }
+                catch
+                { 
+                    TaskDialog.Show("Ошибка", "Не размещены семейства рамок с коробками");
+                    return Result.Failed;
+                }
+            }
+           
+                    //перебор связей
+                    using (Transaction _tranaction = new Transaction(doc))
+            {
+                // All parameter changes for every link happen in one transaction, so one commit or
+                // rollback covers the whole run.
+                _tranaction.Start("Плагин установочные коробки");
+                foreach (RevitLinkInstance link in link_checked)
+
+                {
+
+                    Document link_document = link.GetLinkDocument();
+                    // Only the transform origin is subtracted below, so rotation of the link is
+                    // not applied to the box bounding box.
+                    Transform link_transform = link.GetTotalTransform();
+
+
+                    // Wall candidates: walls with a layered structure whose box intersects this
+                    // box, and whose direction is parallel or antiparallel to the box facing (|dot
+                    // product| > 0.99, about within 8 degrees).
+                    foreach (FamilyInstance f in doorbox_without)
+                    {
+
+                        ///выбрал стены по коробке в связи
+                        List<Wall> ws = (from w in (from w1 in new FilteredElementCollector(link_document).OfClass(typeof(Wall)).OfCategory(BuiltInCategory.OST_Walls)
+                                                                .WherePasses(new BoundingBoxIntersectsFilter(new Outline(f.get_BoundingBox(doc.ActiveView).Min - link_transform.Origin,
+                       f.get_BoundingBox(doc.ActiveView).Max - link_transform.Origin))).Cast<Wall>()
+                                                    where w1.WallType.GetCompoundStructure() != null
+                                                    select w1)
+                                         where Math.Abs(f.FacingOrientation.X * w.Orientation.X + f.FacingOrientation.Y * w.Orientation.Y) > 0.99
+                                         select w).ToList();
+
+                        // A box must match exactly one wall; zero or several matching walls leave
+                        // it unprocessed for this link.
+                        if (ws.Count != 1) { continue; }
+
+                        foreach (Wall w in ws)
+                        {
+                            // Material checks go in order: a concrete layer wins over a
+                            // plasterboard layer, and any other wall gets the third type.
+                            if (WallMaterial(link_document, w, "Бетон"))
+                            {
+                                f.SuperComponent.LookupParameter("Тип установочной коробки").Set(gk_1);
+
+                                doorbox_with.Add(f);
+                                with_mon = with_mon + 1;
+                            }
+
+
+
+                            else if (WallMaterial(link_document, w, "ГКЛ"))
+                            {
+                                f.SuperComponent.LookupParameter("Тип установочной коробки").Set(doorbox_1);
+
+
+                                doorbox_with.Add(f);
+                                with_spo = with_spo + 1;
+                            }
+
+                            else
+                            {
+                                f.SuperComponent.LookupParameter("Тип установочной коробки").Set(doorbox_2);
+                                doorbox_with.Add(f);
+                                with_pol = with_pol + 1;
+                            }
+
+                        }
+                    }
+
+
+                    // Boxes handled in this link are dropped so later links neither count nor
+                    // retype them again; boxes already handled are still in doorbox_with and are
+                    // skipped by Contains.
+                    foreach (FamilyInstance d in doorbox_with)
+                    {
+                        if (doorbox_without.Contains(d))
+                        {
+                            doorbox_without.Remove(d);
+                        }
+                        else
+                        {
+                            continue;
+                        }
+                    }
+                }
+
+                // Whatever is still left after all links is listed by id, with a trailing comma
+                // after each.
+                foreach (FamilyInstance f in doorbox_without)
+                {
+
+                    llst_id = llst_id + f.Id.ToString() + ",";
+                    noop = noop + 1;
+                }
+
+                _tranaction.Commit();
+                // The counts are written to the text box only after the commit.
+                form.richTextBox_instbox.Text = "Монолитные: " + with_mon + "\n" + "Сплошные: " + with_pol + "\n" + "Полые: " + with_spo + "\n" + "Не обработано " + noop + " элементов.\nСписок необработанных: " + llst_id;
+            }
+         
+            return Result.Succeeded;
+        }
+
+
+        ///<summary>
+        ///// определение материала стены
+        /// </summary>
+        public static Boolean WallMaterial( Document doc, Wall w, string material_name)
+        {
+           
+
+            Int32 numMateial = 0;
+
+
+            // Returns true if at least one layer's material name contains material_name; a
+            // substring match, so "Бетон" also matches longer names that contain it.
+            IList<CompoundStructureLayer> cs_Layers_host = w.WallType.GetCompoundStructure().GetLayers();
+            foreach (CompoundStructureLayer e in cs_Layers_host)
+            {
+                // Layers whose material id resolves to no element, such as an unassigned material,
+                // are skipped.
+                if (doc.GetElement(e.MaterialId) == null ) { continue; }
+                else if (doc.GetElement(e.MaterialId).Name.Contains(material_name)) { numMateial++; }
+
+                else { continue; }
+            }
+
+
+            if (numMateial == 0)
+                return false;
+            else
+                return true;
+
+        }
+    }
+
+}

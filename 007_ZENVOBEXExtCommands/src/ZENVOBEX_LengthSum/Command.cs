@@ -1,0 +1,138 @@
+#region Namespaces
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+
+#endregion
+
+namespace ZENVOBEX.ExtCommands.ZENVOBEX_LengthSum
+{
+    [Transaction(TransactionMode.Manual)]
+    public class Command :IExternalCommand
+    {
+        public Result Execute(
+            ExternalCommandData commandData,
+            ref string message,
+            ElementSet elements)
+        {
+            Document document = commandData.Application.ActiveUIDocument.Document;
+            Form_LengthSum form = new Form_LengthSum();
+            // находим выделенные элементы
+            Selection uidoc_select = commandData.Application.ActiveUIDocument.Selection;
+            double len_0 = 0;
+            List<ElementId> ids = uidoc_select.GetElementIds().ToList();
+            // Если объекта нет - выбираем 
+            if (uidoc_select.GetElementIds().Count == 0)
+            {
+                SumSelFilter selFilter = new SumSelFilter();
+                try
+                {
+                    var r = uidoc_select.PickObjects(ObjectType.Element, selFilter,
+                        "Выберите линии, для подсчета сумм длин");
+                    foreach (var reference in r)
+                    {
+                        ids.Add(reference.ElementId);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    return Result.Cancelled;
+                }
+            }
+
+            // Only detail items whose name contains "CYNENIA_DC" are counted; their length is read
+            // from the name, not from the geometry.
+            var cvs_sel = new FilteredElementCollector(document, ids).WhereElementIsNotElementType()
+                .OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_DetailComponents).Where(f => f.Name.Contains("CYNENIA_DC")).Cast<FamilyInstance>().ToList();
+            var cv_l = new FilteredElementCollector(document, ids).WhereElementIsNotElementType()
+                .OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_DetailComponents).Cast<DetailLine>().ToList();
+            var lin = new FilteredElementCollector(document, ids).WhereElementIsNotElementType().OfClass(typeof(CurveElement))
+                .OfCategory(BuiltInCategory.OST_Lines).Cast<CurveElement>().ToList();
+
+            Dictionary<string, List<double>> d5 = new Dictionary<string, List<double>>();
+            foreach (var i in cvs_sel)
+            {
+                double lenCV;
+                // The part after the last underscore is taken as millimetres, e.g. "CYNENIA_DC_1500"
+                // gives 1500 / 304.8 ≈ 4.92 ft. If parsing fails, 0 is added.
+                double.TryParse(i.Name.Split('_').Last(), out lenCV);
+                if (!d5.ContainsKey(i.Name))
+                {
+                    d5.Add(i.Name, new List<double>() { lenCV / 304.8 });
+                }
+                else 
+                {
+                    d5[i.Name].Add(lenCV / 304.8);
+                }
+            }
+            // Sorting by name orders the report lines alphabetically. The entries added after this
+            // point are sorted as well.
+            SortedDictionary<string, List<double>> d55 = new SortedDictionary<string, List<double>>(d5);
+
+            foreach (var i in cv_l)
+            {
+                // Detail lines shorter than 1.5 m (about 4.92 ft) are counted as exactly 1.5 m;
+                // 4.921259842519685 ft equals 1500 mm.
+                if (i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() < 1.5 / 0.3048)
+                {
+                    if (!d55.ContainsKey(i.Name))
+                    {
+                        d55.Add(i.Name, new List<double>() { 4.921259842519685 });
+                    }
+                    else 
+                    {
+                        d55[i.Name].Add(4.921259842519685);
+                    }
+                }
+                else
+                {
+                    if (!d55.ContainsKey(i.Name))
+                    {
+                        d55.Add(i.Name, new List<double>() {i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH)
+                            .AsDouble()});
+                    }
+                    else
+                    {
+                        d55[i.Name].Add(i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble());
+                    }
+                }
+            }
+
+            foreach (var i in lin)
+            {
+                // Model and detail lines are grouped by line style name, so a style sharing a name
+                // with a detail item type adds to the same total.
+                if (!d55.ContainsKey(i.LineStyle.Name))
+                {
+                    d55.Add(i.LineStyle.Name, new List<double>() { i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble()
+
+                    });
+                }
+                else
+                {
+                    d55[i.LineStyle.Name].Add(i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble());
+                }
+            }
+            string txt = "Тип линий / Длина, м.\n";
+            foreach (var i in d55)
+            {
+                // Lengths are stored in feet (internal units) and converted to metres only for
+                // display; 0.3048 m per foot.
+                txt += $"{i.Key} : {Math.Round(i.Value.Sum()*0.3048,2)} м.\n";
+                len_0 += i.Value.Sum();
+            }
+            form.form_curr_length = $"Итого: {Math.Round(len_0*0.3048,2)} м.";
+            form.form_text_linetypes = txt;
+            // The form is shown modeless, so it stays open after Execute returns.
+            form.Show();
+
+            // Cancelled is returned even on success, since no model change is made here.
+            return Result.Cancelled;
+        }
+    }
+}
