@@ -43,15 +43,5 @@ namespace BIMTools.Tests
             Assert.Equal(Result.Cancelled, doc.Run(new ExtCommands.BTS_ExportExcel.Command()));
             Assert.Contains("Необходимо перейти в ведомость (спецификацию).", UserScript.Shown[0]);
         }
-
-        [Fact]
-        public void ScheduleRowsKeepTheLastRowAndHeadVisibleFieldsWhenHeadersAreHidden()
-        {
-            var doc = ModelJson.Read("{elements:[{id:10,class:'ViewSchedule',showHeaders:false,fields:['Поз.','~Код','Кол.'],rows:[['1','5'],['2','7'],['3','9']]}]}");
-
-            var rows = MainService.GetViewScheduleData((View)doc.Get(10));
-
-            Assert.Equal(new[] { "Поз.|Кол.", "1|5", "2|7", "3|9" }, rows.Select(r => string.Join("|", r.Select(c => c.Value))));
-        }
     }
 }

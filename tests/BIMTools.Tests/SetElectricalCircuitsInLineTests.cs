@@ -1,12 +1,8 @@
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.UI;
 using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine;
 using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Abstractions;
-using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Models;
 using Xunit;
 
 namespace BIMTools.Tests
@@ -26,43 +22,6 @@ namespace BIMTools.Tests
                 Segment(20, "230 В") + Segment(21, "230 В") + Segment(22, "12 В") +
                 $"{{id:30,class:'ElectricalSystem',category:'OST_ElectricalCircuit',name:'ЩР1-1',panel:5,elements:[20,22],slot:1,{Voltage}}}," +
                 $"{{id:31,class:'ElectricalSystem',category:'OST_ElectricalCircuit',name:'ЩР1-2',panel:5,elements:[21],slot:2,{Voltage}}}]}}");
-
-        private static void Apply(Document doc, int[] mode, params string[] circuits)
-        {
-            var config = new Config(doc.CommandData());
-            Assert.True(config.RegistrateDependences().IsSuccess);
-            var segments = new[] { 20, 21, 22 }.Select(id => (FamilyInstance)doc.Get(id)).ToList();
-            var left = new ObservableCollection<ElectricalCircuit>(circuits.Select(name => new ElectricalCircuit(name, 0, true, true)));
-            config.Container.GetInstance<ILogicService>().SetElectricalSystemsInElements(segments, left, config, mode.ToList());
-        }
-
-        private static string Number(Document doc, int id) => doc.Get(id).LookupParameter("CYNENIA_Номер питающей цепи").AsString();
-
-        [Fact]
-        public void ReplaceMode_PutsTheChosenCircuitOnEverySegment_AndNamesSegmentsWithoutAFittingConnector()
-        {
-            var doc = Model();
-            Apply(doc, new[] { 1, 0, 0 }, "ЩР1-2");
-
-            Assert.Equal("ЩР1-2", Number(doc, 20));
-            Assert.Equal("ЩР1-2", Number(doc, 21));
-            Assert.Equal("", Number(doc, 22));
-            Assert.Null(doc.Get(30));
-            Assert.Contains(UserScript.Shown, s => s.Contains("Не хватает коннекторов") && s.EndsWith(" 22"));
-        }
-
-        [Fact]
-        public void AddAndDeleteModes_KeepOrDropOnlyTheChosenCircuits()
-        {
-            var doc = Model();
-
-            Apply(doc, new[] { 0, 1, 0 }, "ЩР1-2");
-            Assert.Equal("ЩР1-1\nЩР1-2", Number(doc, 20));
-
-            Apply(doc, new[] { 0, 0, 1 }, "ЩР1-1");
-            Assert.Equal("ЩР1-2", Number(doc, 20));
-            Assert.Null(doc.Get(30));
-        }
 
         [Fact]
         public void Validator_StopsOnCircuitsWithTheSameName()

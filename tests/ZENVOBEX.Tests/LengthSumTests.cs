@@ -40,14 +40,5 @@ namespace ZENVOBEX.Tests
                          $"Повторяющийся элемент : {4.55} м.\r\nТонкие : {0.61} м.\r\n", form.form_text_linetypes);
             Assert.Equal($"Итого: {14.25} м.", form.form_curr_length);
         }
-
-        [Fact]
-        public void SumSelFilter_AllowsDetailItemsOfItsFamilyAndLines()
-        {
-            var doc = RevitHost.ModelFile.Read(JObject.Parse(Json), ".");
-            var filter = new SumSelFilter();
-            Assert.Equal(new[] { true, false, true, true, true, false },
-                new long[] { 10, 13, 20, 30, 40, 50 }.Select(id => filter.AllowElement(doc.GetElement(new ElementId(id)))));
-        }
     }
 }

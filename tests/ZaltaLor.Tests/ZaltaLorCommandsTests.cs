@@ -61,12 +61,15 @@ namespace ZaltaLor.Tests
         }
 
         [Theory]
-        [InlineData(typeof(SyncScheme.SyncSchemeClass))]
-        [InlineData(typeof(AvCounts.AvCountsClass))]
-        public void ScriptCommand_WithoutItsScript_SucceedsOnceScopeAndLogoAreBuilt(Type command)
+        [InlineData(typeof(SyncScheme.SyncSchemeClass), "Синхронизация схемы с планами\t{\"CommandName\":\"SyncScheme\",\"PluginName\":\"ZaltaLor\"")]
+        [InlineData(typeof(AvCounts.AvCountsClass), "Расчёт схем\t{\"CommandName\":\"AvCounts\",\"PluginName\":\"ZaltaLor\"")]
+        public void ScriptCommand_WithoutItsScript_SendsItsMetricsEventAndSucceeds(Type command, string metricsEvent)
         {
+            var log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MiratiaMetrics", "events.log");
+            var before = File.Exists(log) ? File.ReadAllText(log).Length : 0;
             Assert.Equal(Result.Succeeded, Execute(command, Session(), out var message));
             Assert.Equal("", message);
+            Assert.Contains(metricsEvent, File.ReadAllText(log).Substring(before));
         }
 
         /// <summary>

@@ -310,7 +310,7 @@ public class ChangeParametersInFamiliesViewModel : ViewModelBase
         }
     }
 
-    public string UploadFamilies { get; } = "pack://application:,,,/BIMTools;component/Resources/UploadFamilies_80.png";
+    public BitmapImage UploadFamilies { get; } = new BitmapImage(new Uri("pack://application:,,,/BIMTools;component/Resources/UploadFamilies_80.png"));
 
     /// <summary>
     /// Blocks the run when two rows pick the same target name, since both would be mapped onto one

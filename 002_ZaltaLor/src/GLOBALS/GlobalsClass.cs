@@ -5,8 +5,8 @@ namespace GLOBALS
 {
     /// <summary>
     /// Names shared by the commands and handed to their scripts. Values that Miratia.Common's
-    /// MainConstants holds are taken from it; the others are worked out from the callers (see the
-    /// README) and follow the GA_SHM_/CYNENIA_ pairs of the MainConstants lists.
+    /// MainConstants holds are taken from it; some are worked out from the other lists and the
+    /// callers (see the README); those that nothing in this source holds are left empty.
     /// </summary>
     public static class GlobalsClass
     {
@@ -48,27 +48,22 @@ namespace GLOBALS
         /// </summary>
         public static string[] Family_names_auxiliary_cable => new[] { "CYNENIA_Кабель" };
 
-        public static string[] Family_names_Control_board => new[] { "GA_SHM_Шкаф управления", "CYNENIA_Шкаф управления" };
-        public static string[] Model_Family_names_Control_board => new[] { "CYNENIA_EE_Шкаф управления" };
-        public static string[] Family_names_phase_tables => new[] { "GA_SHM_Таблица_Фазировка", "CYNENIA_Таблица_Фазировка" };
-        public static string[] Family_names_legend_tables => new[] { "GA_SHM_Таблица_Условные обозначения", "CYNENIA_Таблица_Условные обозначения" };
-        public static string[] Family_names_Note_table_reduce_coeff => new[] { "GA_SHM_Таблица_Понижающие коэффициенты", "CYNENIA_Таблица_Понижающие коэффициенты" };
-
-        /// <summary>
-        /// The families the specification counts: breakers, distribution boards, control boards.
-        /// </summary>
-        public static string[] Family_names_using_specs => Family_names_using_avtomats
-            .Concat(Family_names_NKU).Concat(Family_names_Control_board).ToArray();
+        public static string[] Family_names_Control_board => new string[0];
+        public static string[] Model_Family_names_Control_board => new string[0];
+        public static string[] Family_names_phase_tables => new string[0];
+        public static string[] Family_names_legend_tables => new string[0];
+        public static string[] Family_names_Note_table_reduce_coeff => new string[0];
+        public static string[] Family_names_using_specs => new string[0];
 
         /// <summary>
         /// The prefix of the scheme families in use; All_ adds the older GA_SHM_ set.
         /// </summary>
         public static string[] Family_names_Sheme_prefix => new[] { "CYNENIA_" };
         public static string[] All_Family_names_Sheme_prefix => new[] { "GA_SHM_", "CYNENIA_" };
-        public static string[] GraphicalNotation_names_Sheme_prefix => new[] { "УГО_" };
+        public static string[] GraphicalNotation_names_Sheme_prefix => new string[0];
 
-        public static string Schedule_names_General_specification => "Спецификация оборудования, изделий и материалов";
-        public static string Schedule_names_views_prefix => Schedule_names_General_specification;
+        public static string Schedule_names_General_specification => "";
+        public static string Schedule_names_views_prefix => "";
 
         /// <summary>
         /// The columns of the specification (form 1 of GOST 21.110) and the ADSK_ parameters that

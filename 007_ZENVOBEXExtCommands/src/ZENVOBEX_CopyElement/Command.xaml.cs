@@ -131,63 +131,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_CopyElement
 
 
         /// <summary>
-        /// кнопка копировать. Выбор уровней и передача их в метод копирования 
-        /// </summary>
-        private void Click_Copy(object sender, RoutedEventArgs e)
-        {
-            // The window is closed first; the item selection can still be read after Close.
-            this.Close();
-
-            if (listBox.SelectedItems.Count != 0)
-            {
-                foreach (object item in listBox.SelectedItems)
-                {
-                    string selectedItem = item.ToString();
-                    selectedLevels.Add(selectedItem);
-                }
-                ElementCopier.CopyElement(_doc, selectedLevels, _list);
-
-            }
-            else
-            {
-                TaskDialog taskDialog = new TaskDialog(Caption)
-                {
-                    MainInstruction = "Предупреждение!",
-                    MainContent = "Уровни для копирования не выбраны",
-                    MainIcon = TaskDialogIcon.TaskDialogIconWarning,
-                };
-                taskDialog.Show();
-
-            }
-
-        }
-
-        /// <summary>
-        /// закрытие формы через кнопку отмена
-        /// </summary>
-        private void Click_Cancel(object sender, RoutedEventArgs e)
-        {
-            this.Close();
-
-        }
-        private void List(object sender, RoutedEventArgs e)
-        {
-
-        }
-
-    }
-
-    /// <summary>
-    /// The copy, apart from the window, as it holds no WPF type.
-    /// </summary>
-    public static class ElementCopier
-    {
-        private const string Caption = "Копировать элементы";
-
-        /// <summary>
         /// копирование
         /// </summary>
-        public static Autodesk.Revit.UI.Result CopyElement(Document doc, List<string> selectedLevels, List<ElementId> list )
+        public Autodesk.Revit.UI.Result CopyElement(Document doc, List<string> selectedLevels, List<ElementId> list )
         {
             Autodesk.Revit.DB.CopyPasteOptions cpo = new CopyPasteOptions();
 
@@ -295,5 +241,52 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_CopyElement
 
 
         }
+
+
+        /// <summary>
+        /// кнопка копировать. Выбор уровней и передача их в метод копирования 
+        /// </summary>
+        private void Click_Copy(object sender, RoutedEventArgs e)
+        {
+            // The window is closed first; the item selection can still be read after Close.
+            this.Close();
+
+            if (listBox.SelectedItems.Count != 0)
+            {
+                foreach (object item in listBox.SelectedItems)
+                {
+                    string selectedItem = item.ToString();
+                    selectedLevels.Add(selectedItem);
+                }
+                CopyElement(_doc, selectedLevels, _list);
+
+            }
+            else
+            {
+                TaskDialog taskDialog = new TaskDialog(Caption)
+                {
+                    MainInstruction = "Предупреждение!",
+                    MainContent = "Уровни для копирования не выбраны",
+                    MainIcon = TaskDialogIcon.TaskDialogIconWarning,
+                };
+                taskDialog.Show();
+
+            }
+
+        }
+
+        /// <summary>
+        /// закрытие формы через кнопку отмена
+        /// </summary>
+        private void Click_Cancel(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+
+        }
+        private void List(object sender, RoutedEventArgs e)
+        {
+
+        }
+
     }
 }

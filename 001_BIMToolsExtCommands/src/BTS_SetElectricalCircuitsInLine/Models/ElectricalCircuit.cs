@@ -16,16 +16,17 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Models
             Id = id;
             Exist = exist;
             Selected = selected;
+            var converter = new BrushConverter();
             // В зависимости от доступности электросистемы для выбранных устанавливаем цвет строки
             if (Exist)
             {
                 // The row colour is fixed here; Exist and Background have plain setters, so later
                 // changes to Exist do not recolour the row.
-                Background = "#b4a7d6";
+                Background = (Brush)converter.ConvertFromString("#b4a7d6");
             }
             else
             {
-                Background = "#f9cb9c";
+                Background = (Brush)converter.ConvertFromString("#f9cb9c");
             }
         }
         
@@ -44,6 +45,6 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Models
             }
         }
         public bool Exist { get; set; }
-        public string Background { get; set; }
+        public Brush Background { get; set; }
     }
 }

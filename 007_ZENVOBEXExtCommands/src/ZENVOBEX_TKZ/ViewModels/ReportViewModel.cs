@@ -28,7 +28,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
         private string _deviceCharacteristicOther;
         private double _margin1, _margin2, _margin3;
         private double _current1, _current3, _current2;
-        private IClosable _resultTableView;
+        private ReportView _resultTableView;
         private UIDocument _uiDoc;
         private Document _doc;
         private Selection _sel;
