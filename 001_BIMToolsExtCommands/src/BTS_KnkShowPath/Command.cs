@@ -149,10 +149,7 @@ namespace BIMTools.ExtCommands.BTS_KnkShowPath
                                     var circuitNumbers = cns.circuitNumbers;
                                     foreach (var t in circuitNumbers)
                                     {
-                                        // Contains is a substring test, so a tray listing "1" also
-                                        // matches a circuit named "12"; every tray whose numbers
-                                        // appear anywhere in the name gets highlighted.
-                                        if (electricalSystemName.Contains(t))
+                                        if (electricalSystemName == t)
                                         {
                                             listOfElements.Add(knkSystem.Id);
                                         }
