@@ -10,8 +10,8 @@ namespace BIMTools.Tests
         private const string Elevation = "{name:'Отметка от уровня',type:'Double',value:0,builtIn:'INSTANCE_ELEVATION_PARAM'}";
 
         /// <summary>A one-post frame at x with its frame part and a socket.</summary>
-        private static string Frame(int id, int x) =>
-            $"{{id:{id},class:'FamilyInstance',name:'Рамка 1 пост',category:'OST_ElectricalFixtures',type:11,level:2,location:{{point:[{x},5,0]}},facing:[-0.6,0.8,0]," +
+        private static string Frame(int id, int x, string facing = "-0.6,0.8,0") =>
+            $"{{id:{id},class:'FamilyInstance',name:'Рамка 1 пост',category:'OST_ElectricalFixtures',type:11,level:2,location:{{point:[{x},5,0]}},facing:[{facing}]," +
             "parameters:[" + Elevation.Replace("value:0", "value:0.98") + ",{name:'УГО_Смещение по оси X',type:'Double',value:0.1}," +
             "{name:'УГО_Смещение позиции 1',type:'Double',value:0.05},{name:'УГО_Смещение по оси Y',type:'Double',value:0.2}," +
             "{name:'УГО_Масштаб',type:'Integer',value:100},{name:'1П_УГО_Угол поворота',type:'Double',value:0.5}]}," +
@@ -28,13 +28,13 @@ namespace BIMTools.Tests
                 "{id:10,class:'Family',name:'CYNENIA_Смарт-рамка_Гор'},{id:11,class:'FamilySymbol',family:10}," +
                 "{id:12,class:'Family',name:'CYNENIA_Рамка_1П'},{id:13,class:'FamilySymbol',family:12," + parts + "}," +
                 "{id:14,class:'Family',name:'CYNENIA_Механизм_о_Розетка'},{id:15,class:'FamilySymbol',family:14," + parts + "}," +
-                Frame(100, 5) + "," + Frame(200, 15) + "]}");
+                Frame(100, 5) + "," + Frame(200, 15, "1,0,0") + "," + Frame(300, 25, "0,-1,0") + "]}");
 
             Assert.Equal(Result.Succeeded, doc.Run(new ExtCommands.BTS_SplitSmartFrame.Command()));
             Assert.Null(doc.Get(100));
             Assert.Null(doc.Get(102));
             var groups = doc.Elements.OfType<Group>().ToList();
-            Assert.Equal(2, groups.Count);
+            Assert.Equal(3, groups.Count);
             var members = groups[0].GetMemberIds().Select(doc.GetElement).Cast<FamilyInstance>().ToList();
             Assert.Equal(2, members.Count);
             var frame = members.Single(m => m.Symbol.Id.Value == 13);
@@ -46,6 +46,9 @@ namespace BIMTools.Tests
             Assert.Equal(0.98, socket.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM).AsDouble());
             // The parts face where the frame faced.
             Assert.True(socket.FacingOrientation.IsAlmostEqualTo(new XYZ(-0.6, 0.8, 0), 1e-9));
+            // Also frames facing along an axis.
+            Assert.All(groups[1].GetMemberIds().Select(doc.GetElement).Cast<FamilyInstance>(), m => Assert.True(m.FacingOrientation.IsAlmostEqualTo(XYZ.BasisX, 1e-9)));
+            Assert.All(groups[2].GetMemberIds().Select(doc.GetElement).Cast<FamilyInstance>(), m => Assert.True(m.FacingOrientation.IsAlmostEqualTo(-XYZ.BasisY, 1e-9)));
         }
     }
 }

@@ -23,16 +23,13 @@ internal class RotationFrameService:IRotationFrameService
         var axis = GetAxis(subComponentInfo.LocationPoint);
         var angleRevers = GetAngle(subComponentInfo.FacingOrientation, newSubComponent.FacingOrientation);
 
-        // Both cases require X > 0 and differ only in the sign of Y. A positive-X facing is
-        // rotated clockwise.
-        if ((subComponentInfo.FacingOrientation.X > 0 && subComponentInfo.FacingOrientation.Y > 0) ||
-            (subComponentInfo.FacingOrientation.X > 0 && subComponentInfo.FacingOrientation.Y < 0))
+        // A positive-X facing is rotated clockwise, any other counter-clockwise.
+        if (subComponentInfo.FacingOrientation.X > 0)
         {
             // Subtracting twice the angle gives its negative, for example 0.5 - 1.0 = -0.5 rad.
             ElementTransformUtils.RotateElement(_document, newSubComponent.Id, axis, angleRevers - (angleRevers * 2));
         }
-        else if ((subComponentInfo.FacingOrientation.X < 0 && subComponentInfo.FacingOrientation.Y > 0) ||
-                 (subComponentInfo.FacingOrientation.X < 0 && subComponentInfo.FacingOrientation.Y < 0))
+        else
         {
             ElementTransformUtils.RotateElement(_document, newSubComponent.Id, axis, angleRevers);
         }
