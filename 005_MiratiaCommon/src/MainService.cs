@@ -964,6 +964,7 @@ namespace Miratia.Common
                 KnkWeightSectionMass = "CYNENIA_КНК_Масса участка (кг/м)",
 
                 Grouping = "ADSK_Группирование",
+                Sorting = MainConstants.ParNameCyneniaSorting,
                 LayoutMethod = "CYNENIA_Способ прокладки",
 
                 IdRevitLink = "CYNENIA_Id связанного файла Revit",

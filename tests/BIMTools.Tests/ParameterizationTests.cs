@@ -12,13 +12,13 @@ namespace BIMTools.Tests
     public class ParameterizationTests
     {
         private static string Fixture(int id, string load) =>
-            $"{{id:{id},class:'FamilyInstance',category:'OST_ElectricalFixtures',name:'Розетка',location:{{point:[0,0,0]}},parameters:[" +
-            $"{{name:'CYNENIA_Имя нагрузки',value:'{load}'}},{{name:'CYNENIA_Имя уровня'}},{{builtIn:'FAMILY_LEVEL_PARAM',type:'ElementId',value:3}}]}},";
+            $"{{id:{id},class:'FamilyInstance',category:'OST_ElectricalFixtures',name:'Розетка',type:7,location:{{point:[0,0,0]}},parameters:[" +
+            $"{{name:'CYNENIA_Имя нагрузки',value:'{load}'}},{{name:'CYNENIA_Имя уровня'}},{{name:'ADSK_Группирование'}},{{name:'CYNENIA_Сортировка'}},{{name:'CYNENIA_Количество',type:'Double'}},{{builtIn:'FAMILY_LEVEL_PARAM',type:'ElementId',value:3}}]}},";
 
         private const string CircuitName = "parameters:[{builtIn:'RBS_ELEC_CIRCUIT_NAME'}]";
 
         private static Document Model() => ModelJson.Read("{elements:[{id:1,class:'ViewPlan',name:'План'},{id:2,class:'ProjectInfo',category:'OST_ProjectInformation'}," +
-            "{id:3,class:'Level',name:'Этаж 1'},{id:5,class:'FamilyInstance',category:'OST_ElectricalEquipment',name:'ЩР1'}," +
+            "{id:3,class:'Level',name:'Этаж 1'},{id:7,class:'FamilySymbol'},{id:5,class:'FamilyInstance',category:'OST_ElectricalEquipment',name:'ЩР1'}," +
             Fixture(40, "Розетка") + Fixture(41, "Холодильник") + Fixture(42, "Чайник") +
             $"{{id:30,class:'ElectricalSystem',category:'OST_ElectricalCircuit',panel:5,elements:[41,40],slot:1,{CircuitName}}}," +
             $"{{id:31,class:'ElectricalSystem',category:'OST_ElectricalCircuit',panel:5,elements:[42],slot:2,{CircuitName}}}]}}");
@@ -30,16 +30,18 @@ namespace BIMTools.Tests
         private static string LoadName(Document doc, int circuit) => doc.Get(circuit).get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NAME).AsString();
 
         [Fact]
-        public void ChosenSteps_FillLevelAndLoadNames()
+        public void ChosenSteps_FillTheirParameters()
         {
             var doc = Model();
-            var vm = new ParameterizationViewModel("Параметризация") { IsLevelName = true, IsLoadName = true };
+            var vm = new ParameterizationViewModel("Параметризация") { IsLevelName = true, IsGrouping = true, IsLoadName = true, IsQuantity = true };
 
             var errors = Run(doc, vm);
 
-            Assert.Equal(new[] { "Имя уровня", "Имя нагрузки" }, errors.Select(e => e.CommandName));
+            Assert.Equal(new[] { "Имя уровня", "Группирование", "Имя нагрузки", "Количество" }, errors.Select(e => e.CommandName));
             Assert.All(errors, e => Assert.Empty(e.Ids));
             Assert.Equal("Этаж 1", doc.Get(42).LookupParameter("CYNENIA_Имя уровня").AsString());
+            Assert.Equal("99", doc.Get(42).LookupParameter("CYNENIA_Сортировка").AsString());
+            Assert.Equal(1.0, doc.Get(42).LookupParameter("CYNENIA_Количество").AsDouble());
             Assert.Equal("Розетка; Холодильник", LoadName(doc, 30));
             Assert.Equal("Чайник", LoadName(doc, 31));
         }

@@ -101,7 +101,7 @@ public class Quantity : IParameterizationCommand
                                 // is counted as one piece instead of by length.
                                 if (em.Contains("шт") || em.Contains("ком"))
                                 {
-                                    element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1);
+                                    element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                                 }
                             }
 
@@ -122,14 +122,14 @@ public class Quantity : IParameterizationCommand
                                 var em = element?.LookupParameter(_familyParameterNames.Units).AsString();
                                 if (em.Contains("шт") || em.Contains("ком"))
                                 {
-                                    element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1);
+                                    element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                                 }
                             }
                         }
                         else
                         {
                             // Elements without any length parameter are counted as one piece.
-                            element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1);
+                            element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                             try
                             {
                                 element?.LookupParameter(_familyParameterNames.Units)?.Set("шт.");
@@ -139,7 +139,7 @@ public class Quantity : IParameterizationCommand
                                 var em = element?.LookupParameter(_familyParameterNames.Units).AsString();
                                 if (em.Contains("шт") || em.Contains("ком"))
                                 {
-                                    element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1);
+                                    element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                                 }
                             }
                         }
