@@ -12,6 +12,12 @@ namespace BIMTools.ExtCommands.BTS_Parameterization.ViewModels
     /// </summary>
     public class ParameterizationViewModel : ViewModelBase
     {
+        private bool _isInfoAboutLamps;
+        private bool _isLoadName;
+        private bool _isNumberCircuits;
+        private bool _isNumberCircuitsWithChar;
+        private bool _isQuantity;
+
         public ParameterizationViewModel(string title)
         {
             Title = title;
@@ -24,12 +30,50 @@ namespace BIMTools.ExtCommands.BTS_Parameterization.ViewModels
         public bool IsElevation { get; set; }
         public bool IsGrouping { get; set; }
         public bool IsCableInformation { get; set; }
-        public bool IsNumberCircuits { get; set; }
+
+        public bool IsNumberCircuits
+        {
+            get => _isNumberCircuits;
+            set
+            {
+                _isNumberCircuits = value;
+                RaisePropertyChanged(nameof(IsNumberCircuits));
+            }
+        }
+
         public bool IsGroupName { get; set; }
         public bool IsMarkSet { get; set; }
-        public bool IsLoadName { get; set; }
-        public bool IsQuantity { get; set; }
-        public bool IsInfoAboutLamps { get; set; }
+
+        public bool IsLoadName
+        {
+            get => _isLoadName;
+            set
+            {
+                _isLoadName = value;
+                RaisePropertyChanged(nameof(IsLoadName));
+            }
+        }
+
+        public bool IsQuantity
+        {
+            get => _isQuantity;
+            set
+            {
+                _isQuantity = value;
+                RaisePropertyChanged(nameof(IsQuantity));
+            }
+        }
+
+        public bool IsInfoAboutLamps
+        {
+            get => _isInfoAboutLamps;
+            set
+            {
+                _isInfoAboutLamps = value;
+                RaisePropertyChanged(nameof(IsInfoAboutLamps));
+            }
+        }
+
         public bool IsSpaceArea { get; set; }
 
         /// <summary>
@@ -43,7 +87,17 @@ namespace BIMTools.ExtCommands.BTS_Parameterization.ViewModels
         public bool IsMeters { get; set; }
         public bool IsLighting { get; set; }
         public bool IsLuminaireHeight { get; set; }
-        public bool IsNumberCircuitsWithChar { get; set; }
+
+        public bool IsNumberCircuitsWithChar
+        {
+            get => _isNumberCircuitsWithChar;
+            set
+            {
+                _isNumberCircuitsWithChar = value;
+                RaisePropertyChanged(nameof(IsNumberCircuitsWithChar));
+            }
+        }
+
         public string TextChar { get; set; } = string.Empty;
 
         /// <summary>
