@@ -31,11 +31,11 @@ namespace ZENVOBEX.Tests
             $"{{builtIn:'RBS_ELEC_CIRCUIT_NUMBER',value:'{number}'}},{{name:'CYNENIA_Длина проводника',type:'Double',value:0}}," +
             "{name:'CYNENIA_Способ прокладки',value:''}]},";
 
-        /// <summary>Runs the command on every circuit ("Обработать все элементы").</summary>
-        private static Document Run(string elements, out Result result)
+        /// <summary>Runs the command on every circuit ("Обработать все элементы"), or on the selected ones.</summary>
+        private static Document Run(string elements, out Result result, string selection = "")
         {
             UserScript.Reset();
-            var json = "{elements:[{id:1,class:'ProjectInfo',category:'OST_ProjectInformation'}," +
+            var json = "{selection:[" + selection + "],elements:[{id:1,class:'ProjectInfo',category:'OST_ProjectInformation'}," +
                 "{id:200,class:'FamilyInstance',category:'OST_ElectricalEquipment',name:'ЩР1',location:{point:[0,-3,5]}}," + elements + "]}";
             var doc = RevitHost.ModelFile.Read(JObject.Parse(json.Replace('\'', '"')), ".");
             UserScript.DialogAnswers.Enqueue(TaskDialogResult.CommandLink1);
@@ -90,6 +90,27 @@ namespace ZENVOBEX.Tests
             Assert.Equal(new[] { "1", "1", "1", "" }, new long[] { 100, 101, 102, 103 }.Select(id => Text(doc, id, "CYNENIA_КНК_Номер цепи")));
             Assert.Equal("лоток-14; в гофре16-3", Text(doc, 300, "CYNENIA_Способ прокладки"));
             Assert.Equal(17.3736, Length(doc, 300), 3);
+        }
+
+        [Fact]
+        public void SecondLoadOnTheStartTray_GoesOnFromWhereThePanelEntersIt()
+        {
+            // The panel enters the tray 5 ft from its end: 8 ft of leg, 30 ft of tray and 11 ft to
+            // each socket (60 ft), not 10 ft more round the tray's end.
+            var doc = Run(Route + Mep(100, "CableTray", "-5,0,10", "40,0,10") + Load(201, "10,-2,1") + Load(202, "30,-2,1") +
+                Circuit(300, "ЩР1-1", "201,202"), out _);
+
+            Assert.Equal(18.288, Length(doc, 300), 3);
+        }
+
+        [Fact]
+        public void SelectedCircuit_IsClearedFromTheTraysAsAWholeLine()
+        {
+            // Tray 101 is off the route of ЩР1-1: its ЩР1-1 goes, ЩР1-10 stays whole.
+            var doc = Run(Route + Mep(100, "CableTray", "0,0,10", "19,0,10") + Load(201, "10,-2,1") + Circuit(300, "ЩР1-1", "201") +
+                Mep(101, "CableTray", "0,30,10", "19,30,10").Replace("value:''", "value:'ЩР1-2\\nЩР1-10\\nЩР1-1'"), out _, "300");
+
+            Assert.Equal("ЩР1-2\nЩР1-10", Text(doc, 101, "CYNENIA_КНК_Номер цепи"));
         }
 
         [Fact]

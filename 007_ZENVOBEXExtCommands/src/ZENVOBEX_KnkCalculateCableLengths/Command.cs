@@ -355,8 +355,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                 knkElements.AddRange(knkCableTrayFittings);
 
                 // For selected circuits, each circuit's number is removed from the elements it was
-                // written on before. A number followed by a newline is removed with its separator,
-                // otherwise the bare text is removed.
+                // written on before, as a whole line.
                 if (prompt != TaskDialogResult.CommandLink1 || selection.GetElementIds().Any())
                 {
                     using (var t = new Transaction(document, Caption))
@@ -365,7 +364,6 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
 
                         foreach (ElectricalSystem es in electricalSystemsElements)
                         {
-                            string number = es.CircuitNumber + "\n";
                             string number_2 = es.CircuitNumber ?? "";
 
                             var guid = new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8");
@@ -387,23 +385,14 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
 
                                 if (string.IsNullOrEmpty(circuitNumbers)) { continue; }
 
-                                // The check is by substring, so a number that is part of a longer
-                                // number also matches.
-                                if (!circuitNumbers.Contains(number_2))
+                                var lines = circuitNumbers.Split('\n').ToList();
+
+                                if (lines.RemoveAll(n => n == number_2) == 0)
                                 {
                                     continue;
                                 }
 
-                                if (circuitNumbers.Contains(number))
-                                {
-                                    circuitNumbers = circuitNumbers.Replace(number, string.Empty);
-                                }
-                                else
-                                {
-                                    circuitNumbers = circuitNumbers.Replace(number_2, string.Empty);
-                                }
-
-                                el.ParamCircuitNumbers.Set(circuitNumbers);
+                                el.ParamCircuitNumbers.Set(string.Join("\n", lines));
                             }
                         }
 
@@ -2894,8 +2883,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
             if (startElement is CableTray || startElement is Conduit)
             {
                 // Projects the source onto the route curve. The foot of the perpendicular is where
-                // the cable enters the tray or conduit.
-                connectorNearlyInCableTray = fromCurve.Project(xyzSource).XYZPoint;
+                // the cable enters the tray or conduit (an earlier load's vertex there is reused).
+                connectorNearlyInCableTray = FindVertex(fromCurve.Project(xyzSource).XYZPoint);
             }
 
             var stringVertex = new List<string>();
