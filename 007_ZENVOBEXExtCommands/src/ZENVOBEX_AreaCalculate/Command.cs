@@ -77,7 +77,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
                         freeElements = new FilteredElementCollector(doc)
                         .WhereElementIsNotElementType()
                         .OfCategory(BuiltInCategory.OST_ElectricalFixtures)
-                        .Where(e => e.Name.Equals("CYNENIA_EF_т_КР (нежилье)") && (e as FamilyInstance).MEPModel.GetElectricalSystems() != null).ToList();
+                        .Where(e => e.Name.Equals("CYNENIA_EF_т_КР (нежилье)") && (e as FamilyInstance).MEPModel.GetElectricalSystems()?.Count > 0).ToList();
                         break;
                     case TaskDialogResult.CommandLink2:
                         // On a drafting view the boxes are found through the breaker annotations
@@ -98,7 +98,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
                             freeElements = new FilteredElementCollector(doc, doc.ActiveView.Id)
                             .WhereElementIsNotElementType()
                             .OfCategory(BuiltInCategory.OST_ElectricalFixtures)
-                            .Where(e => e.Name.Equals("CYNENIA_EF_т_КР (нежилье)") && (e as FamilyInstance).MEPModel.GetElectricalSystems() != null).ToList();
+                            .Where(e => e.Name.Equals("CYNENIA_EF_т_КР (нежилье)") && (e as FamilyInstance).MEPModel.GetElectricalSystems()?.Count > 0).ToList();
                         }
                         break;
                     case TaskDialogResult.CommandLink3:
@@ -171,8 +171,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
             // Square feet per square metre. Revit returns area in square feet, so dividing by this
             // gives m²: 107.639 ft² / 10.7639 = 10 m².
             double footToMetr = 10.7639104167097;
-            // Sorting by panel name makes the report lines group by panel. It assumes every box
-            // has a Normal system; FirstOrDefault returning null here would throw out of Execute.
+            // Sorting by panel name makes the report lines group by panel. Boxes on no circuit
+            // were left out above; FirstOrDefault returning null here would throw out of Execute.
             freeElements.Sort((x, y) => MainService.GetElectricalSystemsFromFamilyInstances(x as FamilyInstance, ElectricalEquipmentCircuitType.Normal).FirstOrDefault().PanelName.CompareTo(MainService.GetElectricalSystemsFromFamilyInstances(y as FamilyInstance, ElectricalEquipmentCircuitType.Normal).FirstOrDefault().PanelName));
             List<RevitLinkInstance> links = new FilteredElementCollector(doc).WhereElementIsNotElementType().OfCategory(BuiltInCategory.OST_RvtLinks).Cast<RevitLinkInstance>().ToList();
             bool checkDuplicate = false;
@@ -284,7 +284,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
                             // labelled кВт.
                             double pp = Math.Round((newArea * ppr) / footToMetr, 1);
 
-                            string calcStr = $"Pp = {Math.Round((newArea / footToMetr), 2)}м² х {ppr} Вт/м² = {pp}кВт";
+                            string calcStr = $"Pp = {Math.Round((newArea / footToMetr), 2)}м² х {ppr} кВт/м² = {pp}кВт";
 
                             using (Transaction trans = new Transaction(doc, Caption))
                             {
