@@ -31,7 +31,7 @@ namespace ZENVOBEX.Tests
             "ZENVOBEX.ExtCommands.ZENVOBEX_ChangeLevel.Command", out _);
 
         [Fact]
-        public void Entry_MovesEachElementToTheNearestLevelStrictlyBelowKeepingItsHeight()
+        public void Entry_MovesEachElementToTheNearestLevelAtOrBelowKeepingItsHeight()
         {
             var doc = Read("11,12,13,14,15,16");
 
@@ -41,7 +41,7 @@ namespace ZENVOBEX.Tests
             Assert.Equal((2L, 3.0), At(doc, 11, fi.Item1, fi.Item2));
             Assert.Equal((3L, 5.0), At(doc, 12, fi.Item1, fi.Item2));
             Assert.Equal((1L, 5.0), At(doc, 13, fi.Item1, fi.Item2));
-            Assert.Equal((1L, 10.0), At(doc, 14, fi.Item1, fi.Item2));
+            Assert.Equal((2L, 0.0), At(doc, 14, fi.Item1, fi.Item2));
             Assert.Equal((1L, -3.0), At(doc, 15, fi.Item1, fi.Item2));
             Assert.Equal((1L, 6.0), At(doc, 16, BuiltInParameter.RBS_START_LEVEL_PARAM, BuiltInParameter.RBS_OFFSET_PARAM));
             // The element below every level is skipped and not counted.

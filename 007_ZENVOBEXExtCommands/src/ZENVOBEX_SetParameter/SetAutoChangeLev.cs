@@ -15,7 +15,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
     class SetAutoChangeLev
     {
         /// <summary>
-        /// Moves elements to the highest level lying strictly below their Z while adding the old
+        /// Moves elements to the highest level lying at or below their Z while adding the old
         /// level difference to the offset, so the element stays at the same height.
         /// </summary>
         public Result SetAutoChangeL(ExternalCommandData commandData, Command form)
@@ -171,9 +171,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                                 var elevationLevel =
                                     level.get_Parameter(BuiltInParameter.LEVEL_ELEV)
                                         .AsDouble(); // считаем высоту с перебором бсех уровней 
-                                // Strictly greater, so an element exactly at a level's elevation
-                                // goes to the level below it.
-                                if (elementZ_Location > elevationLevel)
+                                // At or above, so an element exactly at a level's elevation
+                                // stays on that level.
+                                if (elementZ_Location >= elevationLevel)
                                 {
                                     levels.Add(level);
                                 }                            
