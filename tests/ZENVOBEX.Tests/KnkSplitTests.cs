@@ -24,14 +24,14 @@ namespace ZENVOBEX.Tests
         private static string Par(string name, Guid guid, string value) => $"{{name:'{name}',guid:'{guid}',value:'{value}'}}";
 
         /// <summary>A tray carrying Гр.1 (a light), Гр.10 (a socket), Гр.2 ("Указатели", not a lighting fixture) and Гр.5 (no circuit).</summary>
-        private static Element Tray()
+        private static Element Tray(string numbers = "Гр.1\\nГр.10\\nГр.2\\nГр.5")
         {
             UserScript.Reset();
             var json = "{elements:[{id:200,class:'FamilyInstance',category:'OST_ElectricalEquipment',name:'ЩР1'}," +
                 "{id:201,class:'FamilyInstance',category:'OST_LightingFixtures'},{id:202,class:'FamilyInstance',category:'OST_ElectricalFixtures'}," +
                 Circuit(301, "Гр.1", "Рабочее освещение", 201) + Circuit(302, "Гр.10", "Розетки", 202) + Circuit(303, "Гр.2", "Указатели", 202) +
                 "{id:100,class:'CableTray',category:'OST_CableTray',parameters:[" +
-                Par("CYNENIA_КНК_Номер цепи", new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8"), "Гр.1\\nГр.10\\nГр.2\\nГр.5") + "," +
+                Par("CYNENIA_КНК_Номер цепи", new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8"), numbers) + "," +
                 Par("CYNENIA_КНК_Номер цепи ЭО", Eo, "") + "," + Par("CYNENIA_КНК_Номер цепи ЭМ", Em, "") + "," + Par("CYNENIA_КНК_Номер цепи ЭС", Other, "") + "]}]}";
             var doc = RevitHost.ModelFile.Read(JObject.Parse(json.Replace('\'', '"')), ".");
             var tray = doc.GetElement(new ElementId(100));
@@ -81,6 +81,17 @@ namespace ZENVOBEX.Tests
             Assert.Equal("Гр.10", tray.get_Parameter(Eo).AsString());
             Assert.Equal("Гр.1", tray.get_Parameter(Em).AsString());
             Assert.Equal("Гр.2", tray.get_Parameter(Other).AsString());
+        }
+
+        [Fact]
+        public void Split_BareNumberDoesNotMatchALongerNumberEndingInIt()
+        {
+            var tray = Tray("2\\n12");
+
+            Command.ExternalEvent(tray.Document, new List<string> { "12 - Освещение лестницы" }, new List<string> { "2 - Розетки" }, new List<string>());
+
+            Assert.Equal("12", tray.get_Parameter(Eo).AsString());
+            Assert.Equal("2", tray.get_Parameter(Em).AsString());
         }
 
         [Fact]

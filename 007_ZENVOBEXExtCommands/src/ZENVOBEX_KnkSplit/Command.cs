@@ -610,21 +610,21 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
                     {
                         // The separator " - " is the same one used when building display strings
                         // as number plus load name. So "Гр.1" matches the entry "Гр.1 - Щит"
-                        // through Contains, and matches the bare entry "Гр.1" through Equals.
+                        // through StartsWith, and matches the bare entry "Гр.1" through Equals.
                         // Without the separator, "Гр.1" would also match "Гр.10 - ...".
                         var number = $"{p} - ";
 
                         //Если обозначение состава входит в список обозначений ЭО то ...
                         //Если обозначение состава входит в список обозначений ЭМ то ...
-                        if (listNumberCircuitEO.Any(item => item.Contains(number) || item.Equals(p)))
+                        if (listNumberCircuitEO.Any(item => item.StartsWith(number) || item.Equals(p)))
                         {
                             listEO.Add(p);
                         }
-                        else if (listNumberCircuitEM.Any(item => item.Contains(number) || item.Equals(p)))
+                        else if (listNumberCircuitEM.Any(item => item.StartsWith(number) || item.Equals(p)))
                         {
                             listEM.Add(p);
                         }
-                        else if (listNumberCircuitOther.Any(item => item.Contains(number) || item.Equals(p)))
+                        else if (listNumberCircuitOther.Any(item => item.StartsWith(number) || item.Equals(p)))
                         {
                             listOther.Add(p);
                         }
