@@ -1,6 +1,5 @@
 // Stand-in of Microsoft.Xaml.Behaviors.Wpf, which is not served here: a behavior attached to one
 // WPF element, which it sees as AssociatedObject between OnAttached and OnDetaching.
-using System;
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors
@@ -8,20 +7,6 @@ namespace Microsoft.Xaml.Behaviors
     public abstract class Behavior<T> : DependencyObject where T : DependencyObject
     {
         protected T AssociatedObject { get; private set; }
-
-        public void Attach(DependencyObject dependencyObject)
-        {
-            if (AssociatedObject != null)
-                throw new InvalidOperationException("The behavior is already attached.");
-            AssociatedObject = (T)dependencyObject;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
 
         protected virtual void OnAttached() { }
 

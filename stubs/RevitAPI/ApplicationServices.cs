@@ -10,16 +10,10 @@ namespace Autodesk.Revit.ApplicationServices
 {
     public class Application
     {
-        private readonly List<Document> _documents = new List<Document>();
-
         public string VersionNumber { get; set; } = "2023";
         public string SharedParametersFilename { get; set; } = "";
         public bool ShowGraphicalWarningElectricalDisconnects { get; set; }
-        public DocumentSet Documents => new DocumentSet(_documents);
         public Creation.Application Create { get; } = new Creation.Application();
-
-        internal void AddDocument(Document doc) => _documents.Add(doc);
-        internal void RemoveDocument(Document doc) => _documents.Remove(doc);
 
         public DefinitionFile OpenSharedParameterFile()
         {
@@ -42,16 +36,6 @@ namespace Autodesk.Revit.ApplicationServices
         /// <summary>Reader of model files, set by the host.</summary>
         public static Func<Application, string, Document> DocumentOpener { get; set; }
     }
-
-    public class DocumentSet : IEnumerable<Document>
-    {
-        private readonly List<Document> _items;
-        internal DocumentSet(IEnumerable<Document> items) { _items = items.ToList(); }
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public IEnumerator<Document> GetEnumerator() => _items.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-    }
 }
 
 namespace Autodesk.Revit.Creation
@@ -70,8 +54,7 @@ namespace Autodesk.Revit.Creation
         private T AddCurve<T>(DB.View view, Curve curve) where T : CurveElement, new()
         {
             Doc.CheckModifiable();
-            var e = new T { OwnerViewId = view?.Id ?? ElementId.InvalidElementId };
-            e.GeometryCurve = curve;
+            var e = new T { OwnerViewId = view?.Id ?? ElementId.InvalidElementId, Location = new LocationCurve(curve) };
             return (T)Doc.AddElement(e);
         }
 
@@ -111,13 +94,6 @@ namespace Autodesk.Revit.Creation
             });
             foreach (var id in ids)
                 Doc.GetElement(id).GroupId = g.Id;
-            // Detail elements make a detail group, owned by their view.
-            var view = ids.Select(id => Doc.GetElement(id).OwnerViewId).FirstOrDefault(v => v != ElementId.InvalidElementId);
-            if (view != null)
-            {
-                g.Category = type.Category = Doc.GetCategory(BuiltInCategory.OST_IOSDetailGroups);
-                g.OwnerViewId = view;
-            }
             return g;
         }
     }
@@ -132,35 +108,7 @@ namespace Autodesk.Revit.Creation
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, DB.Structure.StructuralType structuralType) =>
             Place(location, symbol, level, null, null);
 
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, DB.Structure.StructuralType structuralType) =>
-            Place(location, symbol, null, host, null);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, DB.Structure.StructuralType structuralType) =>
-            Place(location, symbol, level, host, null);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, XYZ referenceDirection, Element host, DB.Structure.StructuralType structuralType)
-        {
-            var fi = Place(location, symbol, null, host, null);
-            fi.HandOrientation = referenceDirection.Normalize();
-            fi.FacingOrientation = XYZ.BasisZ.CrossProduct(fi.HandOrientation);
-            return fi;
-        }
-
         public FamilyInstance NewFamilyInstance(XYZ origin, FamilySymbol symbol, DB.View specView) => Place(origin, symbol, null, null, specView);
-
-        public FamilyInstance NewFamilyInstance(Line line, FamilySymbol symbol, DB.View specView)
-        {
-            var fi = Place(line.GetEndPoint(0), symbol, null, null, specView);
-            fi.Location = new LocationCurve(line) { Element = fi };
-            return fi;
-        }
-
-        public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, DB.Structure.StructuralType structuralType)
-        {
-            var fi = Place(curve.GetEndPoint(0), symbol, level, null, null);
-            fi.Location = new LocationCurve(curve) { Element = fi };
-            return fi;
-        }
 
         /// <summary>A face-based instance at a point, its hand along the reference direction.</summary>
         public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol)
@@ -197,11 +145,10 @@ namespace Autodesk.Revit.Creation
             return (FamilyInstance)Doc.AddElement(fi);
         }
 
-        /// <summary>A plane through both ends, containing the cut vector.</summary>
         public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, DB.View view)
         {
             Doc.CheckModifiable();
-            return (ReferencePlane)Doc.AddElement(new ReferencePlane { BubbleEnd = bubbleEnd, FreeEnd = freeEnd, CutVector = cutVec, Category = Doc.GetCategory(BuiltInCategory.OST_CLines) });
+            return (ReferencePlane)Doc.AddElement(new ReferencePlane { Category = Doc.GetCategory(BuiltInCategory.OST_CLines) });
         }
     }
 }

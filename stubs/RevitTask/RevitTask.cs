@@ -56,8 +56,6 @@ namespace RevitTask
                     next(app);
                 }
             }
-
-            public string GetName() => nameof(RevitTask);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace BIMTools.Tests
         }
 
         private static FamilyParameter Parameter(string name, bool shared) =>
-            new FamilyParameter { Definition = new InternalDefinition { Name = name }, GUID = shared ? Guid.NewGuid() : Guid.Empty, StorageType = StorageType.String };
+            new FamilyParameter { Definition = new InternalDefinition { Name = name }, GUID = shared ? Guid.NewGuid() : Guid.Empty };
 
         [Fact]
         public void Rows_RenameFamilyParametersAndReplaceSharedOnes()

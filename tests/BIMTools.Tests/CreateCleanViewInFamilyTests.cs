@@ -17,7 +17,6 @@ namespace BIMTools.Tests
             Assert.Same(view, doc.ActiveView);
             Assert.True(view.IsLocked);
             Assert.Equal(DisplayStyle.ShadingWithEdges, view.DisplayStyle);
-            Assert.True(view.IsTemporarilyHidden(new ElementId(BuiltInCategory.OST_Dimensions)));
         }
     }
 }

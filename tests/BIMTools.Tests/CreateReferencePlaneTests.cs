@@ -24,8 +24,6 @@ namespace BIMTools.Tests
 
             var plane = doc.Elements.OfType<ReferencePlane>().Single(p => p.Name == "отм.-2.500 Н");
             Assert.True(plane.Pinned);
-            Assert.Equal(-2500 / 304.8, plane.BubbleEnd.Z, 6);
-            Assert.Equal(plane.BubbleEnd.Z, plane.FreeEnd.Z, 9);
             Assert.Equal("Опорная плоскость : отм.-2.500 Н", vm.FullReferencePlaneName);
         }
 

@@ -19,7 +19,7 @@ namespace BIMTools.Tests
             Assert.Contains(UserScript.Shown, s => s.Contains("Заполненность лотка превысила 40% и составляет: 44%"));
             var group = doc.Elements.OfType<Group>().Single();
             Assert.Equal("CYNENIA_КНК_М10_50х30 ВхШ, 44%_30", group.Name);
-            var centres = group.GetMemberIds().Select(doc.GetElement).OfType<DetailArc>().Select(a => ((Arc)a.GeometryCurve).Center).ToList();
+            var centres = group.GetMemberIds().Select(doc.GetElement).OfType<DetailArc>().Select(a => ((Arc)((LocationCurve)a.Location).Curve).Center).ToList();
             Assert.Equal(2, centres.Select(c => System.Math.Round(c.X, 6)).Distinct().Count());
             Assert.Equal(2, centres.Select(c => System.Math.Round(c.Y, 6)).Distinct().Count());
         }

@@ -24,7 +24,7 @@ namespace BIMTools.Tests
                 "{builtIn:'RBS_CABLETRAY_WIDTH_PARAM',type:'Double',value:0.984252},{builtIn:'RBS_CABLETRAY_HEIGHT_PARAM',type:'Double',value:0.328084}," +
                 "{builtIn:'RBS_START_LEVEL_PARAM',type:'ElementId',value:3}]}]}");
             var tray = doc.Get(20);
-            var bottom = new PlanarFace { Origin = new XYZ(0, 0, 9.9), FaceNormal = -XYZ.BasisZ, Reference = new Reference(tray), Area = 3 };
+            var bottom = new PlanarFace { Origin = new XYZ(0, 0, 9.9), FaceNormal = new XYZ(0, 0, -1), Reference = new Reference(tray), Area = 3 };
             tray.Geometry = new GeometryElement();
             tray.Geometry.Objects.Add(new Solid { Volume = 1, Faces = new FaceArray { bottom } });
             var vm = new OkkViewModel("Огнезащитный короб", doc.Elements.OfType<FamilySymbol>().ToList());

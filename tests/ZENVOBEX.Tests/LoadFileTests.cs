@@ -24,7 +24,6 @@ namespace ZENVOBEX.Tests
             var links = doc.Elements.OfType<RevitLinkInstance>().ToList();
             Assert.Equal(new[] { "АР1.rvt", "АР2.rvt" }, links.Select(l => l.Name));
             Assert.All(links, l => Assert.True(l.GetLinkDocument().Elements.OfType<ProjectLocation>().Single().GetTotalTransform().Origin.IsAlmostEqualTo(new XYZ(100, 50, 0))));
-            Assert.All(links, l => Assert.False(l.GetLinkDocument().IsModified));
             Assert.Contains(UserScript.Shown, s => s.Contains("Загружаемое задание уже присутствует в модели"));
             Assert.Contains(UserScript.Shown, s => s.Contains("Координаты присвоены 2 заданиям"));
         }

@@ -65,7 +65,7 @@ namespace ZENVOBEX.Tests
             var vm = new SelectConduitViewModel(new ObservableCollection<ConduitData> { new ConduitData { Name = "Т", Percent = 65 } });
             var json = JsonConvert.SerializeObject(vm.GetSettings(),
                 new JsonSerializerSettings { ContractResolver = new IgnorePropertiesResolver(new[] { "IsInDesignMode", "Prop2" }) });
-            MainService.WriteExtensibleStorage(doc, doc.ProjectInformation, json, "3ca06558-b053-4270-b586-dc4a5a9223d3", "CyneniaSettings_SelectConduit", "JSON");
+            MainService.WriteExtensibleStorage(doc, new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_ProjectInformation).First(), json, "3ca06558-b053-4270-b586-dc4a5a9223d3", "CyneniaSettings_SelectConduit", "JSON");
             UserScript.DialogAnswers.Enqueue(TaskDialogResult.CommandLink3);
 
             Assert.Equal(Result.Succeeded, Program.Run(doc, "ZENVOBEX.dll", CommandName, out _));

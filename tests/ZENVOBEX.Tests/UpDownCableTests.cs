@@ -28,7 +28,7 @@ namespace ZENVOBEX.Tests
             var note = doc.Elements.OfType<TextNote>().Single();
             Assert.Equal("Поток \n с 0 этажа \n на 0 этаж\n<без имени>;\nГр.2;\nГр.10;\n", note.Text);
             Assert.Equal(new ElementId(2), note.OwnerViewId);
-            Assert.Equal(2, note.Coord.Y);
+            Assert.Equal(2, ((LocationPoint)note.Location).Point.Y);
 
             Assert.Equal(Result.Cancelled, Program.Run(doc, "ZENVOBEX.dll", "ZENVOBEX.ExtCommands.ZENVOBEX_UpDownCable.Command", out _));
             Assert.Single(doc.Elements.OfType<TextNote>());

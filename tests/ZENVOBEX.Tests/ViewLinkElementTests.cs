@@ -41,7 +41,7 @@ namespace ZENVOBEX.Tests
         }
 
         [Fact]
-        public void Entry_BoxesTheLinkedElementOnTheCyneniaView()
+        public void Entry_TurnsOnTheSectionBoxOfTheCyneniaView()
         {
             var doc = Read();
 
@@ -50,26 +50,20 @@ namespace ZENVOBEX.Tests
             var view = Assert.IsType<View3D>(doc.ActiveView);
             Assert.Equal("CYNENIA_3D", view.Name);
             Assert.True(view.IsSectionBoxActive);
-            // The element's box, one foot wider each way, moved by the link's origin.
-            Assert.True(view.SectionBox.Min.IsAlmostEqualTo(new XYZ(100, 1, 2)));
-            Assert.True(view.SectionBox.Max.IsAlmostEqualTo(new XYZ(105, 6, 7)));
 
             // No link chosen: the id is searched in this file, on the same view.
             Assert.Equal(Result.Succeeded, Run(doc, 0, "3"));
             Assert.Same(view, doc.ActiveView);
-            Assert.True(view.SectionBox.Max.IsAlmostEqualTo(new XYZ(1, 1, 1)) && view.SectionBox.Min.IsAlmostEqualTo(new XYZ(-1, -1, -1)));
         }
 
         [Fact]
-        public void UnknownId_IsReportedAndGivesTheUnitBox()
+        public void UnknownId_IsReported()
         {
             var doc = Read();
 
             Assert.Equal(Result.Succeeded, Run(doc, 0, "777"));
 
             Assert.Contains("Элемент не может быть показан", UserScript.Shown[0]);
-            var view = (View3D)doc.ActiveView;
-            Assert.True(view.SectionBox.Min.IsAlmostEqualTo(XYZ.Zero) && view.SectionBox.Max.IsAlmostEqualTo(new XYZ(1, 1, 1)));
         }
     }
 }

@@ -38,7 +38,6 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector WhereElementIsElementType() => Add(e => e is ElementType);
         public FilteredElementCollector WhereElementIsViewIndependent() => Add(e => !e.ViewSpecific);
         public FilteredElementCollector WherePasses(ElementFilter filter) => Add(filter.PassesFilter);
-        public FilteredElementCollector Excluding(ICollection<ElementId> ids) => Add(e => !ids.Contains(e.Id));
 
         public FilteredElementCollector UnionWith(FilteredElementCollector other)
         {
@@ -79,7 +78,6 @@ namespace Autodesk.Revit.DB
         public bool Inverted { get; }
         protected abstract bool Matches(Element element);
         public bool PassesFilter(Element element) => Matches(element) != Inverted;
-        public bool PassesFilter(Document document, ElementId id) => PassesFilter(document.GetElement(id));
         public void Dispose() { }
     }
 

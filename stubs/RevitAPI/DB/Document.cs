@@ -15,7 +15,6 @@ namespace Autodesk.Revit.DB
         public Document(Application application = null)
         {
             Application = application ?? new Application();
-            Application.AddDocument(this);
             Settings = new Settings(this);
             ParameterBindings = new BindingMap();
             Create = new Creation.Document(this);
@@ -26,15 +25,12 @@ namespace Autodesk.Revit.DB
         public string PathName { get; set; } = "";
         public bool IsFamilyDocument { get; set; }
         public bool IsLinked { get; set; }
-        public bool IsModified { get; internal set; }
-        public bool IsReadOnly => false;
         public View ActiveView { get; set; }
         public Settings Settings { get; }
         public BindingMap ParameterBindings { get; }
         public Creation.Document Create { get; }
         public FamilyManager FamilyManager { get; set; }
         public Family OwnerFamily { get; set; }
-        public ProjectInfo ProjectInformation => Elements.OfType<ProjectInfo>().FirstOrDefault();
         public List<Workset> Worksets { get; } = new List<Workset>();
 
         /// <summary>Transactions currently open on this document (stand-in bookkeeping).</summary>
@@ -79,7 +75,6 @@ namespace Autodesk.Revit.DB
             _elements[e.Id] = e;
             if (OpenTransactions > 0)
                 Undo.Add(() => _elements.Remove(e.Id));
-            IsModified = true;
             return e;
         }
 
@@ -94,11 +89,9 @@ namespace Autodesk.Revit.DB
         {
             if (!IsModifiable)
                 throw new Exceptions.ModificationOutsideTransactionException();
-            IsModified = true;
         }
 
         public Element GetElement(ElementId id) => id != null && _elements.TryGetValue(id, out var e) ? e : null;
-        public Element GetElement(string uniqueId) => _elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
         public Element GetElement(Reference reference) => reference == null ? null : GetElement(reference.ElementId);
 
         public ICollection<ElementId> Delete(ElementId id)
@@ -132,17 +125,10 @@ namespace Autodesk.Revit.DB
 
         public void Regenerate() { }
         public bool Close() => Close(true);
-        public bool Close(bool saveModified) { Application.RemoveDocument(this); return true; }
-        public void Save() { IsModified = false; }
+        public bool Close(bool saveModified) => true;
+        public void Save() { }
         public void SaveAs(string path) { PathName = path; Save(); }
         public void Dispose() { }
-
-        public Document EditFamily(Family family)
-        {
-            if (family.FamilyDocument == null)
-                throw new Exceptions.ArgumentException("The family is not editable.");
-            return family.FamilyDocument;
-        }
 
         /// <summary>The default type of a group: here the first type of that group in the model.</summary>
         public ElementId GetDefaultElementTypeId(ElementTypeGroup group) =>
@@ -156,7 +142,6 @@ namespace Autodesk.Revit.DB
             var location = link?.GetLinkDocument()?.GetElement(locationId.LinkedElementId) as ProjectLocation
                 ?? throw new Exceptions.ArgumentException("The id is not a project location of a linked model.");
             location.Transform = (Elements.OfType<ProjectLocation>().FirstOrDefault()?.Transform ?? Transform.Identity).Multiply(link.GetTotalTransform());
-            link.GetLinkDocument().IsModified = true;
         }
 
         public Architecture.Room GetRoomAtPoint(XYZ point) => Elements.OfType<Architecture.Room>().FirstOrDefault(r => r.IsPointInRoom(point));
@@ -177,8 +162,6 @@ namespace Autodesk.Revit.DB
         private readonly Document _doc;
         internal Categories(Document doc) { _doc = doc; }
         public Category get_Item(BuiltInCategory bic) => _doc.GetCategory(bic);
-        public Category get_Item(string name) => _doc.AllCategories.FirstOrDefault(c => c.Name == name);
-        public int Size => _doc.AllCategories.Count();
         public IEnumerator<Category> GetEnumerator() => _doc.AllCategories.ToList().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -187,38 +170,21 @@ namespace Autodesk.Revit.DB
     {
         internal Category(Document doc, BuiltInCategory bic)
         {
-            Document = doc;
             BuiltInCategory = bic;
             Id = new ElementId(bic);
             Name = bic.ToString();
         }
 
-        public Document Document { get; }
         public ElementId Id { get; }
         public string Name { get; set; }
         public BuiltInCategory BuiltInCategory { get; }
         public Category Parent { get; set; }
-        public CategoryType CategoryType { get; set; } = CategoryType.Model;
-
-        public static Category GetCategory(Document doc, BuiltInCategory bic) => doc.GetCategory(bic);
-        public static Category GetCategory(Document doc, ElementId id) => doc.GetCategory((BuiltInCategory)id.IntegerValue);
         public override string ToString() => Name;
-    }
-
-    public enum CategoryType
-    {
-        Invalid,
-        Model,
-        Annotation,
-        Internal,
-        AnalyticalModel
     }
 
     public class CategorySet : IEnumerable<Category>
     {
         private readonly List<Category> _items = new List<Category>();
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public bool Insert(Category c) { if (Contains(c)) return false; _items.Add(c); return true; }
         public bool Contains(Category c) => _items.Any(x => x.Id == c.Id);
         public IEnumerator<Category> GetEnumerator() => _items.GetEnumerator();
@@ -229,7 +195,6 @@ namespace Autodesk.Revit.DB
 
     public class Workset
     {
-        public WorksetId WorksetId => Id;
         public WorksetId Id { get; set; }
         public string Name { get; set; }
         public WorksetKind Kind { get; set; } = WorksetKind.UserWorkset;

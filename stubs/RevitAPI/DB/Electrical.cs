@@ -29,12 +29,11 @@ namespace Autodesk.Revit.DB
         public ConnectorManager(Element owner) { Owner = owner; }
         public Element Owner { get; }
         public ConnectorSet Connectors { get; } = new ConnectorSet();
-        public Connector Lookup(int id) => Connectors.FirstOrDefault(c => c.Id == id);
 
         /// <summary>Adds a connector at a point (stand-in of a family's connector).</summary>
         public Connector Add(XYZ origin, Domain domain, ConnectorType type = ConnectorType.End)
         {
-            var c = new Connector(this, Connectors.Size, origin, domain, type);
+            var c = new Connector(this, origin, domain, type);
             Connectors.Insert(c);
             return c;
         }
@@ -44,14 +43,13 @@ namespace Autodesk.Revit.DB
     {
         private readonly ConnectorSet _refs = new ConnectorSet();
 
-        internal Connector(ConnectorManager manager, int id, XYZ origin, Domain domain, ConnectorType type)
+        internal Connector(ConnectorManager manager, XYZ origin, Domain domain, ConnectorType type)
         {
-            ConnectorManager = manager; Id = id; Origin = origin; Domain = domain; ConnectorType = type;
+            ConnectorManager = manager; Origin = origin; Domain = domain; ConnectorType = type;
         }
 
         public ConnectorManager ConnectorManager { get; }
         public Element Owner => ConnectorManager.Owner;
-        public int Id { get; }
         private XYZ _origin;
         /// <summary>Revit hands out a new XYZ on every read.</summary>
         public XYZ Origin { get => new XYZ(_origin.X, _origin.Y, _origin.Z); set => _origin = value; }
@@ -73,12 +71,10 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Connector> _items = new List<Connector>();
         public ConnectorSet() { }
-        internal ConnectorSet(IEnumerable<Connector> items) { _items.AddRange(items); }
         public int Size => _items.Count;
         public bool IsEmpty => _items.Count == 0;
         public bool Insert(Connector c) { if (_items.Contains(c)) return false; _items.Add(c); return true; }
         public bool Contains(Connector c) => _items.Contains(c);
-        public int Erase(Connector c) => _items.Remove(c) ? 1 : 0;
         public IEnumerator<Connector> GetEnumerator() => _items.ToList().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -107,12 +103,10 @@ namespace Autodesk.Revit.DB
         }
 
         protected virtual Domain ConnectorDomain => Domain.DomainUndefined;
-        public double Diameter { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
         public Level ReferenceLevel => Document?.GetElement(LevelId) as Level;
         public double LevelOffset => get_Parameter(BuiltInParameter.RBS_OFFSET_PARAM)?.AsDouble() ?? 0;
-        public MEPSystem MEPSystem { get; set; }
     }
 
     public class MEPSystem : Element
@@ -126,37 +120,15 @@ namespace Autodesk.Revit.DB.Electrical
     public class CableTrayConduitBase : MEPCurve
     {
         protected override Domain ConnectorDomain => Domain.DomainCableTrayConduit;
-        public Curve Curve => (Location as LocationCurve)?.Curve;
     }
 
     public class CableTray : CableTrayConduitBase
     {
         /// <summary>The tray's up direction, square to its run.</summary>
         public XYZ CurveNormal { get; set; } = XYZ.BasisZ;
-
-        public static CableTray Create(Document doc, ElementId typeId, XYZ start, XYZ end, ElementId levelId)
-        {
-            doc.CheckModifiable();
-            return (CableTray)doc.AddElement(new CableTray
-            {
-                TypeId = typeId, LevelId = levelId, Location = new LocationCurve(Line.CreateBound(start, end)),
-                Category = doc.GetCategory(BuiltInCategory.OST_CableTray)
-            });
-        }
     }
 
-    public class Conduit : CableTrayConduitBase
-    {
-        public static Conduit Create(Document doc, ElementId typeId, XYZ start, XYZ end, ElementId levelId)
-        {
-            doc.CheckModifiable();
-            return (Conduit)doc.AddElement(new Conduit
-            {
-                TypeId = typeId, LevelId = levelId, Location = new LocationCurve(Line.CreateBound(start, end)),
-                Category = doc.GetCategory(BuiltInCategory.OST_Conduit)
-            });
-        }
-    }
+    public class Conduit : CableTrayConduitBase { }
 
     public class CableTrayConduitBaseType : ElementType { }
 
@@ -172,8 +144,6 @@ namespace Autodesk.Revit.DB.Electrical
         public override string Name { get => string.IsNullOrEmpty(base.Name) ? CircuitNumber : base.Name; set => base.Name = value; }
         public string PanelName => BaseEquipment?.Name ?? "";
         public int StartSlot { get; set; }
-        public double Voltage { get; set; }
-        public double Length { get; set; }
         public IList<XYZ> CircuitPath { get; private set; } = new List<XYZ>();
 
         /// <summary>The number given in the model file, else the start slot on the panel.</summary>
@@ -249,9 +219,6 @@ namespace Autodesk.Revit.DB.Electrical
             system._elements.AddRange(electricalComponents);
             return system;
         }
-
-        public static ElectricalSystem Create(Connector connector, ElectricalSystemType systemType) =>
-            Create(connector.Owner.Document, new List<ElementId> { connector.Owner.Id }, systemType);
 
         /// <summary>Stand-in entry for the host: a circuit as read from the model file.</summary>
         public void Load(FamilyInstance panel, IEnumerable<ElementId> elements, int startSlot)

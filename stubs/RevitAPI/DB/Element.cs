@@ -15,7 +15,6 @@ namespace Autodesk.Revit.DB
 
         public Document Document { get; internal set; }
         public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
-        public string UniqueId => Id.ToString() + "-" + (Document?.Title ?? "");
         public virtual string Name { get => _name; set { _name = value ?? ""; } }
         public Category Category { get; set; }
         public Location Location { get; set; }
@@ -23,7 +22,6 @@ namespace Autodesk.Revit.DB
         public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
-        public WorksetId WorksetId { get; set; } = WorksetId.InvalidWorksetId;
         public bool Pinned { get; set; }
         /// <summary>The element type id (stand-in store of GetTypeId).</summary>
         public ElementId TypeId { get; set; } = ElementId.InvalidElementId;
@@ -77,8 +75,6 @@ namespace Autodesk.Revit.DB
             _parameters.FirstOrDefault(p => (p.Definition as InternalDefinition)?.BuiltInParameter == parameterId && parameterId != BuiltInParameter.INVALID);
 
         public Parameter get_Parameter(Guid guid) => _parameters.FirstOrDefault(p => p.SharedGuid == guid);
-        public Parameter get_Parameter(Definition definition) => _parameters.FirstOrDefault(p => p.Definition == definition || p.Definition.Name == definition?.Name);
-        public Parameter get_Parameter(ForgeTypeId id) => null;
 
         // Extensible storage
         public Entity GetEntity(Schema schema) => _entities.TryGetValue(schema.GUID, out var e) ? e : new Entity();
@@ -121,12 +117,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Element> _items = new List<Element>();
 
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public bool Insert(Element e) { if (_items.Contains(e)) return false; _items.Add(e); return true; }
-        public bool Contains(Element e) => _items.Contains(e);
-        public int Erase(Element e) => _items.Remove(e) ? 1 : 0;
-        public void Clear() => _items.Clear();
         public IEnumerator<Element> GetEnumerator() => _items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -135,7 +126,6 @@ namespace Autodesk.Revit.DB
     {
         public bool ComputeReferences { get; set; }
         public bool IncludeNonVisibleObjects { get; set; }
-        public ViewDetailLevel DetailLevel { get; set; }
         public View View { get; set; }
     }
 
@@ -213,7 +203,6 @@ namespace Autodesk.Revit.DB
 
     public class WorksetId : IEquatable<WorksetId>
     {
-        public static readonly WorksetId InvalidWorksetId = new WorksetId(-1);
         public WorksetId(int id) { IntegerValue = id; }
         public int IntegerValue { get; }
         public bool Equals(WorksetId o) => o != null && o.IntegerValue == IntegerValue;

@@ -10,7 +10,6 @@ namespace Autodesk.Revit.DB
         public ElementId(long id) { Value = id; }
         public ElementId(int id) { Value = id; }
         public ElementId(BuiltInCategory category) { Value = (int)category; }
-        public ElementId(BuiltInParameter parameter) { Value = (int)parameter; }
 
         public long Value { get; }
         public int IntegerValue => (int)Value;
@@ -22,8 +21,5 @@ namespace Autodesk.Revit.DB
         public override string ToString() => Value.ToString();
 
         public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals(b);
-        public static bool operator !=(ElementId a, ElementId b) => !(a == b);
-        public static bool operator <(ElementId a, ElementId b) => a.Value < b.Value;
-        public static bool operator >(ElementId a, ElementId b) => a.Value > b.Value;
-    }
+        public static bool operator !=(ElementId a, ElementId b) => !(a == b);    }
 }

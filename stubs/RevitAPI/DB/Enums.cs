@@ -3,7 +3,6 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory
     {
-        INVALID = -1,
         OST_CLines = -2000001,
         OST_CableTray = -2000002,
         OST_CableTrayFitting = -2000003,
@@ -28,8 +27,6 @@ namespace Autodesk.Revit.DB
         OST_DuctTerminalTags = -2000022,
         OST_ElectricalCircuit = -2000023,
         OST_ElectricalEquipment = -2000024,
-        OST_ElectricalEquipmentTags = -2000025,
-        OST_ElectricalFixtureTags = -2000026,
         OST_ElectricalFixtures = -2000027,
         OST_FireAlarmDevices = -2000028,
         OST_FlexPipeCurves = -2000029,
@@ -44,11 +41,9 @@ namespace Autodesk.Revit.DB
         OST_Lines = -2000037,
         OST_MEPSpaces = -2000038,
         OST_MechanicalEquipment = -2000039,
-        OST_MechanicalEquipmentTags = -2000040,
         OST_NurseCallDevices = -2000041,
         OST_PipeAccessory = -2000042,
         OST_PipeFitting = -2000043,
-        OST_PipeTags = -2000044,
         OST_PlumbingFixtures = -2000045,
         OST_ProjectInformation = -2000046,
         OST_Ramps = -2000047,
@@ -60,7 +55,6 @@ namespace Autodesk.Revit.DB
         OST_SpecialityEquipment = -2000053,
         OST_Sprinklers = -2000054,
         OST_TelephoneDevices = -2000055,
-        OST_TitleBlocks = -2000056,
         OST_Views = -2000057,
         OST_Walls = -2000058,
     }
@@ -112,7 +106,6 @@ namespace Autodesk.Revit.DB
         ROOM_NAME = -1000042,
         ROOM_NUMBER = -1000043,
         SCHEDULE_LEVEL_PARAM = -1000044,
-        STRUCTURAL_ELEVATION_AT_BOTTOM = -1000045,
         SYMBOL_NAME_PARAM = -1000046,
         TEXT_BACKGROUND = -1000047,
         TEXT_BOLD = -1000048,
@@ -145,12 +138,6 @@ namespace Autodesk.Revit.DB
         ElementId,
     }
 
-    public enum ParameterType
-    {
-        Invalid,
-        Text,
-    }
-
     public enum ViewType
     {
         Undefined,
@@ -166,8 +153,6 @@ namespace Autodesk.Revit.DB
     public enum ViewDetailLevel
     {
         Undefined,
-        Coarse,
-        Medium,
         Fine,
     }
 

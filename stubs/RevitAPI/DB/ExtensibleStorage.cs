@@ -9,18 +9,14 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     public enum AccessLevel
     {
         Public,
-        Vendor,
-        Application
     }
 
     public class Field
     {
-        internal Field(Schema schema, string name, Type valueType, bool isArray) { Schema = schema; FieldName = name; ValueType = valueType; IsArray = isArray; }
-        public Schema Schema { get; }
+        internal Field(string name, Type valueType, bool isArray) { FieldName = name; ValueType = valueType; IsArray = isArray; }
         public string FieldName { get; }
         public Type ValueType { get; }
         public bool IsArray { get; }
-        public ForgeTypeId SpecTypeId { get; set; }
     }
 
     public class FieldBuilder
@@ -35,11 +31,10 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         private readonly Guid _guid;
         private readonly List<FieldBuilder> _fields = new List<FieldBuilder>();
-        private string _name;
 
         public SchemaBuilder(Guid guid) { _guid = guid; }
 
-        public SchemaBuilder SetSchemaName(string name) { _name = name; return this; }
+        public SchemaBuilder SetSchemaName(string name) => this;
         public SchemaBuilder SetReadAccessLevel(AccessLevel level) => this;
 
         public FieldBuilder AddSimpleField(string name, Type type) { var f = new FieldBuilder(name, type, false); _fields.Add(f); return f; }
@@ -55,9 +50,9 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
                     return existing;
                 throw new Exceptions.ArgumentException("A different schema with the same GUID already exists.");
             }
-            var schema = new Schema(_guid, _name);
+            var schema = new Schema(_guid);
             foreach (var f in _fields)
-                schema.FieldsList.Add(new Field(schema, f.Name, f.Type, f.IsArray));
+                schema.FieldsList.Add(new Field(f.Name, f.Type, f.IsArray));
             Schema.Registry[_guid] = schema;
             return schema;
         }
@@ -67,10 +62,9 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         internal static readonly Dictionary<Guid, Schema> Registry = new Dictionary<Guid, Schema>();
 
-        internal Schema(Guid guid, string name) { GUID = guid; SchemaName = name; }
+        internal Schema(Guid guid) { GUID = guid; }
 
         public Guid GUID { get; }
-        public string SchemaName { get; }
         internal List<Field> FieldsList { get; } = new List<Field>();
         public Field GetField(string name) => FieldsList.FirstOrDefault(f => f.FieldName == name);
 
@@ -83,7 +77,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Entity() { }
         public Entity(Schema schema) { Schema = schema; }
-        public Entity(Guid guid) { Schema = Schema.Lookup(guid); }
 
         public Schema Schema { get; }
 
@@ -97,8 +90,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public void Set<T>(string fieldName, T value) { Check(fieldName); _values[fieldName] = value; }
         public void Set<T>(Field field, T value) => Set(field.FieldName, value);
-        public void Set<T>(string fieldName, T value, ForgeTypeId unitTypeId) => Set(fieldName, value);
-        public void Set<T>(Field field, T value, ForgeTypeId unitTypeId) => Set(field.FieldName, value);
 
         public T Get<T>(string fieldName)
         {
@@ -115,7 +106,5 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         }
 
         public T Get<T>(Field field) => Get<T>(field.FieldName);
-        public T Get<T>(string fieldName, ForgeTypeId unitTypeId) => Get<T>(fieldName);
-        public T Get<T>(Field field, ForgeTypeId unitTypeId) => Get<T>(field.FieldName);
     }
 }

@@ -38,13 +38,10 @@ namespace Autodesk.Revit.DB
         public Element Host { get; set; }
         public FamilyInstance SuperComponent { get; set; }
         public MEPModel MEPModel { get; set; }
-        public Structure.StructuralType StructuralType { get; set; }
         public XYZ FacingOrientation { get; set; } = XYZ.BasisY;
         public XYZ HandOrientation { get; set; } = XYZ.BasisX;
         public bool Mirrored { get; set; }
         public bool IsWorkPlaneFlipped { get; set; }
-        public bool FacingFlipped { get; set; }
-        public bool HandFlipped { get; set; }
         public Mechanical.Space Space { get; set; }
         public Architecture.Room Room { get; set; }
 
@@ -61,8 +58,6 @@ namespace Autodesk.Revit.DB
             return t;
         }
 
-        public Transform GetTotalTransform() => GetTransform();
-
         /// <summary>The point used to find the room or space of the instance: its location point.</summary>
         public XYZ GetSpatialElementCalculationPoint() => (Location as LocationPoint)?.Point;
     }
@@ -70,26 +65,15 @@ namespace Autodesk.Revit.DB
     public class FamilyParameter
     {
         public Definition Definition { get; set; }
-        public StorageType StorageType { get; set; }
         public bool IsInstance { get; set; }
         public bool IsShared => GUID != Guid.Empty;
         public Guid GUID { get; set; }
-        public bool IsReadOnly { get; set; }
-        public ElementId Id { get; set; } = ElementId.InvalidElementId;
         public string Formula { get; set; }
-        public object Value { get; set; }
-    }
-
-    public class FamilyType
-    {
-        public string Name { get; set; }
     }
 
     public class FamilyParameterSet : List<FamilyParameter>
     {
         public FamilyParameterSet(IEnumerable<FamilyParameter> items) : base(items) { }
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
     }
 
     public class FamilyManager
@@ -97,36 +81,16 @@ namespace Autodesk.Revit.DB
         public List<FamilyParameter> ParametersList { get; } = new List<FamilyParameter>();
         public IList<FamilyParameter> GetParameters() => ParametersList;
         public FamilyParameterSet Parameters => new FamilyParameterSet(ParametersList);
-        public FamilyParameter get_Parameter(string name) => ParametersList.FirstOrDefault(p => p.Definition.Name == name);
-        public FamilyParameter get_Parameter(BuiltInParameter bip) =>
-            ParametersList.FirstOrDefault(p => (p.Definition as InternalDefinition)?.BuiltInParameter == bip);
 
         public void RenameParameter(FamilyParameter parameter, string name) { parameter.Definition.Name = name; }
         public void RemoveParameter(FamilyParameter parameter) { ParametersList.Remove(parameter); }
-        public void Set(FamilyParameter parameter, string value) { parameter.Value = value; }
-        public void Set(FamilyParameter parameter, int value) { parameter.Value = value; }
-        public void Set(FamilyParameter parameter, double value) { parameter.Value = value; }
-        public void Set(FamilyParameter parameter, ElementId value) { parameter.Value = value; }
-
-        public FamilyParameter AddParameter(ExternalDefinition definition, BuiltInParameterGroup group, bool isInstance)
-        {
-            var p = new FamilyParameter { Definition = definition, IsInstance = isInstance, GUID = definition.GUID, StorageType = StorageType.String };
-            definition.ParameterGroup = group;
-            ParametersList.Add(p);
-            return p;
-        }
+        public void Set(FamilyParameter parameter, double value) { }
 
         public FamilyParameter AddParameter(ExternalDefinition definition, ForgeTypeId groupTypeId, bool isInstance)
         {
-            var p = new FamilyParameter { Definition = definition, IsInstance = isInstance, GUID = definition.GUID, StorageType = StorageType.String };
+            var p = new FamilyParameter { Definition = definition, IsInstance = isInstance, GUID = definition.GUID };
             ParametersList.Add(p);
             return p;
-        }
-
-        public FamilyParameter ReplaceParameter(FamilyParameter current, ExternalDefinition definition, BuiltInParameterGroup group, bool isInstance)
-        {
-            ParametersList.Remove(current);
-            return AddParameter(definition, group, isInstance);
         }
 
         /// <summary>Turns a parameter into a family parameter of the given name.</summary>
@@ -164,7 +128,6 @@ namespace Autodesk.Revit.DB
     public class GroupSet : List<Group>
     {
         public GroupSet(IEnumerable<Group> items) : base(items) { }
-        public int Size => Count;
         public bool IsEmpty => Count == 0;
     }
 
@@ -193,14 +156,10 @@ namespace Autodesk.Revit.DB
 
     public class SpatialElement : Element
     {
-        public double Area { get; set; }
         public string Number { get; set; } = "";
-        public Level Level => Document?.GetElement(LevelId) as Level;
-        /// <summary>Outline in plan used by IsPointInRoom/IsPointInSpace.</summary>
-        public BoundingBoxXYZ Extent { get; set; }
         public bool Contains(XYZ p)
         {
-            var box = Extent ?? get_BoundingBox(null);
+            var box = get_BoundingBox(null);
             return box != null && new Outline(box.Min, box.Max).Contains(p, 1e-9);
         }
 
@@ -213,8 +172,6 @@ namespace Autodesk.Revit.DB
     public class IndependentTag : Element
     {
         public ISet<Element> GetTaggedLocalElements() => new HashSet<Element>(new[] { Document.GetElement(HostElementId) }.Where(e => e != null));
-        public bool HasLeader { get; set; }
-        public TagOrientation TagOrientation { get; set; }
         public LeaderEndCondition LeaderEndCondition { get; set; }
         public XYZ TagHeadPosition { get; set; }
 
@@ -226,7 +183,7 @@ namespace Autodesk.Revit.DB
                 throw new Exceptions.ArgumentException("The reference or the head position is not valid.");
             return (IndependentTag)doc.AddElement(new IndependentTag
             {
-                TypeId = typeId, OwnerViewId = viewId, HostElementId = reference.ElementId, HasLeader = addLeader, TagOrientation = orientation,
+                TypeId = typeId, OwnerViewId = viewId, HostElementId = reference.ElementId,
                 TagHeadPosition = headPosition, Category = (doc.GetElement(typeId) as ElementType)?.Category
             });
         }
@@ -235,7 +192,6 @@ namespace Autodesk.Revit.DB
     public enum TagOrientation
     {
         Horizontal,
-        Vertical
     }
 
     public enum LeaderEndCondition
@@ -290,22 +246,10 @@ namespace Autodesk.Revit.DB
 
     public class Extrusion : GenericForm { }
     public class Ceiling : Element { }
-    public class ReferencePlane : Element
-    {
-        public XYZ BubbleEnd { get; set; }
-        public XYZ FreeEnd { get; set; }
-        public XYZ Normal => (FreeEnd - BubbleEnd).CrossProduct(XYZ.BasisZ).Normalize();
-        public XYZ CutVector { get; set; }
-    }
+    public class ReferencePlane : Element { }
 
     public abstract class CurveElement : Element
     {
-        public Curve GeometryCurve
-        {
-            get => (Location as LocationCurve)?.Curve;
-            set { Location = new LocationCurve(value) { Element = this }; }
-        }
-
         public GraphicsStyle LineStyle { get; set; }
     }
 
@@ -324,27 +268,20 @@ namespace Autodesk.Revit.DB
     public class TextNote : Element
     {
         public string Text { get; set; }
-        public XYZ Coord { get; set; }
         public HorizontalTextAlignment HorizontalAlignment { get; set; }
 
         public static TextNote Create(Document doc, ElementId viewId, XYZ position, string text, ElementId typeId)
         {
             doc.CheckModifiable();
-            var note = new TextNote { Text = text, Coord = position, OwnerViewId = viewId, TypeId = typeId, Location = new LocationPoint(position) };
+            var note = new TextNote { Text = text, OwnerViewId = viewId, TypeId = typeId, Location = new LocationPoint(position) };
             return (TextNote)doc.AddElement(note);
         }
 
         public static TextNote Create(Document doc, ElementId viewId, XYZ position, string text, TextNoteOptions options) =>
             Create(doc, viewId, position, text, options.TypeId);
 
-        public double Width { get; set; }
-
-        public static TextNote Create(Document doc, ElementId viewId, XYZ position, double width, string text, TextNoteOptions options)
-        {
-            var note = Create(doc, viewId, position, text, options.TypeId);
-            note.Width = width;
-            return note;
-        }
+        public static TextNote Create(Document doc, ElementId viewId, XYZ position, double width, string text, TextNoteOptions options) =>
+            Create(doc, viewId, position, text, options.TypeId);
     }
 
     public class TextNoteOptions

@@ -19,7 +19,6 @@ namespace Autodesk.Revit.DB
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
 
         public XYZ Add(XYZ o) => new XYZ(X + o.X, Y + o.Y, Z + o.Z);
         public XYZ Subtract(XYZ o) => new XYZ(X - o.X, Y - o.Y, Z - o.Z);
@@ -31,7 +30,6 @@ namespace Autodesk.Revit.DB
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
         public XYZ Normalize() { var l = GetLength(); return l < 1e-12 ? new XYZ(0, 0, 0) : Divide(l); }
         public double DistanceTo(XYZ o) => Subtract(o).GetLength();
-        public bool IsZeroLength() => GetLength() < 1e-9;
         public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, 1e-9);
         public bool IsAlmostEqualTo(XYZ o, double tolerance) => DistanceTo(o) <= tolerance;
 
@@ -43,9 +41,7 @@ namespace Autodesk.Revit.DB
 
         public static XYZ operator +(XYZ a, XYZ b) => a.Add(b);
         public static XYZ operator -(XYZ a, XYZ b) => a.Subtract(b);
-        public static XYZ operator -(XYZ a) => a.Negate();
         public static XYZ operator *(XYZ a, double k) => a.Multiply(k);
-        public static XYZ operator *(double k, XYZ a) => a.Multiply(k);
         public static XYZ operator /(XYZ a, double k) => a.Divide(k);
 
         public override string ToString() => $"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})";
@@ -53,11 +49,6 @@ namespace Autodesk.Revit.DB
 
     public class Transform
     {
-        public Transform(Transform source)
-        {
-            Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ;
-        }
-
         private Transform() { }
 
         public static Transform Identity => new Transform { Origin = XYZ.Zero, BasisX = XYZ.BasisX, BasisY = XYZ.BasisY, BasisZ = XYZ.BasisZ };
@@ -96,8 +87,6 @@ namespace Autodesk.Revit.DB
             return t;
         }
 
-        public static Transform operator *(Transform a, Transform b) => a.Multiply(b);
-
         public Transform Inverse
         {
             get
@@ -118,10 +107,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public abstract class GeometryObject
-    {
-        public bool Visibility { get; set; } = true;
-    }
+    public abstract class GeometryObject { }
 
     /// <summary>A point in a geometry; ZaltaLor's MethodsLibrary names the type in an alias only.</summary>
     public class Point : GeometryObject { }
@@ -129,14 +115,12 @@ namespace Autodesk.Revit.DB
     public class IntersectionResult
     {
         public XYZ XYZPoint { get; set; }
-        public double Parameter { get; set; }
         public double Distance { get; set; }
     }
 
     public class IntersectionResultArray : List<IntersectionResult>
     {
         public int Size => Count;
-        public IntersectionResult get_Item(int i) => this[i];
     }
 
     public abstract class Curve : GeometryObject
@@ -154,7 +138,6 @@ namespace Autodesk.Revit.DB
         {
             var pts = Tessellate();
             IntersectionResult best = null;
-            double walked = 0;
             for (var i = 0; i + 1 < pts.Count; i++)
             {
                 var a = pts[i]; var b = pts[i + 1]; var ab = b - a; var len = ab.GetLength();
@@ -162,8 +145,7 @@ namespace Autodesk.Revit.DB
                 var p = a + ab * t;
                 var d = p.DistanceTo(point);
                 if (best == null || d < best.Distance)
-                    best = new IntersectionResult { XYZPoint = p, Distance = d, Parameter = walked + t * len };
-                walked += len;
+                    best = new IntersectionResult { XYZPoint = p, Distance = d };
             }
             return best;
         }
@@ -289,8 +271,6 @@ namespace Autodesk.Revit.DB
     {
         public XYZ Min { get; set; } = XYZ.Zero;
         public XYZ Max { get; set; } = XYZ.Zero;
-        public Transform Transform { get; set; } = Transform.Identity;
-        public bool Enabled { get; set; } = true;
     }
 
     public class Outline

@@ -53,7 +53,7 @@ namespace Autodesk.Revit.DB
     }
 
     public class LinkLoadResult { public ElementId ElementId { get; internal set; } }
-    public class RevitLinkOptions { public RevitLinkOptions(bool isRelative) { IsRelative = isRelative; } public bool IsRelative { get; } }
+    public class RevitLinkOptions { public RevitLinkOptions(bool isRelative) { } }
 
     public class ModelPath { internal ModelPath(string path) { UserVisiblePath = path; } internal string UserVisiblePath { get; } }
 
@@ -65,7 +65,6 @@ namespace Autodesk.Revit.DB
     public enum SaveModifiedLinksOptions
     {
         SaveLinks,
-        DoNotSaveLinks
     }
 
     public interface ISaveSharedCoordinatesCallback
@@ -108,17 +107,10 @@ namespace Autodesk.Revit.DB
     {
         public Transform Transform { get; set; } = Transform.Identity;
         public Transform GetTotalTransform() => Transform;
-        public Transform GetTransform() => Transform;
     }
 
     public static class ElementTransformUtils
     {
-        public static void MoveElement(Document doc, ElementId id, XYZ translation)
-        {
-            doc.CheckModifiable();
-            doc.GetElement(id).Location?.Move(translation);
-        }
-
         public static void RotateElement(Document doc, ElementId id, Line axis, double angle)
         {
             doc.CheckModifiable();
@@ -135,22 +127,6 @@ namespace Autodesk.Revit.DB
 
         public static ICollection<ElementId> CopyElements(Document doc, ICollection<ElementId> ids, XYZ translation) =>
             ids.SelectMany(id => CopyElement(doc, id, translation)).ToList();
-
-        public static ICollection<ElementId> CopyElements(Document source, ICollection<ElementId> ids, Document destination, Transform transform, CopyPasteOptions options)
-        {
-            destination.CheckModifiable();
-            var result = new List<ElementId>();
-            foreach (var id in ids)
-            {
-                var copy = Clone(source, source.GetElement(id), destination);
-                if (transform != null && copy.Location is LocationPoint lp)
-                    lp.Point = transform.OfPoint(lp.Point);
-                else if (transform != null && copy.Location is LocationCurve lc)
-                    lc.Curve = lc.Curve.CreateTransformed(transform);
-                result.Add(copy.Id);
-            }
-            return result;
-        }
 
         private static Element Clone(Document source, Element e, Document destination)
         {

@@ -10,7 +10,6 @@ namespace Autodesk.Revit.DB
     {
         public ForgeTypeId(string typeId) { TypeId = typeId ?? ""; }
         public string TypeId { get; }
-        public bool Empty() => TypeId.Length == 0;
         public bool Equals(ForgeTypeId other) => other != null && other.TypeId == TypeId;
         public override bool Equals(object obj) => Equals(obj as ForgeTypeId);
         public override int GetHashCode() => TypeId.GetHashCode();
@@ -22,7 +21,6 @@ namespace Autodesk.Revit.DB
     public abstract class Definition
     {
         public string Name { get; set; }
-        public ParameterType ParameterType { get; set; } = ParameterType.Text;
         public BuiltInParameterGroup ParameterGroup { get; set; } = BuiltInParameterGroup.INVALID;
         public ForgeTypeId DataType { get; set; } = SpecTypeId.String.Text;
         public ForgeTypeId GetDataType() => DataType;
@@ -61,9 +59,6 @@ namespace Autodesk.Revit.DB
         public bool IsReadOnly { get; set; }
         public bool HasValue { get; private set; }
         public Guid? SharedGuid { get; set; }
-        public bool IsShared => SharedGuid.HasValue;
-        public Guid GUID => SharedGuid ?? throw new Exceptions.InvalidOperationException("The parameter is not a shared parameter.");
-        public ElementId Id => (Definition as InternalDefinition)?.Id ?? ElementId.InvalidElementId;
 
         public string AsString() => StorageType == StorageType.String ? _value as string : null;
         public int AsInteger() => StorageType == StorageType.Integer && _value != null ? Convert.ToInt32(_value) : 0;
@@ -115,10 +110,7 @@ namespace Autodesk.Revit.DB
 
     public class ParameterSet : List<Parameter>
     {
-        public ParameterSet() { }
         public ParameterSet(IEnumerable<Parameter> items) : base(items) { }
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
     }
 
     public static class UnitTypeId
@@ -140,10 +132,8 @@ namespace Autodesk.Revit.DB
 
     public static class GroupTypeId
     {
-        public static ForgeTypeId AnalysisResults { get; } = new ForgeTypeId("autodesk.parameter.group:analysisResults-1.0.0");
         public static ForgeTypeId Constraints { get; } = new ForgeTypeId("autodesk.parameter.group:constraints-1.0.0");
         public static ForgeTypeId Data { get; } = new ForgeTypeId("autodesk.parameter.group:data-1.0.0");
-        public static ForgeTypeId ElectricalLoads { get; } = new ForgeTypeId("autodesk.parameter.group:electricalLoads-1.0.0");
         public static ForgeTypeId EnergyAnalysis { get; } = new ForgeTypeId("autodesk.parameter.group:energyAnalysis-1.0.0");
         public static ForgeTypeId General { get; } = new ForgeTypeId("autodesk.parameter.group:general-1.0.0");
         public static ForgeTypeId Geometry { get; } = new ForgeTypeId("autodesk.parameter.group:geometry-1.0.0");

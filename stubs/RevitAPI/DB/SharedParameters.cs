@@ -10,20 +10,14 @@ namespace Autodesk.Revit.DB
     public class ExternalDefinition : Definition
     {
         public Guid GUID { get; set; }
-        public DefinitionGroup OwnerGroup { get; set; }
-        public bool Visible { get; set; } = true;
-        public string Description { get; set; } = "";
     }
 
     public class ExternalDefinitionCreationOptions
     {
         public ExternalDefinitionCreationOptions(string name, ForgeTypeId dataType) { Name = name; DataType = dataType; }
-        public ExternalDefinitionCreationOptions(string name, ParameterType type) { Name = name; Type = type; }
         public string Name { get; set; }
         public ForgeTypeId DataType { get; set; }
-        public ParameterType Type { get; set; }
         public Guid GUID { get; set; } = Guid.Empty;
-        public bool Visible { get; set; } = true;
         public string Description { get; set; } = "";
     }
 
@@ -32,17 +26,14 @@ namespace Autodesk.Revit.DB
         private readonly DefinitionGroup _group;
         internal Definitions(DefinitionGroup group) { _group = group; }
         internal List<ExternalDefinition> Items { get; } = new List<ExternalDefinition>();
-        public int Size => Items.Count;
-        public bool IsEmpty => Items.Count == 0;
         public Definition this[string name] => Items.FirstOrDefault(d => d.Name == name);
-        public bool Contains(Definition d) => Items.Contains(d);
 
         public Definition Create(ExternalDefinitionCreationOptions options)
         {
             var d = new ExternalDefinition
             {
-                Name = options.Name, GUID = options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID, OwnerGroup = _group,
-                DataType = options.DataType ?? SpecTypeId.String.Text, ParameterType = options.Type, Visible = options.Visible, Description = options.Description
+                Name = options.Name, GUID = options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID,
+                DataType = options.DataType ?? SpecTypeId.String.Text
             };
             Items.Add(d);
             _group.File?.Save();
@@ -67,8 +58,6 @@ namespace Autodesk.Revit.DB
         private readonly DefinitionFile _file;
         internal DefinitionGroups(DefinitionFile file) { _file = file; }
         internal List<DefinitionGroup> Items { get; } = new List<DefinitionGroup>();
-        public int Size => Items.Count;
-        public bool IsEmpty => Items.Count == 0;
         public DefinitionGroup get_Item(string name) => Items.FirstOrDefault(g => g.Name == name);
 
         public DefinitionGroup Create(string name)
@@ -98,7 +87,7 @@ namespace Autodesk.Revit.DB
                 else if (f[0] == "PARAM" && f.Length >= 6)
                 {
                     var g = Groups.Items.FirstOrDefault(x => x.Id.ToString() == f[5]);
-                    g?.Definitions.Items.Add(new ExternalDefinition { GUID = Guid.Parse(f[1]), Name = f[2], OwnerGroup = g, ParameterType = f[3] == "TEXT" ? ParameterType.Text : ParameterType.Invalid });
+                    g?.Definitions.Items.Add(new ExternalDefinition { GUID = Guid.Parse(f[1]), Name = f[2] });
                 }
             }
         }
@@ -119,27 +108,18 @@ namespace Autodesk.Revit.DB
 
     public abstract class Binding { }
 
-    public abstract class ElementBinding : Binding
-    {
-        public CategorySet Categories { get; set; } = new CategorySet();
-    }
+    public abstract class ElementBinding : Binding { }
 
     public class InstanceBinding : ElementBinding
     {
-        public InstanceBinding() { }
-        public InstanceBinding(CategorySet categories) { Categories = categories; }
+        public InstanceBinding(CategorySet categories) { }
     }
 
     public class BindingMap : IEnumerable<Binding>
     {
         private readonly List<KeyValuePair<Definition, Binding>> _items = new List<KeyValuePair<Definition, Binding>>();
 
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public bool Contains(Definition key) => _items.Any(x => x.Key.Name == key.Name);
-        public Binding get_Item(Definition key) => _items.FirstOrDefault(x => x.Key.Name == key.Name).Value;
-
-        public bool Insert(Definition key, Binding item) => Insert(key, item, BuiltInParameterGroup.PG_DATA);
 
         public bool Insert(Definition key, Binding item, BuiltInParameterGroup group)
         {
@@ -150,10 +130,6 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public bool Insert(Definition key, Binding item, ForgeTypeId groupId) => Insert(key, item, BuiltInParameterGroup.PG_DATA);
-
-        public bool ReInsert(Definition key, Binding item) => ReInsert(key, item, key.ParameterGroup);
-
         public bool ReInsert(Definition key, Binding item, BuiltInParameterGroup group)
         {
             _items.RemoveAll(x => x.Key.Name == key.Name);
@@ -161,9 +137,6 @@ namespace Autodesk.Revit.DB
             _items.Add(new KeyValuePair<Definition, Binding>(key, item));
             return true;
         }
-
-        public bool ReInsert(Definition key, Binding item, ForgeTypeId groupId) => ReInsert(key, item, key.ParameterGroup);
-        public bool Remove(Definition key) => _items.RemoveAll(x => x.Key.Name == key.Name) > 0;
 
         public IEnumerator<Binding> GetEnumerator() => _items.Select(x => x.Value).GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -177,8 +150,5 @@ namespace Autodesk.Revit.DB
             doc.Elements.OfType<SharedParameterElement>().FirstOrDefault(e => e.GuidValue == guid);
     }
 
-    public class ParameterElement : Element
-    {
-        public InternalDefinition GetDefinition() => new InternalDefinition { Name = Name, Id = Id };
-    }
+    public class ParameterElement : Element { }
 }

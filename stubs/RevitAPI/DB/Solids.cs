@@ -35,19 +35,14 @@ namespace Autodesk.Revit.DB
 
     public class FaceArray : List<Face>
     {
-        public int Size => Count;
         public bool IsEmpty => Count == 0;
         public void Append(Face face) => Add(face);
     }
 
-    public class Edge : GeometryObject
-    {
-        public Curve Curve { get; set; }
-    }
+    public class Edge : GeometryObject { }
 
     public class EdgeArray : List<Edge>
     {
-        public int Size => Count;
         public bool IsEmpty => Count == 0;
         public void Append(Edge edge) => Add(edge);
     }

@@ -11,9 +11,6 @@ namespace Autodesk.Revit.DB
         Started,
         RolledBack,
         Committed,
-        Pending,
-        Error,
-        Proceed
     }
 
     public class Transaction : IDisposable
@@ -106,7 +103,6 @@ namespace Autodesk.Revit.DB
             return status;
         }
 
-        public TransactionStatus Commit() => End(TransactionStatus.Committed);
         public TransactionStatus Assimilate() => End(TransactionStatus.Committed);
         public TransactionStatus RollBack() => End(TransactionStatus.RolledBack);
 
@@ -130,9 +126,6 @@ namespace Autodesk.Revit.DB
     public enum FailureProcessingResult
     {
         Continue,
-        ProceedWithCommit,
-        ProceedWithRollBack,
-        WaitForUserInput
     }
 
     public class FailureMessageAccessor

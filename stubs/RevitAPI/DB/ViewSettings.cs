@@ -1,5 +1,5 @@
-// Stand-in of Revit's API (Autodesk.Revit.DB): view display settings, graphic overrides,
-// schedule definitions and panel schedules, kept in memory.
+// Stand-in of Revit's API (Autodesk.Revit.DB): view display settings and graphic overrides (taken,
+// not kept), schedule definitions and panel schedules, kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,47 +8,29 @@ namespace Autodesk.Revit.DB
 {
     public class Color
     {
-        public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }
-        public byte Red { get; }
-        public byte Green { get; }
-        public byte Blue { get; }
+        public Color(byte red, byte green, byte blue) { }
     }
 
     public class ViewDisplayBackground
     {
-        public Color[] Colors { get; private set; }
-        public static ViewDisplayBackground CreateGradient(Color skyColor, Color horizonColor, Color groundColor) =>
-            new ViewDisplayBackground { Colors = new[] { skyColor, horizonColor, groundColor } };
+        public static ViewDisplayBackground CreateGradient(Color skyColor, Color horizonColor, Color groundColor) => new ViewDisplayBackground();
     }
 
     public class ViewOrientation3D
     {
-        public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection)
-        {
-            EyePosition = eyePosition; UpDirection = upDirection; ForwardDirection = forwardDirection;
-        }
-
-        public XYZ EyePosition { get; }
-        public XYZ UpDirection { get; }
-        public XYZ ForwardDirection { get; }
+        public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection) { }
     }
 
     public enum DisplayStyle
     {
         Undefined,
-        Wireframe,
-        HLR,
-        Shading,
         ShadingWithEdges,
-        Rendering,
-        Realistic
     }
 
     public enum PreviewFamilyVisibilityMode
     {
         Off,
         On,
-        Uncut
     }
 
     public class TemporaryViewModes
@@ -58,27 +40,22 @@ namespace Autodesk.Revit.DB
 
     public class OverrideGraphicSettings
     {
-        public Color ProjectionLineColor { get; private set; }
-        public int ProjectionLineWeight { get; private set; } = -1;
-        public bool Halftone { get; private set; }
-        public OverrideGraphicSettings SetProjectionLineColor(Color color) { ProjectionLineColor = color; return this; }
-        public OverrideGraphicSettings SetProjectionLineWeight(int weight) { ProjectionLineWeight = weight; return this; }
-        public OverrideGraphicSettings SetHalftone(bool halftone) { Halftone = halftone; return this; }
+        public OverrideGraphicSettings SetProjectionLineColor(Color color) => this;
+        public OverrideGraphicSettings SetProjectionLineWeight(int weight) => this;
+        public OverrideGraphicSettings SetHalftone(bool halftone) => this;
     }
 
     public partial class View
     {
-        private readonly Dictionary<ElementId, OverrideGraphicSettings> _overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
         private readonly HashSet<ElementId> _temporaryHidden = new HashSet<ElementId>();
 
         public TemporaryViewModes TemporaryViewModes { get; } = new TemporaryViewModes();
         public DisplayStyle DisplayStyle { get; set; }
         public bool CropBoxVisible { get; set; }
 
-        public void SetElementOverrides(ElementId id, OverrideGraphicSettings settings) { Document.CheckModifiable(); _overrides[id] = settings; }
+        public void SetElementOverrides(ElementId id, OverrideGraphicSettings settings) { Document.CheckModifiable(); }
         public void HideCategoriesTemporary(ICollection<ElementId> categoryIds) => _temporaryHidden.UnionWith(categoryIds);
         public void HideElementsTemporary(ICollection<ElementId> ids) => _temporaryHidden.UnionWith(ids);
-        public bool IsTemporarilyHidden(ElementId id) => _temporaryHidden.Contains(id);
     }
 
     public partial class View
@@ -101,11 +78,9 @@ namespace Autodesk.Revit.DB
     public partial class View3D
     {
         public bool IsLocked { get; private set; }
-        public ViewOrientation3D Orientation { get; private set; }
-        public ViewDisplayBackground Background { get; private set; }
         public void Unlock() { IsLocked = false; }
-        public void SetBackground(ViewDisplayBackground background) { Background = background; }
-        public void SetOrientation(ViewOrientation3D orientation) { Orientation = orientation; }
+        public void SetBackground(ViewDisplayBackground background) { }
+        public void SetOrientation(ViewOrientation3D orientation) { }
         public bool SaveOrientationAndLock() { IsLocked = true; return true; }
     }
 
@@ -120,12 +95,10 @@ namespace Autodesk.Revit.DB
         public SchedulableField(ElementId parameterId, string name) { ParameterId = parameterId; Name = name; }
         public ElementId ParameterId { get; }
         public string Name { get; }
-        public string GetName(Document doc) => Name;
     }
 
     public class ScheduleField
     {
-        public ElementId ParameterId { get; set; }
         public string ColumnHeading { get; set; }
         public bool IsHidden { get; set; }
     }
@@ -141,7 +114,7 @@ namespace Autodesk.Revit.DB
 
         public ScheduleField AddField(SchedulableField field)
         {
-            var f = new ScheduleField { ParameterId = field.ParameterId, ColumnHeading = field.Name };
+            var f = new ScheduleField { ColumnHeading = field.Name };
             Fields.Add(f);
             return f;
         }

@@ -13,10 +13,7 @@ namespace Autodesk.Revit.DB
         public bool IsTemplate { get; set; }
         public bool CanBePrinted => !IsTemplate;
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Fine;
-        public XYZ Origin { get; set; } = XYZ.Zero;
-        public XYZ UpDirection { get; set; } = XYZ.BasisY;
         public bool CropBoxActive { get; set; }
-        public string Title => Name;
         /// <summary>Revit keeps a view's name in its VIEW_NAME parameter.</summary>
         public override string Name { get => get_Parameter(BuiltInParameter.VIEW_NAME)?.AsString() ?? base.Name; set => base.Name = value; }
         /// <summary>Ids of the elements shown in this view; null shows every model element.</summary>
@@ -58,12 +55,11 @@ namespace Autodesk.Revit.DB
             return view;
         }
 
-        public BoundingBoxXYZ SectionBox { get; private set; }
         public bool IsSectionBoxActive { get; set; }
-        public void SetSectionBox(BoundingBoxXYZ box) { Document.CheckModifiable(); SectionBox = box; }
+        public void SetSectionBox(BoundingBoxXYZ box) { Document.CheckModifiable(); }
     }
 
-    public class ViewSheet : View { public string SheetNumber { get; set; } = ""; }
+    public class ViewSheet : View { }
 
     public class ViewFamilyType : ElementType
     {
@@ -91,11 +87,8 @@ namespace Autodesk.Revit.DB
 
     public enum SectionType
     {
-        None = -1,
         Header = 0,
         Body = 1,
-        Summary = 2,
-        Footer = 3
     }
 
     public partial class TableSectionData
@@ -103,7 +96,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Cell texts, row by row (stand-in store).</summary>
         public List<List<string>> Rows { get; } = new List<List<string>>();
         public int NumberOfRows => Rows.Count;
-        public int NumberOfColumns => Rows.Count == 0 ? 0 : Rows.Max(r => r.Count);
         public int LastRowNumber => NumberOfRows - 1;
 
         public string GetCellText(int row, int column) =>

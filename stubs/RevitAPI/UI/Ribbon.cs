@@ -1,5 +1,5 @@
-// Stand-in of Revit's API (Autodesk.Revit.UI): ribbon classes record the tab, panels and buttons
-// they are given.
+// Stand-in of Revit's API (Autodesk.Revit.UI): the ribbon classes the add-ins build their tab,
+// panels and buttons with; a tab can be created once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,6 @@ namespace Autodesk.Revit.UI
     public class UIControlledApplication
     {
         public List<string> Tabs { get; } = new List<string>();
-        public List<RibbonPanel> Panels { get; } = new List<RibbonPanel>();
 
         public void CreateRibbonTab(string tabName)
         {
@@ -19,34 +18,15 @@ namespace Autodesk.Revit.UI
             Tabs.Add(tabName);
         }
 
-        public RibbonPanel CreateRibbonPanel(string panelName) => CreateRibbonPanel("Надстройки", panelName);
-
-        public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
-        {
-            var p = new RibbonPanel(tabName, panelName);
-            Panels.Add(p);
-            return p;
-        }
+        public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => new RibbonPanel();
     }
 
     public class RibbonPanel
     {
-        internal RibbonPanel(string tab, string name) { Tab = tab; Name = name; Title = name; }
-        public string Tab { get; }
-        public string Name { get; set; }
-        public string Title { get; set; }
-        public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
-        public List<RibbonItem> Items { get; } = new List<RibbonItem>();
+        internal RibbonPanel() { }
 
-        public RibbonItem AddItem(RibbonItemData data)
-        {
-            var item = data.Create();
-            Items.Add(item);
-            return item;
-        }
+        public RibbonItem AddItem(RibbonItemData data) => data.Create();
 
-        public IList<RibbonItem> AddStackedItems(RibbonItemData a, RibbonItemData b) => new[] { a, b }.Select(AddItem).ToList();
         public IList<RibbonItem> AddStackedItems(RibbonItemData a, RibbonItemData b, RibbonItemData c) => new[] { a, b, c }.Select(AddItem).ToList();
     }
 
@@ -54,26 +34,18 @@ namespace Autodesk.Revit.UI
     {
         None,
         Url,
-        ChmFile,
-        ContextId
     }
 
     public class ContextualHelp
     {
-        public ContextualHelp(ContextualHelpType type, string helpPath) { HelpType = type; HelpPath = helpPath; }
-        public ContextualHelpType HelpType { get; }
-        public string HelpPath { get; }
+        public ContextualHelp(ContextualHelpType type, string helpPath) { }
     }
 
     public abstract class RibbonItemData
     {
-        protected RibbonItemData(string name, string text) { Name = name; Text = text; }
-        public string Name { get; }
-        public string Text { get; set; }
+        protected RibbonItemData(string name, string text) { }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
-        public ContextualHelp Help { get; private set; }
-        public void SetContextualHelp(ContextualHelp help) { Help = help; }
+        public void SetContextualHelp(ContextualHelp help) { }
         internal abstract RibbonItem Create();
     }
 
@@ -86,15 +58,7 @@ namespace Autodesk.Revit.UI
 
     public class PushButtonData : ButtonData
     {
-        public PushButtonData(string name, string text, string assemblyName, string className) : base(name, text)
-        {
-            AssemblyName = assemblyName;
-            ClassName = className;
-        }
-
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
-        public string AvailabilityClassName { get; set; }
+        public PushButtonData(string name, string text, string assemblyName, string className) : base(name, text) { }
         internal override RibbonItem Create() => new PushButton(this);
     }
 
@@ -114,17 +78,10 @@ namespace Autodesk.Revit.UI
     {
         protected RibbonItem(RibbonItemData data)
         {
-            Name = data.Name; ItemText = data.Text; ToolTip = data.ToolTip; LongDescription = data.LongDescription; Help = data.Help;
+            ToolTip = data.ToolTip;
         }
 
-        public string Name { get; }
-        public string ItemText { get; set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public ContextualHelp Help { get; private set; }
-        public void SetContextualHelp(ContextualHelp help) { Help = help; }
     }
 
     public class RibbonButton : RibbonItem
@@ -136,29 +93,14 @@ namespace Autodesk.Revit.UI
 
     public class PushButton : RibbonButton
     {
-        internal PushButton(PushButtonData data) : base(data)
-        {
-            AssemblyName = data.AssemblyName;
-            ClassName = data.ClassName;
-            AvailabilityClassName = data.AvailabilityClassName;
-        }
-
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
-        public string AvailabilityClassName { get; set; }
+        internal PushButton(PushButtonData data) : base(data) { }
     }
 
     public class PulldownButton : RibbonButton
     {
         internal PulldownButton(PulldownButtonData data) : base(data) { }
-        public List<PushButton> Buttons { get; } = new List<PushButton>();
 
-        public PushButton AddPushButton(PushButtonData data)
-        {
-            var b = new PushButton(data);
-            Buttons.Add(b);
-            return b;
-        }
+        public PushButton AddPushButton(PushButtonData data) => new PushButton(data);
     }
 
     public class SplitButton : PulldownButton

@@ -11,7 +11,6 @@ namespace Autodesk.Revit.Attributes
     public enum TransactionMode
     {
         Manual,
-        ReadOnly
     }
 
     public enum RegenerationOption
@@ -22,15 +21,13 @@ namespace Autodesk.Revit.Attributes
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-        public TransactionMode Mode { get; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class RegenerationAttribute : Attribute
     {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
 }
 
@@ -58,7 +55,6 @@ namespace Autodesk.Revit.UI
     {
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; set; }
-        public View View => Application.ActiveUIDocument?.ActiveView;
     }
 
     /// <summary>What the user does, scripted: picks, dialog answers; and what was shown.</summary>
@@ -124,7 +120,6 @@ namespace Autodesk.Revit.UI
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
 
         public void ShowElements(ElementId id) => ShowElements(new List<ElementId> { id });
-        public void ShowElements(Element element) => ShowElements(element.Id);
         public void ShowElements(ICollection<ElementId> ids) => UserScript.Print("[ShowElements] " + string.Join(", ", ids));
         public void RefreshActiveView() { }
         public void RequestViewChange(View view) => ActiveView = view;
@@ -143,7 +138,6 @@ namespace Autodesk.Revit.UI
         None = 0,
         Ok = 1,
         Cancel = 2,
-        Retry = 4,
         Yes = 6,
         No = 7,
         Close = 8,
@@ -161,7 +155,6 @@ namespace Autodesk.Revit.UI
         Yes = 2,
         No = 4,
         Cancel = 8,
-        Retry = 16,
         Close = 32
     }
 
@@ -179,7 +172,6 @@ namespace Autodesk.Revit.UI
         TaskDialogIconWarning,
         TaskDialogIconError,
         TaskDialogIconInformation,
-        TaskDialogIconShield,
         TaskDialogWarningIcon = TaskDialogIconWarning
     }
 
@@ -192,7 +184,6 @@ namespace Autodesk.Revit.UI
         public string Title { get; set; }
         public string MainInstruction { get; set; }
         public string MainContent { get; set; }
-        public string ExpandedContent { get; set; }
         public bool TitleAutoPrefix { get; set; } = true;
         public bool AllowCancellation { get; set; } = true;
         public TaskDialogIcon MainIcon { get; set; }
@@ -206,7 +197,6 @@ namespace Autodesk.Revit.UI
         {
             var text = $"[TaskDialog] {Title}: {MainInstruction}";
             if (!string.IsNullOrEmpty(MainContent)) text += Environment.NewLine + "  " + MainContent.Replace("\n", "\n  ");
-            if (!string.IsNullOrEmpty(ExpandedContent)) text += Environment.NewLine + "  " + ExpandedContent.Replace("\n", "\n  ");
             foreach (var l in _links) text += Environment.NewLine + $"  [{l.Key}] {l.Value}";
             UserScript.Print(text);
             var answer = UserScript.DialogAnswers.Count > 0 ? UserScript.DialogAnswers.Dequeue() : Default();
@@ -218,7 +208,7 @@ namespace Autodesk.Revit.UI
         {
             if (DefaultButton != TaskDialogResult.None) return DefaultButton;
             if (_links.Count > 0) return (TaskDialogResult)_links[0].Key;
-            foreach (var b in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.No, TaskDialogCommonButtons.Cancel, TaskDialogCommonButtons.Retry })
+            foreach (var b in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.No, TaskDialogCommonButtons.Cancel })
                 if (CommonButtons.HasFlag(b))
                     return (TaskDialogResult)Enum.Parse(typeof(TaskDialogResult), b.ToString());
             return TaskDialogResult.Close;
@@ -228,23 +218,16 @@ namespace Autodesk.Revit.UI
 
         public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons) =>
             new TaskDialog(title) { MainInstruction = mainInstruction, CommonButtons = buttons }.Show();
-
-        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons, TaskDialogResult defaultButton) =>
-            new TaskDialog(title) { MainInstruction = mainInstruction, CommonButtons = buttons, DefaultButton = defaultButton }.Show();
     }
 
     public interface IExternalEventHandler
     {
         void Execute(UIApplication app);
-        string GetName();
     }
 
     public enum ExternalEventRequest
     {
         Accepted,
-        Pending,
-        Denied,
-        TimedOut
     }
 
     /// <summary>Revit runs a raised event when it is idle; here Raise runs the handler at once.</summary>
@@ -270,9 +253,6 @@ namespace Autodesk.Revit.UI.Selection
     {
         Nothing,
         Element,
-        PointOnElement,
-        Edge,
-        Face,
         LinkedElement
     }
 
@@ -320,7 +300,6 @@ namespace Autodesk.Revit.UI.Selection
 
         public Reference PickObject(ObjectType type) => PickObject(type, null, "");
         public Reference PickObject(ObjectType type, string prompt) => PickObject(type, null, prompt);
-        public Reference PickObject(ObjectType type, ISelectionFilter filter) => PickObject(type, filter, "");
 
         public Reference PickObject(ObjectType type, ISelectionFilter filter, string prompt)
         {
@@ -333,7 +312,6 @@ namespace Autodesk.Revit.UI.Selection
         public IList<Reference> PickObjects(ObjectType type) => PickObjects(type, null, "");
         public IList<Reference> PickObjects(ObjectType type, string prompt) => PickObjects(type, null, prompt);
         public IList<Reference> PickObjects(ObjectType type, ISelectionFilter filter) => PickObjects(type, filter, "");
-        public IList<Reference> PickObjects(ObjectType type, ISelectionFilter filter, string prompt, IList<Reference> preselected) => PickObjects(type, filter, prompt);
 
         /// <summary>Elements the filter refuses cannot be picked, as in Revit.</summary>
         public IList<Reference> PickObjects(ObjectType type, ISelectionFilter filter, string prompt)
@@ -342,13 +320,6 @@ namespace Autodesk.Revit.UI.Selection
             var items = item is System.Collections.IEnumerable list && !(item is string) ? list.Cast<object>() : new[] { item };
             return items.Select(x => ToReference(x, type)).Where(r => Allowed(r, filter)).ToList();
         }
-
-        public IList<Element> PickElementsByRectangle(string prompt) => PickElementsByRectangle(null, prompt);
-
-        public IList<Element> PickElementsByRectangle(ISelectionFilter filter, string prompt) =>
-            PickObjects(ObjectType.Element, filter, prompt).Select(r => _doc.GetElement(r.ElementId)).ToList();
-
-        public XYZ PickPoint() => PickPoint("");
 
         public XYZ PickPoint(string prompt)
         {
