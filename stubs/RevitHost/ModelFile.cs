@@ -18,7 +18,7 @@ namespace RevitHost
         {
             "id", "class", "name", "category", "type", "family", "level", "location", "parameters", "instanceParameters",
             "connectors", "host", "view", "panel", "elements", "slot", "superComponent", "facing", "hand", "link", "box",
-            "rows", "visible", "familyDocument", "entities", "joined", "fields", "showHeaders",
+            "rows", "visible", "entities", "joined", "fields", "showHeaders",
             "lineStyle", "layers", "geometry", "space"
         };
 
@@ -193,9 +193,6 @@ namespace RevitHost
                     // Layers by material id, outer first.
                     hostType.CompoundStructure = new CompoundStructure();
                     hostType.CompoundStructure.Layers.AddRange(e["layers"].Select(m => new CompoundStructureLayer { MaterialId = Id(m) }));
-                    break;
-                case Family family when e["familyDocument"] != null:
-                    family.FamilyDocument = Load(Path.Combine(folder, (string)e["familyDocument"]), doc.Application);
                     break;
             }
 

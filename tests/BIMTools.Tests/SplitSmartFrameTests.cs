@@ -48,7 +48,7 @@ namespace BIMTools.Tests
             Assert.True(socket.FacingOrientation.IsAlmostEqualTo(new XYZ(-0.6, 0.8, 0), 1e-9));
             // Also frames facing along an axis.
             Assert.All(groups[1].GetMemberIds().Select(doc.GetElement).Cast<FamilyInstance>(), m => Assert.True(m.FacingOrientation.IsAlmostEqualTo(XYZ.BasisX, 1e-9)));
-            Assert.All(groups[2].GetMemberIds().Select(doc.GetElement).Cast<FamilyInstance>(), m => Assert.True(m.FacingOrientation.IsAlmostEqualTo(-XYZ.BasisY, 1e-9)));
+            Assert.All(groups[2].GetMemberIds().Select(doc.GetElement).Cast<FamilyInstance>(), m => Assert.True(m.FacingOrientation.IsAlmostEqualTo(new XYZ(0, -1, 0), 1e-9)));
         }
     }
 }

@@ -8,8 +8,6 @@ namespace Autodesk.Revit.DB
     public class Family : Element
     {
         public Category FamilyCategory { get => Category; set => Category = value; }
-        /// <summary>The family's own document, opened by Document.EditFamily.</summary>
-        public Document FamilyDocument { get; set; }
 
         public ISet<ElementId> GetFamilySymbolIds() =>
             new HashSet<ElementId>(Document.Elements.OfType<FamilySymbol>().Where(s => s.Family == this).Select(s => s.Id));
