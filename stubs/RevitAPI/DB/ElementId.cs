@@ -21,5 +21,6 @@ namespace Autodesk.Revit.DB
         public override string ToString() => Value.ToString();
 
         public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals(b);
-        public static bool operator !=(ElementId a, ElementId b) => !(a == b);    }
+        public static bool operator !=(ElementId a, ElementId b) => !(a == b);
+    }
 }
