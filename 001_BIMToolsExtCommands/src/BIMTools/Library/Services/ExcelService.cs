@@ -347,14 +347,14 @@ public static class ExcelService
                 var startRow = usedRange.Row;
                 var startColumn = usedRange.Column;
 
-                // The row count comes from the used range, but cells are read starting at row 1,
-                // column 1, and only nine columns are taken.
+                // The row count comes from the used range, and cells are read starting at its first
+                // row, column 1, and only nine columns are taken.
                 for (var i = 1; i <= rowCount; i++)
                 {
                     var rowList = new List<CellData>();
                     for (var j = 1; j < 10; j++)
                     {
-                        var rangeValue = sheet.Cells[i, j];
+                        var rangeValue = sheet.Cells[startRow + i - 1, j];
                         // Empty cells become an empty string, so every row has nine non-null
                         // values.
                         rowList.Add(new CellData { Value = (rangeValue.Value?.ToString() ?? String.Empty) });
@@ -441,11 +441,10 @@ public static class ExcelService
                 // The whole block is written in one call from a two-dimensional array, so the
                 // sheet is filled with a single COM round trip rather than one per cell.
                 var range = worksheet.Range[worksheet.Cells[1, 1], worksheet.Cells[rowCount, columnCount]];
-                range.Value = values;
-
                 // The "@" format makes Excel treat every cell as text, so schedule values such as
                 // marks or codes keep leading zeros and are not turned into numbers or dates.
                 range.NumberFormat = "@";
+                range.Value = values;
 
                 range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
                 range.VerticalAlignment = XlVAlign.xlVAlignCenter;
@@ -493,6 +492,7 @@ public static class ExcelService
                     "Экспорт в Excel",
                     "Выполнение прервано!",
                     $"Ошибка при сохранении файла: {ex.Message}");
+                return;
             }
             catch (IOException ex)
             {
@@ -504,6 +504,7 @@ public static class ExcelService
                     "Экспорт в Excel",
                     "Выполнение прервано!",
                     ex.Message);
+                return;
             }
             catch (Exception ex)
             {
@@ -511,6 +512,7 @@ public static class ExcelService
                     "Экспорт в Excel",
                     "Выполнение прервано!",
                     ex.Message);
+                return;
             }
             finally
             {
