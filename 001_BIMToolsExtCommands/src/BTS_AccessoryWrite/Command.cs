@@ -99,7 +99,7 @@ namespace BIMTools.ExtCommands.BTS_AccessoryWrite
                 // Empty names are dropped and duplicates merged. For example, "A", "", "A" gives
                 // the single entry "A".
                 var nameNNList = parsNN
-                    .Where(i => i != string.Empty)
+                    .Where(i => !string.IsNullOrEmpty(i))
                     .OrderBy(x => x)
                     .Distinct()
                     .ToList();
@@ -110,7 +110,7 @@ namespace BIMTools.ExtCommands.BTS_AccessoryWrite
                     MessageUtils.ShowWarningClose(Caption, "Выполнение прервано!", $"Вы выбрали {nameNNList.Count} разных НКУ: {nameNN}.");
                     return Result.Cancelled;
                 }
-                NameGNku = nameNNList.Count > 0 ? nameNNList[0] : parsNN[0];
+                NameGNku = nameNNList.Count > 0 ? nameNNList[0] : parsNN[0] ?? string.Empty;
                 // All writes share one transaction. An exception before Commit leaves the model
                 // unchanged, because disposing an uncommitted transaction rolls it back.
                 using (Transaction t = new(doc))
