@@ -337,17 +337,27 @@ public class ChangeParametersInFamiliesViewModel : ViewModelBase
         IsProgressVis = true;
 
         // All opening, editing and saving of families happens inside this RevitTask call, and the
-        // progress callback sets bound properties from there. The flags below are reset only after
-        // every family is done.
-        await _revitTask.Run(_ => { ReplaceParametersInFamilies(_app, _pathsFamilies, SortedSharedParametersFromFamilies, (progress, status) =>
+        // progress callback sets bound properties from there. The flags below are reset once the
+        // call ends, whether or not it succeeded.
+        try
         {
-            ProgressValue = progress;
-            StatusMessage = status;
-        }); });
+            await _revitTask.Run(_ => { ReplaceParametersInFamilies(_app, _pathsFamilies, SortedSharedParametersFromFamilies, (progress, status) =>
+            {
+                ProgressValue = progress;
+                StatusMessage = status;
+            }); });
 
-        ProgressValue = 100;
-        IsProgressVis = false;
-        IsProcessing = false;
+            ProgressValue = 100;
+        }
+        catch (Exception ex)
+        {
+            TaskDialog.Show(Title, ex.Message);
+        }
+        finally
+        {
+            IsProgressVis = false;
+            IsProcessing = false;
+        }
     }
 
     /// <summary>
