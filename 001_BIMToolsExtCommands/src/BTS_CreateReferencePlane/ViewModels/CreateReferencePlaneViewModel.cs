@@ -143,8 +143,8 @@ namespace BIMTools.ExtCommands.BTS_CreateReferencePlane.ViewModels
         public ICommand SelectNewElementsCommand => new RelayCommand(Execute);
 
         /// <summary>
-        /// async void lets the relay command await the Revit call; an exception rethrown here is
-        /// not returned to the command caller.
+        /// async void lets the relay command await the Revit call; an exception caught here is
+        /// shown as a message instead of being returned to the command caller.
         /// </summary>
         private async void Execute()
         {
@@ -157,9 +157,9 @@ namespace BIMTools.ExtCommands.BTS_CreateReferencePlane.ViewModels
                     CreateReferencePlane(_doc, ReferencePlaneHeigh, IsChecked, ReferencePlaneName, _sign);
                 });
             }
-            catch
+            catch (Exception ex)
             {
-                throw;
+                _ = ShowMessageAsync(ex.Message);
             }
         }
 
