@@ -107,9 +107,9 @@ namespace BIMTools.ExtCommands.BTS_CreateUserModeCircuit
                .SelectMany(c => new List<(XYZ, XYZ)> { (c.GetEndPoint(0), c.GetEndPoint(1)) }) // Конвертация в кортеж
                .ToList();
                 // Circuits reached through several selected devices appear more than once, so they
-                // are grouped by name and only the first is kept.
+                // are grouped by element id and only the first is kept.
                 var selectedElectricalSystems = electricalSystems
-                    .GroupBy(es => es.Name)
+                    .GroupBy(es => es.Id)
                     .Select(es => es.FirstOrDefault()) //Удаление одинаковых цепей
                     .ToList();
 
@@ -169,6 +169,8 @@ namespace BIMTools.ExtCommands.BTS_CreateUserModeCircuit
             {
             foreach (var selectedElectricalSystem in selectedElectricalSystems)
             {
+                        try
+                        {
 
                         var points = new List<XYZ>();
 
@@ -230,10 +232,6 @@ namespace BIMTools.ExtCommands.BTS_CreateUserModeCircuit
                         // the loop it holds only the last circuit's points.
                         var filePath = Path.Combine(
                             Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Координаты.txt");
-
-                        try
-                        {
-
 
                             using (StreamWriter writer = new StreamWriter(filePath))
                             {
