@@ -43,10 +43,10 @@ namespace BIMTools.ExtCommands.BTS_ImportDx.ViewModels
 
                 if (Element.get_Parameter(BuiltInParameter.FBX_LIGHT_PHOTOMETRIC_FILE) != null)
                     c = Element.get_Parameter(BuiltInParameter.FBX_LIGHT_PHOTOMETRIC_FILE)
-                        ?.AsString().ToUpper();
+                        ?.AsString()?.ToUpper();
                 else
                     c = Element.LookupParameter("Файл фотометрической сетки")?.AsValueString()
-                        .ToUpper();
+                        ?.ToUpper();
 
                 var allLum = new List<(string Fullname, string Familyname, string CatalogFile,
                     string? ADSK_Mark, string? ADSK_CODE)>
