@@ -72,7 +72,8 @@ namespace BIMTools.ExtCommands.BTS_InsertElementBetweenTwoPoints
                             var point2 = new XYZ();
                             point2 = uiDoc.Selection.PickPoint("Укажите вторую точку");
 
-                            // Z is dropped on purpose: the copy sits on the view's level and its
+                            // Z is dropped on purpose: the copy sits on the view's level (the
+                            // source's level in a 3D view) and its
                             // height comes only from the copied elevation. For example, points
                             // (0,0,5) and (4,2,9) give (2,1,0).
                             var point0 = new XYZ((point1.X + point2.X) / 2, (point1.Y + point2.Y) / 2, 0);
@@ -82,7 +83,7 @@ namespace BIMTools.ExtCommands.BTS_InsertElementBetweenTwoPoints
                             using (var ts = new Transaction(doc))
                             {
                                 ts.Start($"Вставка элемента по двум точкам {count}");
-                                var newInstance = doc.Create.NewFamilyInstance(point0, famType, doc.ActiveView.GenLevel, StructuralType.NonStructural);
+                                var newInstance = doc.Create.NewFamilyInstance(point0, famType, doc.ActiveView.GenLevel ?? doc.GetElement(fi.LevelId) as Level, StructuralType.NonStructural);
                                 newInstance.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM)!.Set(elevation);
                                 ts.Commit();
                             }
