@@ -185,8 +185,7 @@ namespace BIMTools.ExtCommands.BTS_Okk
                 var curve = locationCurve.Curve as Line;
                 var lineDirection = curve.Direction;
                 // Keeps the planar faces whose XVector runs along the duct axis and groups them by
-                // area. The grouping expects at least two distinct areas; with fewer, faces[1]
-                // throws.
+                // area. A square section gives a single group, and its first face is used.
                 var faces= GetFaces(duct)
                         .OfType<PlanarFace>()
                         .Where(p=>p.XVector.IsAlmostEqualTo(lineDirection))
@@ -198,7 +197,7 @@ namespace BIMTools.ExtCommands.BTS_Okk
                 // The normal of a face from the larger-area group is negated so it matches the
                 // convention used for cable trays. If the two areas are equal, the second group is
                 // taken.
-                if (faces[0].Key > faces[1].Key)
+                if (faces.Count == 1 || faces[0].Key > faces[1].Key)
                 {
                     direction = faces[0].First().FaceNormal;
                 }
