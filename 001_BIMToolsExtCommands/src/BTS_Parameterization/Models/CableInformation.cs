@@ -147,9 +147,8 @@ public class CableInformation : IParameterizationCommand
                     // is used, because of the break below.
                     foreach (var element in _gaElementEquipments)
                     {
-                        // Throws if an annotation lacks this parameter; that exception is outside
-                        // the try and ends the whole command.
-                        if (element.LookupParameter("Номер цепи").AsString() ==
+                        // An annotation that lacks this parameter does not match any circuit.
+                        if (element.LookupParameter("Номер цепи")?.AsString() ==
                             electricalSystem.CircuitNumber)
                         {
                             try
