@@ -115,7 +115,6 @@ namespace Autodesk.Revit.DB
 
     public static class UnitTypeId
     {
-        public static ForgeTypeId Currency { get; } = new ForgeTypeId("autodesk.unit.unit:currency-1.0.0");
         public static ForgeTypeId Meters { get; } = new ForgeTypeId("autodesk.unit.unit:meters-1.0.1");
         public static ForgeTypeId Millimeters { get; } = new ForgeTypeId("autodesk.unit.unit:millimeters-1.0.1");
         public static ForgeTypeId Watts { get; } = new ForgeTypeId("autodesk.unit.unit:watts-1.0.1");
@@ -124,6 +123,8 @@ namespace Autodesk.Revit.DB
 
     public static class SpecTypeId
     {
+        public static ForgeTypeId Currency { get; } = new ForgeTypeId("autodesk.spec.aec:currency-2.0.0");
+
         public static class String
         {
             public static ForgeTypeId Text { get; } = new ForgeTypeId("autodesk.spec.aec:text-2.0.0");

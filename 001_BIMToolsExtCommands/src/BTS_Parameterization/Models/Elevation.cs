@@ -64,7 +64,7 @@ public class Elevation : IParameterizationCommand
                         // mm-per-foot factor, since such a parameter holds a plain number rather
                         // than an internal length in feet; e.g. 10 ft is stored as 3048.
                         if (element.GetParameters(_familyParameterNames.RelativeElevation).First().Definition
-                                .GetDataType() == UnitTypeId.Currency)
+                                .GetDataType() == SpecTypeId.Currency)
                             element.LookupParameter(_familyParameterNames.RelativeElevation)
                                 ?.Set(offset.HeightFromLevel * 304.8);
                         else
@@ -75,7 +75,7 @@ public class Elevation : IParameterizationCommand
                     if (element.LookupParameter(_familyParameterNames.Elevation) != null)
                     {
                         if (element.GetParameters(_familyParameterNames.Elevation).First().Definition
-                                .GetDataType() == UnitTypeId.Currency)
+                                .GetDataType() == SpecTypeId.Currency)
                             element.LookupParameter(_familyParameterNames.Elevation)
                                 ?.Set(offset.HeightFromZero * 304.8);
                         else
@@ -88,7 +88,7 @@ public class Elevation : IParameterizationCommand
                         element.LookupParameter(_familyParameterNames.CleanFloorElevation) != null)
                     {
                         if (element.GetParameters(_familyParameterNames.CleanFloorElevation).First()
-                                .Definition.GetDataType() == UnitTypeId.Currency)
+                                .Definition.GetDataType() == SpecTypeId.Currency)
                             element.LookupParameter(_familyParameterNames.CleanFloorElevation)
                                 ?.Set(offset.HeightFromCleanFloor * 304.8);
                         else
