@@ -162,7 +162,7 @@ public class InfoAboutLamps : IParameterizationCommand
 					{
 						foreach (var typeMarkLamps in heightLamps.GroupBy(l => l.TypeMark).OrderBy(l => l.Count()))
 						{
-							mark = typeMarkLamps.First().TypeMark == string.Empty
+							mark = string.IsNullOrEmpty(typeMarkLamps.First().TypeMark)
 								? typeMarkLamps.First().FamilyType
 								: typeMarkLamps.First().TypeMark;
 
