@@ -31,15 +31,16 @@ public class LevelName : IParameterizationCommand
 		{
 			t.Start();
 
-			// Only elements with a family level or an MEP start level pass, which is why the
-			// base-level and plain level branches below are reached only through those first
+			// Only elements with a family level, an MEP start level or a plain level pass, which is
+			// why the base-level and plain level branches below are reached only through those first
 			// checks failing.
 			var elements = new FilteredElementCollector(_doc).WhereElementIsNotElementType().ToElements()
 				.Where(e => e.Category != null && (object)e.get_BoundingBox is not null && !e.ViewSpecific
 							&& e.Category.Id.IntegerValue != -2008139
 							&& e.Category.Id.IntegerValue != -2008141
 							&& (e.get_Parameter(BuiltInParameter.FAMILY_LEVEL_PARAM) is not null ||
-								e.get_Parameter(BuiltInParameter.RBS_START_LEVEL_PARAM) is not null)
+								e.get_Parameter(BuiltInParameter.RBS_START_LEVEL_PARAM) is not null ||
+								e.get_Parameter(BuiltInParameter.LEVEL_PARAM) is not null)
 							&& e.LookupParameter(_familyParameterNames.LevelName) is not null).ToList();
 
 			foreach (var element in elements)
