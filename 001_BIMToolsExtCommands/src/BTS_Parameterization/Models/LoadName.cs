@@ -91,19 +91,18 @@ public class LoadName : IParameterizationCommand
 
 			if (element is FamilyInstance familyInstance)
 			{
-				// Instances with no MEP model throw here, and one such element aborts the whole
-				// pass, since this loop has no try.
-				if (familyInstance.MEPModel.GetElectricalSystems() is not null)
+				// Instances with no MEP model are skipped here.
+				if (familyInstance.MEPModel?.GetElectricalSystems() is not null)
 				{
 					electricalSystems.AddRange(MainService.GetElectricalSystemsFromFamilyInstances(familyInstance));
 				}
 			}
 		}
 
-		// Grouping by name removes duplicates of a circuit gathered both directly and through its
-		// connected instances; only the first of each name is written.
+		// Grouping by id removes duplicates of a circuit gathered both directly and through its
+		// connected instances; only the first of each id is written.
 		var systems = electricalSystems
-			.GroupBy(x => x.Name)
+			.GroupBy(x => x.Id)
 			.Select(x => x)
 			.ToList();
 
