@@ -96,7 +96,7 @@ public class Quantity : IParameterizationCommand
                             {
                                 var em = element?.LookupParameter(_familyParameterNames.Units).AsString();
                                 var fam = element as FamilyInstance;
-                                var emfa = fam.Symbol.LookupParameter(_familyParameterNames.Units).AsString();
+                                var emfa = fam?.Symbol?.LookupParameter(_familyParameterNames.Units)?.AsString();
                                 // A unit containing either of these piece markers means the item
                                 // is counted as one piece instead of by length.
                                 if (em.Contains("шт") || em.Contains("ком"))
@@ -110,9 +110,8 @@ public class Quantity : IParameterizationCommand
                         {
                             var lenght = element.LookupParameter("Lenght").AsDouble();
                             lenght = UnitUtils.ConvertFromInternalUnits(lenght, UnitTypeId.Millimeters);
-                            // This branch writes millimetres directly, ignoring the metre option
-                            // used by the other length branches.
-                            element?.LookupParameter(_familyParameterNames.Quantity)?.Set(lenght);
+                            // This branch follows the metre option like the other length branches.
+                            SetLength(element, lenght);
                             try
                             {
                                 element?.LookupParameter(_familyParameterNames.Units)?.Set("м");
