@@ -19,8 +19,8 @@ namespace BIMTools.ExtCommands.BTS_SelectionElectricalPanels.Services
             foreach (var eeEquipment in gaEquipments)
             {
                 // LookupParameter returns null when the parameter is missing, so an element
-                // without "Принадлежность щиту" throws here.
-                if (eeEquipment.LookupParameter("Принадлежность щиту").AsString() == panel.Name)
+                // without "Принадлежность щиту" does not match the panel.
+                if (eeEquipment.LookupParameter("Принадлежность щиту")?.AsString() == panel.Name)
                 {
                     var equipmentType = new EquipmentData();
 
