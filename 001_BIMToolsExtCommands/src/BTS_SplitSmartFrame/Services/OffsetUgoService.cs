@@ -28,10 +28,10 @@ internal class OffsetUgoService : IOffsetUgoService
         // an int, while the offsets and the angle stay doubles.
         var parameters = new Dictionary<string, object>
         {
-            { _pluginSettings.UgoOffsetX, x },
-            { _pluginSettings.UgoOffsetY, y },
-            { _pluginSettings.UgoScale, scale },
-            { _pluginSettings.UgoAngle, angle }
+            [_pluginSettings.UgoOffsetX] = x,
+            [_pluginSettings.UgoOffsetY] = y,
+            [_pluginSettings.UgoScale] = scale,
+            [_pluginSettings.UgoAngle] = angle
         };
 
         // Each parameter is set on its own. A name the instance lacks is skipped and does not stop
