@@ -287,10 +287,11 @@ internal class SplitSmartFrameService : ISplitSmartFrameService
             // Moves the copy by the difference between the frame's point and the group's point so
             // that the copy lines up with the frame.
             _doc.Create.PlaceGroup(locationPoint.Point - locationPointSelectedGroup.Point, newGroup.GroupType);
+            ElementId deleteGroupTypeId = newGroup.GroupType.Id;
             var ids2 = newGroup.UngroupMembers();
             var newGroup2 = _doc.Create.NewGroup(ids2);
             newGroup2.GroupType.Name = groupName + " (" + accessory + ")";
-            _doc.Delete(newGroup.GroupType.Id);
+            _doc.Delete(deleteGroupTypeId);
             _selectedIds.Clear();
         }
     }
