@@ -37,12 +37,13 @@ namespace BIMTools.ExtCommands.POLYGON
             Selection sel = uidoc.Selection;
 
 
-            // The cast assumes every picked family instance is curve-driven. A point-based
-            // instance gives a null curve and throws.
+            // Only curve-driven family instances contribute end points. A point-based
+            // instance has no location curve and is skipped.
             var relatedList = sel.PickObjects(ObjectType.Element, "Выберите участки для подключения в электрическую цепь")
                 .Select(doc.GetElement)
                 .OfType<FamilyInstance>()
-                .Select(fi => (fi.Location as LocationCurve).Curve)
+                .Select(fi => (fi.Location as LocationCurve)?.Curve)
+                .Where(c => c != null)
                 .SelectMany(c => new XYZ[] { c.GetEndPoint(0), c.GetEndPoint(1) })
                 .ToList();
 
@@ -183,9 +184,9 @@ namespace BIMTools.ExtCommands.POLYGON
                 if (instance is FamilyInstance)
                 {
                     FamilyInstance fi = instance as FamilyInstance;
-                    // AsString can return null for an unset comment, which makes Contains throw.
-                    // The parameter also has to exist on the element.
-                    if (fi.LookupParameter("Комментарии").AsString().Contains("ОВ"))
+                    // A missing parameter or an unset comment is treated as not containing the
+                    // marker.
+                    if (fi.LookupParameter("Комментарии")?.AsString()?.Contains("ОВ") == true)
                     {
                         if ((fi.get_Parameter(BuiltInParameter.SYMBOL_NAME_PARAM)?.AsValueString())
                           .Contains("-"))
@@ -228,7 +229,7 @@ namespace BIMTools.ExtCommands.POLYGON
 
                 foreach (FamilyParameter par in oldSparams)
                 {
-                    if (!par.IsShared)
+                    if (par.IsShared)
                     {
                         string parName = par.Definition.Name;
 
@@ -658,8 +659,11 @@ namespace BIMTools.ExtCommands.POLYGON
                         collection.Add(circuitEl.Id);
                     }
 
-                    // Circuits with no panel have a null BaseEquipment and throw here.
-                    collection.Add(electricalSystem.BaseEquipment.Id);
+                    // Circuits with no panel have a null BaseEquipment and add no panel here.
+                    if (electricalSystem.BaseEquipment != null)
+                    {
+                        collection.Add(electricalSystem.BaseEquipment.Id);
+                    }
                 }
             }
 
@@ -828,15 +832,15 @@ namespace BIMTools.ExtCommands.POLYGON
                 foreach (FamilyInstance pickedObj in pickedObjs)
                 {
                     XYZ face1 = pickedObj.FacingOrientation;
-                    Level currentLevel = doc.ActiveView.GenLevel;
+                    Level currentLevel = doc.ActiveView.GenLevel ?? (doc.GetElement(pickedObj.LevelId) as Level);
 
                     LocationPoint locationPoint = pickedObj.Location as LocationPoint;
                     if (locationPoint != null)
                     {
                         Family f = lstFamily.FirstOrDefault(fam => fam.Name == @"235_  1301");
 
-                        // Throws when the family is not loaded in the project, because f is null.
-                        ISet<ElementId> familyTypeIds = f.GetFamilySymbolIds();
+                        // When the family is not loaded in the project, f is null and no types are found.
+                        ISet<ElementId> familyTypeIds = f?.GetFamilySymbolIds() ?? new HashSet<ElementId>();
 
                         foreach (ElementId typeId in familyTypeIds)
                         {
@@ -865,21 +869,21 @@ namespace BIMTools.ExtCommands.POLYGON
                             doc.Regenerate();
 
                             // The new instance is placed at the picked instance's point on the
-                            // view's level. GenLevel is null for section and detail views.
+                            // view's level. GenLevel is null for section and detail views, so the
+                            // picked instance's level is used there.
                             FamilyInstance familyInstance =
                               doc.Create?.NewFamilyInstance(
                                 locationPoint.Point, familySymbolFinal, currentLevel, StructuralType.NonStructural);
 
-                            // Facings pointing to +X rotate clockwise and those pointing to -X
-                            // rotate counter-clockwise. A facing with X or Y exactly zero matches
-                            // neither branch and is not rotated.
-                            if ((face1.X > 0 && face1.Y > 0) || (face1.X > 0 && face1.Y < 0))
+                            // Facings pointing to +X rotate clockwise and all others rotate
+                            // counter-clockwise.
+                            if (face1.X > 0)
                             {
                                 RotationKuRev(doc, locationPoint, familyInstance, face1, familyInstance.FacingOrientation);
                             }
                             else
                             {
-                                if ((face1.X < 0 && face1.Y > 0) || (face1.X < 0 && face1.Y < 0))
+                                if (face1.X <= 0)
                                 {
                                     RotationKu(doc, locationPoint, familyInstance, face1, familyInstance.FacingOrientation);
                                 }
