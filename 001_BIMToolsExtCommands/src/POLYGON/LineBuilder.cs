@@ -97,13 +97,13 @@ namespace BIMTools.ExtCommands.POLYGON
 				unvisited.Remove(currentPoint);
 				if (currentPoint.Equals(endPoint)) break;
 				var currentDistance = shortestDistances[currentPoint];
-				foreach (var neighbor in distances.Where(d => d.Key == currentPoint || d.Value < double.PositiveInfinity))
+				foreach (var neighbor in unvisited)
 				{
-					var tentativeDistance = (currentDistance + neighbor.Value);
-					if (!shortestDistances.ContainsKey(neighbor.Key) || tentativeDistance < shortestDistances[neighbor.Key])
+					var tentativeDistance = (currentDistance + currentPoint.DistanceTo(neighbor));
+					if (!shortestDistances.ContainsKey(neighbor) || tentativeDistance < shortestDistances[neighbor])
 					{
-						shortestDistances[neighbor.Key] = tentativeDistance;
-						parents[neighbor.Key] = currentPoint;
+						shortestDistances[neighbor] = tentativeDistance;
+						parents[neighbor] = currentPoint;
 					}
 				}
 			}
