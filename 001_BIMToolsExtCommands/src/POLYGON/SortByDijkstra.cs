@@ -23,6 +23,10 @@ namespace BIMTools.ExtCommands.POLYGON
 			}
 			// Устанавливаем расстояние от start равным 0
 			distances[start] = 0;
+			foreach (var point in points)
+			{
+				distances[point] = Math.Min(distances[point], GetDistance(start, point));
+			}
 			// Создаем список посещенных точек visited
 			var visited = new List<XYZ>();
 			while (true)
