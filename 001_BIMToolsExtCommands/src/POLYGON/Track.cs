@@ -35,9 +35,10 @@ namespace BIMTools.ExtCommands.POLYGON
 			foreach (var connector in connectors)
 			{
 				if (connector.AllRefs.Size == 0) continue;
-				// Skips the element reached on the previous hop so the walk does not turn back;
-				// only one previous owner is remembered.
+				// Skips the element reached on the previous hop and any piece already collected,
+				// so the walk does not turn back or circle.
 				if (connector.Owner.Id.IntegerValue == ElementOwnerId) continue;
+				if (Elements.Any(e => e.Id.IntegerValue == connector.Owner.Id.IntegerValue)) continue;
 				try
 				{
 					el = connector.Owner;
@@ -51,7 +52,7 @@ namespace BIMTools.ExtCommands.POLYGON
 				}
 				catch (Exception) { return; }
 			}
-			if (cnt != 1)
+			if (cnt != 1 && el.Id.IntegerValue != element.Id.IntegerValue)
 			{
 				--cnt;
 				ElementOwnerId = element.Id.IntegerValue;
