@@ -137,12 +137,16 @@ namespace MethodsLibrary
         {
             try
             {
-                var schemaBuilder = new SchemaBuilder(new Guid(schemaGuid));
-                schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
+                var schema = Schema.Lookup(new Guid(schemaGuid));
+                if (schema == null)
+                {
+                    var schemaBuilder = new SchemaBuilder(new Guid(schemaGuid));
+                    schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
 
-                schemaBuilder.SetSchemaName(schemaName);
-                schemaBuilder.AddArrayField(schemaFieldName, typeof(string));
-                var schema = schemaBuilder.Finish();
+                    schemaBuilder.SetSchemaName(schemaName);
+                    schemaBuilder.AddArrayField(schemaFieldName, typeof(string));
+                    schema = schemaBuilder.Finish();
+                }
                 var field = schema.GetField(schemaFieldName);
                 var entity = new Entity(schema);
                 entity.Set<IList<string>>(field, dataList);
@@ -667,6 +671,7 @@ namespace MethodsLibrary
             Reference selRef = cursel.PickObject(ObjectType.Element);
             Element selElem = uidoc.Document.GetElement(selRef);
             DetailLine detLine = selElem as DetailLine;
+            if (detLine == null) return;
             LocationCurve lCurve = detLine.Location as LocationCurve;
             XYZ p1 = new XYZ(500, 20, 0);
             XYZ p2 = new XYZ(100, 100, 0);
