@@ -84,8 +84,8 @@ namespace Miratia
             string configurationPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + 
                 @"\Miratia\Configurations\appsettings.Miratia.json";
             // When the file is absent, nothing is read and _assemblySettings is not assigned, so
-            // it still holds null at first startup. The tab name and the version label below come
-            // only from this file, so it must be in place before Revit starts.
+            // it still holds null at first startup. Without the file the tab takes the add-in name
+            // and the version label stays empty.
             if (File.Exists(configurationPath))
             {
                 string jsonString = File.ReadAllText(configurationPath);
@@ -103,7 +103,7 @@ namespace Miratia
 
             // PluginName becomes the tab title. Every CreateRibbonPanel call below passes the same
             // string, so the panels land on this tab only while the two match exactly.
-            var path = _assemblySettings.PluginName;
+            var path = _assemblySettings?.PluginName ?? "Miratia";
             // Revit does not accept a second tab with an existing name, so PluginName must not
             // match a tab already created by another add-in in the same session.
             application.CreateRibbonTab(path);
@@ -118,7 +118,7 @@ namespace Miratia
             RibbonPanel ribbonPanelUtilites = application.CreateRibbonPanel(path, "Утилиты");
             // The version from the settings file is shown to the user as part of this panel title.
             // A missing value interpolates as an empty string and leaves only the prefix.
-            RibbonPanel ribbonPanelSettings = application.CreateRibbonPanel(path, $"Miratia ver. {_assemblySettings.PluginVersion}");
+            RibbonPanel ribbonPanelSettings = application.CreateRibbonPanel(path, $"Miratia ver. {_assemblySettings?.PluginVersion}");
 
             #region Ribbon панель Однолинейные схемы
             // PushButtonData holds an internal name, a caption, the path of the DLL that contains
