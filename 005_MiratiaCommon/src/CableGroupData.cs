@@ -50,9 +50,9 @@ namespace Miratia.Common
                 }
                 for (var j = 0; j < CountOfConductorsPE; j++)
                 {
-                    // Each PE cable takes the PE conductor count as its vein count, so 2 PE
-                    // conductors give 2 cables with 2 veins each.
-                    Cables.Add(new CableData(Mark, CountOfConductorsPE, CrossSectionPE, CircuitNumber, Bundle));
+                    // Each PE cable is a single vein, so 2 PE conductors give 2 cables with 1
+                    // vein each.
+                    Cables.Add(new CableData(Mark, 1, CrossSectionPE, CircuitNumber, Bundle));
                 }
             }
             // Without a usable PE entry no earth cables are added.
@@ -75,7 +75,7 @@ namespace Miratia.Common
                 }
                 for (var j = 0; j < CountOfConductorsPE; j++)
                 {
-                    Cables.Add(new CableData(Mark, CountOfConductorsPE, CrossSectionPE, CircuitNumber, Bundle));
+                    Cables.Add(new CableData(Mark, 1, CrossSectionPE, CircuitNumber, Bundle));
                 }
             }
             // Negative beam counts match these branches but their loops add no cables.
@@ -94,7 +94,7 @@ namespace Miratia.Common
                 }
                 for (var j = 0; j < CountOfConductorsPE; j++)
                 {
-                    Cables.Add(new CableData(Mark, CountOfConductorsPE, CrossSectionPE, CircuitNumber, Bundle));
+                    Cables.Add(new CableData(Mark, 1, CrossSectionPE, CircuitNumber, Bundle));
                 }
             }
             if (CountOfBeams >= 0 && CountOfBeams <= 1 && CountOfConductors == 0 && CountOfConductorsPE != 0 && CrossSectionPE != 0)
@@ -104,7 +104,7 @@ namespace Miratia.Common
                 Cables.Add(new CableData(Mark, CountOfVeins, CrossSection, CircuitNumber, Bundle));
                 for (var j = 0; j < CountOfConductorsPE; j++)
                 {
-                    Cables.Add(new CableData(Mark, CountOfConductorsPE, CrossSectionPE, CircuitNumber, Bundle));
+                    Cables.Add(new CableData(Mark, 1, CrossSectionPE, CircuitNumber, Bundle));
                 }
             }
             if (CountOfBeams >= 0 && CountOfBeams <= 1 && CountOfConductors != 0 && (CountOfConductorsPE == 0 || CrossSectionPE == 0))
