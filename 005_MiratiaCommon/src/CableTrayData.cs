@@ -492,9 +492,9 @@ namespace Miratia.Common
                 diameterCircle = minDiameterCircle;
             }
 
-            // Arc.Create takes angles in radians, so a sweep from 0 to 360 covers many full turns.
+            // Arc.Create takes angles in radians, so a sweep from 0 to 2π covers one full turn.
             Arc arc = Arc.Create(insertPoint, diameterCircle, 0.0,
-                360.0, v1, v2);
+                2 * Math.PI, v1, v2);
             arcLine.Add(doc.Create.NewDetailCurve(doc.ActiveView, arc).Id);
 
             var noteText = MainService.InsertTextNote(doc, insertPoint, text, 0.3);
