@@ -290,7 +290,7 @@ namespace Miratia.Common
                 }
 
                 // Если для части номеров цепей кабели не найдены, нужно указать, какие номера цепей нужно будет пересчитать
-                if (cableModel.Cables.Count != electricalSystemNames.Count)
+                if (electricalSystemNames.Any(name => !cableModel.Cables.Any(c => c.CircuitNumber == name)))
                 {
                     var electricalSystemNamesNoWork = new List<string>();
                     electricalSystemNamesNoWork.AddRange(electricalSystemNames);
