@@ -1238,7 +1238,7 @@ namespace Miratia.Common
             var folder = new DirectoryInfo(dirPath);
             if (folder.Exists) return dirPath;
             folder.Create();
-            return string.Empty;
+            return dirPath;
         }
 
         /// <summary>
@@ -1771,14 +1771,18 @@ namespace Miratia.Common
             string schemaName,
             string fieldName, IList<int> list, bool old = false)
         {
-            // The schema is built from the guid on every write and a new entity replaces any
+            // The schema is looked up by guid and built only if absent, and a new entity replaces any
             // stored one. The write runs in its own transaction, so the caller must not already
             // have one open.
-            SchemaBuilder schemaBuilder = new SchemaBuilder(new Guid(schemaGuid));
-            schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
-            schemaBuilder.AddArrayField(fieldName, typeof(int));
-            schemaBuilder.SetSchemaName(schemaName);
-            Schema schema = schemaBuilder.Finish();
+            Schema schema = Schema.Lookup(new Guid(schemaGuid));
+            if (schema is null)
+            {
+                SchemaBuilder schemaBuilder = new SchemaBuilder(new Guid(schemaGuid));
+                schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
+                schemaBuilder.AddArrayField(fieldName, typeof(int));
+                schemaBuilder.SetSchemaName(schemaName);
+                schema = schemaBuilder.Finish();
+            }
             Field field = schema.GetField(fieldName);
             Entity entity = new Entity(schema);
             entity.Set(field, list);
@@ -1803,11 +1807,15 @@ namespace Miratia.Common
         {
             // Same pattern as the integer list write, but it stores one string field holding the
             // JSON.
-            SchemaBuilder schemaBuilder = new SchemaBuilder(new Guid(guid));
-            schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
-            schemaBuilder.AddSimpleField(fieldName, typeof(string));
-            schemaBuilder.SetSchemaName(schemaName);
-            Schema schema = schemaBuilder.Finish();
+            Schema schema = Schema.Lookup(new Guid(guid));
+            if (schema is null)
+            {
+                SchemaBuilder schemaBuilder = new SchemaBuilder(new Guid(guid));
+                schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
+                schemaBuilder.AddSimpleField(fieldName, typeof(string));
+                schemaBuilder.SetSchemaName(schemaName);
+                schema = schemaBuilder.Finish();
+            }
             Field field = schema.GetField(fieldName);
             Entity entity = new Entity(schema);
             entity.Set(field, json);
