@@ -129,9 +129,12 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_Affiliation
                     "В параметр принадлежность к щиту будет записано имя панели с префиксом типа электрооборудования");
                 dialog2.AddCommandLink(TaskDialogCommandLinkId.CommandLink2, "Нет",
                     "В параметр принадлежность к щиту будет записано только имя панели");
-                // Cancel here still runs the transaction, only without a prefix, because only
-                // CommandLink1 adds one.
+                // Cancel here stops the command; only CommandLink1 adds a prefix.
                 dialogResult = dialog2.Show();
+                if (dialogResult == TaskDialogResult.Cancel)
+                {
+                    return Result.Cancelled;
+                }
             }
 
             List<ElementWrapper> filtered = [];
