@@ -106,9 +106,10 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
               {
                 FamilyInstance element = document.GetElement(reference) as FamilyInstance;
                 ISet<ElectricalSystem> electricalSystems = element.MEPModel.GetElectricalSystems();
-                // Reads the circuit found in the first pass or the previous iteration, so a
-                // selection with no circuit throws here and is skipped.
-                string name = ((Element) electricalSystem).Name;
+                // Reads the circuit found in the first pass or the previous iteration, then clears
+                // it, so an element with no circuit to change is skipped below.
+                string name = ((Element) electricalSystem)?.Name;
+                electricalSystem = (ElectricalSystem) null;
                 // For a panel, the circuit it feeds from is taken, not one it supplies: systems
                 // whose panel name equals this panel's own name are skipped.
                 if (((Element) element).Category.Id.IntegerValue == (int) BuiltInCategory.OST_ElectricalEquipment)
@@ -129,6 +130,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
                     break;
                   }
                 }
+                if (electricalSystem == null)
+                  continue;
               }
               catch
               {
