@@ -139,8 +139,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
                 {
 
                     Document link_document = link.GetLinkDocument();
-                    // Only the transform origin is subtracted below, so rotation of the link is
-                    // not applied to the box bounding box.
+                    // The box bounding box and wall orientations are mapped through the full link
+                    // transform below.
                     Transform link_transform = link.GetTotalTransform();
 
 
@@ -151,12 +151,14 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
                     {
 
                         ///выбрал стены по коробке в связи
+                        BoundingBoxXYZ box_bb = f.get_BoundingBox(doc.ActiveView) ?? f.get_BoundingBox(null);
+                        if (box_bb == null) { continue; }
                         List<Wall> ws = (from w in (from w1 in new FilteredElementCollector(link_document).OfClass(typeof(Wall)).OfCategory(BuiltInCategory.OST_Walls)
-                                                                .WherePasses(new BoundingBoxIntersectsFilter(new Outline(f.get_BoundingBox(doc.ActiveView).Min - link_transform.Origin,
-                       f.get_BoundingBox(doc.ActiveView).Max - link_transform.Origin))).Cast<Wall>()
+                                                                .WherePasses(new BoundingBoxIntersectsFilter(LinkOutline(box_bb, link_transform.Inverse))).Cast<Wall>()
                                                     where w1.WallType.GetCompoundStructure() != null
                                                     select w1)
-                                         where Math.Abs(f.FacingOrientation.X * w.Orientation.X + f.FacingOrientation.Y * w.Orientation.Y) > 0.99
+                                         let wo = link_transform.OfVector(w.Orientation)
+                                         where Math.Abs(f.FacingOrientation.X * wo.X + f.FacingOrientation.Y * wo.Y) > 0.99
                                          select w).ToList();
 
                         // A box must match exactly one wall; zero or several matching walls leave
@@ -230,6 +232,21 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
             return Result.Succeeded;
         }
 
+
+        private static Outline LinkOutline(BoundingBoxXYZ bb, Transform inv)
+        {
+            XYZ min = null;
+            XYZ max = null;
+            foreach (double x in new[] { bb.Min.X, bb.Max.X })
+                foreach (double y in new[] { bb.Min.Y, bb.Max.Y })
+                    foreach (double z in new[] { bb.Min.Z, bb.Max.Z })
+                    {
+                        XYZ p = inv.OfPoint(new XYZ(x, y, z));
+                        min = min == null ? p : new XYZ(Math.Min(min.X, p.X), Math.Min(min.Y, p.Y), Math.Min(min.Z, p.Z));
+                        max = max == null ? p : new XYZ(Math.Max(max.X, p.X), Math.Max(max.Y, p.Y), Math.Max(max.Z, p.Z));
+                    }
+            return new Outline(min, max);
+        }
 
         ///<summary>
         ///// определение материала стены
