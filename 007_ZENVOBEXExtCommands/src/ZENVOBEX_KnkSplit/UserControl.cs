@@ -24,15 +24,15 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
 
         /// <summary>
         /// Full contents of each column kept apart from ItemsSource so the search box can filter
-        /// and later restore them. They start empty and are filled by ChangeList on the first
-        /// search or after an automatic sort.
+        /// and later restore them. They are filled by ChangeList when the window opens and again
+        /// after an automatic sort.
         /// </summary>
         public List<string> _listLeft = new List<string>();
         public List<string> _listRight = new List<string>();
         public List<string> _listMidlle = new List<string>();
         /// <summary>
-        /// Selected item texts, accumulated across SelectionChanged events and cleared after every
-        /// move attempt, whether or not the move ran.
+        /// Selected item texts of the box whose selection last changed, rebuilt on each non-empty
+        /// selection and cleared after every move attempt, whether or not the move ran.
         /// </summary>
         public List<string> selList = new List<string>();
         /// <summary>
@@ -49,6 +49,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
             listBoxRight.ItemsSource = data.RightDict;
             listBoxMiddle.ItemsSource = data.MidlleDict;
             listBoxLeft.ItemsSource = data.LeftDict;
+            ChangeList();
             Document _doc = _commandData.Application.ActiveUIDocument.Document;
         }
 
@@ -113,8 +114,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
                 listBoxMiddle.ItemsSource = with2;
 
                 // Mirrors the move in the backing lists so a later search shows the item in its
-                // new column. Before the first search these lists are empty, so Remove finds
-                // nothing and Add grows them from empty.
+                // new column.
                 foreach (string item in selList)
                 {
                     _listLeft.Remove(item);
@@ -224,16 +224,14 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         }
 
         /// <summary>
-        /// Handlers of all three boxes share one selection list. A single selected item starts a
-        /// new selection; with more, new items are appended and duplicates skipped, so a second
-        /// click extends the list instead of rebuilding it.
+        /// Handlers of all three boxes share one selection list. Any non-empty selection rebuilds
+        /// the list from the box's current selected items, with duplicates skipped.
         /// </summary>
         public void ListBox_SelectionChangedRight(object sender, SelectionChangedEventArgs e)
         {
             i = 3;
-            // Count of 1 is the plain single click, which discards whatever was collected from
-            // this or another box.
-            if (listBoxRight.SelectedItems.Count == 1)
+            // Any non-empty selection discards whatever was collected from this or another box.
+            if (listBoxRight.SelectedItems.Count > 0)
             {
                 selList.Clear();
             }
@@ -257,7 +255,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         public void ListBox_SelectionChangedLeft(object sender, SelectionChangedEventArgs e)
         {
             i = 1;
-            if(listBoxLeft.SelectedItems.Count == 1)
+            if(listBoxLeft.SelectedItems.Count > 0)
             {
                 selList.Clear();
             }
@@ -278,7 +276,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         public void ListBox_SelectionChangedMiddle(object sender, SelectionChangedEventArgs e)
         {
             i = 2;
-            if( listBoxMiddle.SelectedItems.Count == 1)
+            if( listBoxMiddle.SelectedItems.Count > 0)
             {
                 selList.Clear();
             }
