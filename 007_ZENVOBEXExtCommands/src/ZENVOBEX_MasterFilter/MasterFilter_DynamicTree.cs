@@ -104,7 +104,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_MasterFilter
         /// <summary>
         /// Returns the display text of a parameter, or "&lt;NULL&gt;" when it is missing
         /// (LookupParameter returns null and the exception is caught), has no value, or its text is
-        /// too short.
+        /// empty.
         /// </summary>
         public static string get_znachenie(Element e, string paraname)
         {
@@ -112,9 +112,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_MasterFilter
             {
                 if (e.LookupParameter(paraname).HasValue && e.LookupParameter(paraname).AsValueString() != null)
                 {
-                    // Values of length 1 or less after trimming count as empty, so a
-                    // single-character value such as "0" is reported as "<NULL>".
-                    if (e.LookupParameter(paraname).AsValueString().Trim().Length > 1)
+                    // Values that are empty after trimming count as empty and are
+                    // reported as "<NULL>".
+                    if (e.LookupParameter(paraname).AsValueString().Trim().Length > 0)
                         return e.LookupParameter(paraname).AsValueString();
                     return "<NULL>";
                 }
@@ -133,7 +133,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_MasterFilter
                         case (StorageType.String):
                             if (e.LookupParameter(paraname).AsString() != null)
                             {
-                                if (e.LookupParameter(paraname).AsString().Trim().Length > 1)
+                                if (e.LookupParameter(paraname).AsString().Trim().Length > 0)
                                     return e.LookupParameter(paraname).AsString();
                                 return "<NULL>";
                             }
