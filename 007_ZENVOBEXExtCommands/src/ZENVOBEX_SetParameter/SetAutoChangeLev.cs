@@ -205,8 +205,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                             catch
                             {
                                 // An empty list, say an element below every level, makes the index
-                                // throw; continue then skips the Clear, so levels from this
-                                // element carry into the next one's list.
+                                // throw; the list is cleared before continuing to the next element.
+                                levels.Clear();
                                 continue;
                             }
 
