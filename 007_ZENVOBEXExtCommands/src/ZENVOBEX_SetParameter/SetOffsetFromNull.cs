@@ -91,6 +91,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                     foreach (ElementId id in sel.GetElementIds())
                     {
                         FamilyInstance elem = doc.GetElement(id) as FamilyInstance;
+                        if (elem == null) continue;
                         // One instance can land in several lists: "Пересечение_Стена" also matches
                         // "Пересечение_", so wall openings are handled both for elevation and for
                         // the host wall.
@@ -337,7 +338,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                             // opening's insertion point, so the first match is the nearest one.
                             // This assumes every wall has a LocationCurve and every opening has a
                             // LocationPoint.
-                            wallsForHole.Sort((x, y) => (x.Location as LocationCurve).Curve.Distance((f.Location as LocationPoint).Point).CompareTo((y.Location as LocationCurve).Curve.Distance((f.Location as LocationPoint).Point)));
+                            XYZ pointInLink = transform.Inverse.OfPoint((f.Location as LocationPoint).Point);
+                            wallsForHole.Sort((x, y) => (x.Location as LocationCurve).Curve.Distance(pointInLink).CompareTo((y.Location as LocationCurve).Curve.Distance(pointInLink)));
                             foreach (Wall wall in wallsForHole)
                             {
                                 // Wall boxes are taken in link coordinates and then moved into the
@@ -370,7 +372,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                                         // Walls whose first material name has no "M." tag, or has
                                         // one of the listed tags, are skipped, so the next nearest
                                         // wall is tried instead.
-                                        if (wallMaterial.Contains("M.110") || wallMaterial.Contains("M.115") || wallMaterial.Contains("M.3") || wallMaterial.Contains("M.5") || wallMaterial.Contains("M.9") || !wallMaterial.Contains("M."))
+                                        if (wallMaterial.Contains("M.110") || wallMaterial.Contains("M.115") || wallMaterial.Contains("M.3") || wallMaterial.Contains("M.5") || wallMaterial.Contains("M.9") || (!wallMaterial.Contains("M.") && !wallMaterial.Contains("М.")))
                                         {
                                             continue;
                                         }
