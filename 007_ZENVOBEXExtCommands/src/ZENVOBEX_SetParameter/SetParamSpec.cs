@@ -51,9 +51,10 @@ internal class SetParamSpec: SetLamps
                 Where(f => f.LookupParameter("ADSK_Единица измерения") != null).Where(f => f.LookupParameter("ADSK_Единица измерения").AsString() != null).
                 Where(f => f.LookupParameter("ADSK_Единица измерения").AsString().Equals("м") || f.LookupParameter("ADSK_Единица измерения").AsString().Equals("м.")).ToList());
 
-            // Conduits are taken from the whole document, cable trays only from the candidate ids.
+            // Conduits and cable trays are taken from the whole document.
             List<Element> trayforarmature = new FilteredElementCollector(doc).OfClass(typeof(Conduit)).UnionWith(
-                new FilteredElementCollector(doc, ids).OfClass(typeof(CableTray))).Cast<Element>().ToList();
+                new FilteredElementCollector(doc).OfClass(typeof(CableTray))).Cast<Element>()
+                .Where(f => f.LookupParameter("CYNENIA_Спецификация количество") != null).ToList();
 
             //исключаем элементы, расчитанные по длине
             foreach(var item in trayforarmatureset)
@@ -66,9 +67,9 @@ internal class SetParamSpec: SetLamps
 
             // Everything left with a unit parameter on type or instance counts as one piece; an
             // element having both is listed twice.
-            List<FamilyInstance> derivativeArmature = new FilteredElementCollector(doc, ids).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().
+            List<FamilyInstance> derivativeArmature = ids.Count == 0 ? new List<FamilyInstance>() : new FilteredElementCollector(doc, ids).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().
                 Where(f => f.Symbol.LookupParameter("ADSK_Единица измерения") != null).ToList();
-            derivativeArmature.AddRange(new FilteredElementCollector(doc, ids).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().
+            if (ids.Count > 0) derivativeArmature.AddRange(new FilteredElementCollector(doc, ids).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().
                 Where(f => f.LookupParameter("ADSK_Единица измерения") != null).ToList());
 
             // Ducts can also match the next query, so they may be written twice; the count then
@@ -129,7 +130,8 @@ internal class SetParamSpec: SetLamps
                 {
                     double volume = duct.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() * 0.3048;
                     duct.LookupParameter("CYNENIA_Спецификация количество").Set(Math.Round(volume , 3));                   
-                    duct.LookupParameter("ADSK_Наименование").Set(duct.DuctType.LookupParameter("EKF_Наименование").AsString());
+                    if (duct.DuctType.LookupParameter("EKF_Наименование") != null)
+                        duct.LookupParameter("ADSK_Наименование").Set(duct.DuctType.LookupParameter("EKF_Наименование").AsString());
                 count++;
                 }
             t.Commit();
