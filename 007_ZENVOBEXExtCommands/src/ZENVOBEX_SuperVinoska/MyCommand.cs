@@ -135,13 +135,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SuperVinoska
                     // the element is skipped.
                     eTag = new FilteredElementCollector(doc)
                                                     .OfClass(typeof(IndependentTag))
-                                                    .Where(x => (x as IndependentTag).GetTaggedLocalElements().FirstOrDefault().Category.Name == elem.Category.Name)
+                                                    .Where(x => (x as IndependentTag).GetTaggedLocalElements().FirstOrDefault()?.Category?.Name == elem.Category.Name)
                                                     .FirstOrDefault();
                 }
                 catch
                 {
-                    // Tags with no local host make the lambda throw; that skips the whole element,
-                    // even when a matching tag exists further on.
+                    // Tags with no local host are passed over; any other failure in the search
+                    // skips the element.
                     continue;
                 }
                 ElementId TagTypeId = null;
@@ -170,13 +170,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SuperVinoska
                 }
                 catch
                 {
-                    // A failed pick without Esc leaves the head position null, and the element is
-                    // still tagged.
+                    // A failed or cancelled pick ends the command; tags placed so far stay.
                     if (Keyboard.IsKeyDown(Key.Escape))
                     {
                         _exit = true;
                         return Result.Succeeded;
                     }
+                    return Result.Succeeded;
                 }
 
                 IndependentTag newTag = null;
@@ -192,7 +192,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SuperVinoska
                     doc.Regenerate();
                     XYZ norm = null;
                     // This is the midpoint of a straight line element, or the insertion point of a
-                    // point-based one; other location types throw from the fallback too. The value
+                    // point-based one; other location types leave it null. The value
                     // is not used.
                     try
                     {
@@ -200,7 +200,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SuperVinoska
                     }
                     catch
                     {
-                        norm = ((elem.Location as LocationPoint).Point);
+                        norm = ((elem.Location as LocationPoint)?.Point);
 
                     }
 
