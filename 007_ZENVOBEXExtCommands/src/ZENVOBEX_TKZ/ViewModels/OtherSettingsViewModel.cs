@@ -77,9 +77,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
                 {
                     try
                     {
-                        // On an empty table Count - 1 is -1, so RemoveAt throws; the rethrow
-                        // passes that exception on to the caller.
-                        CurrentTransformerData.RemoveAt(CurrentTransformerData.Count - 1);
+                        // On an empty table there is no row to remove, so nothing is done.
+                        if (CurrentTransformerData.Count > 0)
+                            CurrentTransformerData.RemoveAt(CurrentTransformerData.Count - 1);
                     }
                     catch (Exception e)
                     {
