@@ -11,10 +11,10 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
         public bool AllowElement(Element element)
         {
             // Both name checks must match exactly, and the panel-name check runs only after one
-            // matches; an element with that name but no such parameter throws here.
+            // matches; an element with that name but no such parameter is rejected.
             if ((element.Name.Equals("CYNENIA_Щит распределительный") ||
                  element.Name.Equals("CYNENIA_Панель распределительная")) &&
-                !string.IsNullOrEmpty(element.LookupParameter("Имя панели").AsString()))
+                !string.IsNullOrEmpty(element.LookupParameter("Имя панели")?.AsString()))
             {
                 return true;
             }
