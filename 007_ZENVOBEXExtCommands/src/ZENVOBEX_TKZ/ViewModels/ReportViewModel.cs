@@ -81,6 +81,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
             UpperLimitC = reportSettings.UpperLimitC;
             UpperLimitD = reportSettings.UpperLimitD;
             UpperLimitMA = reportSettings.UpperLimitMA;
+            UpperLimitOther = reportSettings.UpperLimitOther;
             DeviceCharacteristicOther = reportSettings.DeviceCharacteristicOther;
 
             Current1 = reportSettings.Current1;
