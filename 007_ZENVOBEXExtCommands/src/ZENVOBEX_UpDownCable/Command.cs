@@ -47,6 +47,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_UpDownCable
                 }
             }
 
+            if (selectedElementIds.Count == 0)
+                return Result.Cancelled;
+
             // Both preselected and picked elements are filtered again here. Only family instances
             // whose type name contains this text and that have a comments parameter are kept.
             List<FamilyInstance> collector = new FilteredElementCollector(doc, selectedElementIds)
