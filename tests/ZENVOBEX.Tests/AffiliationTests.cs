@@ -16,14 +16,19 @@ namespace ZENVOBEX.Tests
             $"{{ 'id': {id}, 'class': 'ElectricalSystem', 'category': 'OST_ElectricalCircuit', 'panel': {panel}, 'elements': [], " +
             $"'parameters': [ {{ 'name': 'Номер цепи', 'builtIn': 'RBS_ELEC_CIRCUIT_NUMBER', 'value': '{number}' }} ] }}";
 
-        [Fact]
-        public void Breakers_GetTheirCircuitsPanelWithPrefix_AndUnmatchedAreReported()
+        private static Document Read()
         {
             var json = "{ 'elements': [ { 'id': 100, 'class': 'FamilyInstance', 'name': 'РП-1' }, { 'id': 101, 'class': 'FamilyInstance', 'name': 'ШУ-1' }, " +
                 Circuit(300, 100, "РП-1.1") + ", " + Circuit(301, 101, "ШУ-1.1") + ", " +
                 Breaker(201, "РП-1.1") + ", " + Breaker(202, "ШУ-1.1") + ", " + Breaker(203, "") + ", " + Breaker(204, "ЩО-9.9") + " ] }";
             UserScript.Reset();
-            var doc = ModelFile.Read(JObject.Parse(json.Replace('\'', '"')), ".");
+            return ModelFile.Read(JObject.Parse(json.Replace('\'', '"')), ".");
+        }
+
+        [Fact]
+        public void Breakers_GetTheirCircuitsPanelWithPrefix_AndUnmatchedAreReported()
+        {
+            var doc = Read();
             UserScript.DialogAnswers.Enqueue(TaskDialogResult.CommandLink1); // all breakers
             UserScript.DialogAnswers.Enqueue(TaskDialogResult.CommandLink1); // with prefix
 
@@ -34,6 +39,17 @@ namespace ZENVOBEX.Tests
             Assert.Equal("", Affiliation(203));
             Assert.Contains("Обработано 2 элемент(-ов)", UserScript.Shown[UserScript.Shown.Count - 2]);
             Assert.EndsWith("не записана:\n  203; 204", UserScript.Shown[UserScript.Shown.Count - 2]);
+        }
+
+        [Fact]
+        public void CancelInThePrefixChoice_WritesNothing()
+        {
+            var doc = Read();
+            UserScript.DialogAnswers.Enqueue(TaskDialogResult.CommandLink1);
+            UserScript.DialogAnswers.Enqueue(TaskDialogResult.Cancel);
+
+            Assert.Equal(Result.Cancelled, Program.Run(doc, "ZENVOBEX.dll", "ZENVOBEX.ExtCommands.ZENVOBEX_Affiliation.Command", out _));
+            Assert.Equal("", doc.GetElement(new ElementId(201)).LookupParameter("Принадлежность щиту").AsString());
         }
     }
 }
