@@ -17,11 +17,11 @@ namespace BIMTools.Tests
 
         private const string CircuitName = "parameters:[{builtIn:'RBS_ELEC_CIRCUIT_NAME'}]";
 
-        private static Document Model() => ModelJson.Read("{elements:[{id:1,class:'ViewPlan',name:'План'},{id:2,class:'ProjectInfo',category:'OST_ProjectInformation'}," +
+        private static Document Model(string extra = "") => ModelJson.Read("{elements:[{id:1,class:'ViewPlan',name:'План'},{id:2,class:'ProjectInfo',category:'OST_ProjectInformation'}," +
             "{id:3,class:'Level',name:'Этаж 1'},{id:7,class:'FamilySymbol'},{id:5,class:'FamilyInstance',category:'OST_ElectricalEquipment',name:'ЩР1'}," +
             Fixture(40, "Розетка") + Fixture(41, "Холодильник") + Fixture(42, "Чайник") +
             $"{{id:30,class:'ElectricalSystem',category:'OST_ElectricalCircuit',panel:5,elements:[41,40],slot:1,{CircuitName}}}," +
-            $"{{id:31,class:'ElectricalSystem',category:'OST_ElectricalCircuit',panel:5,elements:[42],slot:2,{CircuitName}}}]}}");
+            $"{{id:31,class:'ElectricalSystem',category:'OST_ElectricalCircuit',panel:5,elements:[42],slot:2,{CircuitName}}}{extra}]}}");
 
         private static List<ParameterizationError> Run(Document doc, ParameterizationViewModel vm, params int[] selection) =>
             Command.Run(doc, vm.CreateSteps(doc, selection.Select(id => doc.Get(id)).ToList(),
@@ -57,6 +57,25 @@ namespace BIMTools.Tests
 
             Assert.Equal("Розетка; Холодильник", LoadName(doc, 30));
             Assert.Null(LoadName(doc, 31));
+        }
+
+        [Fact]
+        public void SameNumberedCircuitsOfTwoPanels_PlainLevelElements_AndTheAlternateLength_AreWritten()
+        {
+            // Circuit 32 of ЩР2 has the number 1, as circuit 30 of ЩР1; element 50 has only the plain level parameter;
+            // element 51 is 10 ft long by its "Lenght" parameter alone.
+            var doc = Model(",{id:6,class:'FamilyInstance',category:'OST_ElectricalEquipment',name:'ЩР2'}," + Fixture(43, "Насос") +
+                $"{{id:32,class:'ElectricalSystem',category:'OST_ElectricalCircuit',panel:6,elements:[43],slot:1,{CircuitName}}}," +
+                "{id:50,class:'Element',category:'OST_Walls',parameters:[{name:'CYNENIA_Имя уровня'},{builtIn:'LEVEL_PARAM',type:'ElementId',value:3}]}," +
+                "{id:51,class:'FamilyInstance',category:'OST_CableTrayFitting',parameters:[{name:'Lenght',type:'Double',value:10},{name:'CYNENIA_Количество',type:'Double'}]}");
+            var vm = new ParameterizationViewModel("Параметризация") { IsLevelName = true, IsLoadName = true, IsQuantity = true, IsMeters = true };
+
+            Run(doc, vm);
+
+            Assert.Equal("Розетка; Холодильник", LoadName(doc, 30));
+            Assert.Equal("Насос", LoadName(doc, 32));
+            Assert.Equal("Этаж 1", doc.Get(50).LookupParameter("CYNENIA_Имя уровня").AsString());
+            Assert.Equal(3.048, doc.Get(51).LookupParameter("CYNENIA_Количество").AsDouble(), 6);
         }
     }
 }
