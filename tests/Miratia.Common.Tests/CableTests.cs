@@ -27,7 +27,7 @@ namespace Miratia.Common.Tests
         [Fact]
         public void GetCables_ExpandsGroupsAndTakesTheMarkedCatalogueCable()
         {
-            var doc = Scheme(Group(1, "ЩР1-1", 2, 1, 3, 2.5, 0, 0), Group(2, "ЩР1-2", 1, 1, 5, 4, 1, 2.5));
+            var doc = Scheme(Group(1, "ЩР1-1", 2, 1, 3, 2.5, 0, 0), Group(2, "ЩР1-2", 1, 1, 5, 4, 1, 2.5), Group(3, "ЩР1-3", 1, 1, 5, 4, 2, 2.5));
             var cables = CableService.GetCables(doc, Catalogue, Names);
 
             var first = cables.Where(c => c.CircuitNumber == "ЩР1-1").ToList();
@@ -37,6 +37,8 @@ namespace Miratia.Common.Tests
             Assert.Equal(2, second.Count); // the phase cable and one PE conductor
             Assert.Equal(1200, second.Single(c => c.CountOfVeins == 5).Weight);
             Assert.Equal("ВВГнг 1х2,5", second.Single(c => c.CountOfVeins == 1).Name); // the unparsable "bad" entry is skipped
+            var third = cables.Where(c => c.CircuitNumber == "ЩР1-3").ToList();
+            Assert.Equal(new[] { 5, 1, 1 }, third.Select(c => c.CountOfVeins)); // each of the two PE conductors is a single vein
         }
 
         [Fact]
