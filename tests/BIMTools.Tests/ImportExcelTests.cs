@@ -60,6 +60,18 @@ namespace BIMTools.Tests
         }
 
         [Fact]
+        public void SheetWithABlankFirstRow_IsReadToItsLastRow()
+        {
+            var config = new Config(Model().CommandData());
+            Assert.True(config.RegistrateDependences().IsSuccess);
+            var path = Workbook(new object[] { null }, new object[] { "1", "Кабель" }, new object[] { "2", "Щит" });
+
+            var rows = config.Container.GetInstance<IExcelService>().GetExcelRange(path, "Лист1");
+
+            Assert.Equal(new[] { "1", "2" }, rows.Select(r => r[0]));
+        }
+
+        [Fact]
         public void Validators_StopOutsideADraftingViewAndWithoutTheRowFamily()
         {
             var doc = ModelJson.Read("{elements:[{id:1,class:'ViewPlan',name:'План'}]}");
