@@ -26,17 +26,17 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
       Document document = activeUiDocument.Document;
       Selection selection = activeUiDocument.Selection;
       MetricService.SendMetrics("Изменить напряжение цепи", "ZENVOBEX_ChangeVoltage", application.Application.VersionNumber);
-      Element projectInfo = ((IEnumerable<Element>) new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_ProjectInformation).ToElements()).First<Element>();
+      Element projectInfo = new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_ProjectInformation).ToElements().First();
       FamilyParameterData parameterNamesFromExtensibleStorage = MainService.GetParameterNamesFromExtensibleStorage(projectInfo);
-      IList<Reference> references = (IList<Reference>) null;
-      ElectricalSystem electricalSystem = (ElectricalSystem) null;
+      IList<Reference> references = null;
+      ElectricalSystem electricalSystem = null;
       FilteredElementCollector elementCollector = new FilteredElementCollector(document);
       // All four marker types must be loaded; each one's voltage value is later written onto the
       // circuit members.
-      Element symbol230 = ((IEnumerable<Element>) elementCollector.OfClass(typeof (FamilySymbol)).Where<Element>((Func<Element, bool>) (i => i.Name == "230 В"))).FirstOrDefault<Element>();
-      Element symbol400 = ((IEnumerable<Element>) elementCollector.OfClass(typeof (FamilySymbol)).Where<Element>((Func<Element, bool>) (i => i.Name == "400 В"))).FirstOrDefault<Element>();
-      Element symbol220 = ((IEnumerable<Element>) elementCollector.OfClass(typeof (FamilySymbol)).Where<Element>((Func<Element, bool>) (i => i.Name == "220 В"))).FirstOrDefault<Element>();
-      Element symbol380 = ((IEnumerable<Element>) elementCollector.OfClass(typeof (FamilySymbol)).Where<Element>((Func<Element, bool>) (i => i.Name == "380 В"))).FirstOrDefault<Element>();
+      Element symbol230 = elementCollector.OfClass(typeof(FamilySymbol)).Where(i => i.Name == "230 В").FirstOrDefault();
+      Element symbol400 = elementCollector.OfClass(typeof(FamilySymbol)).Where(i => i.Name == "400 В").FirstOrDefault();
+      Element symbol220 = elementCollector.OfClass(typeof(FamilySymbol)).Where(i => i.Name == "220 В").FirstOrDefault();
+      Element symbol380 = elementCollector.OfClass(typeof(FamilySymbol)).Where(i => i.Name == "380 В").FirstOrDefault();
       if (symbol230 == null || symbol400 == null || symbol220 == null || symbol380 == null)
       {
         TaskDialog.Show("Изменить напряжение цепи", "Загрузите семейство: CYNENIA_EF_э_ПС_КР (изменение напряжения).rfa");
@@ -62,21 +62,21 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
             Reference reference = new Reference(selectedElement);
             referenceList.Add(reference);
           }
-          references = (IList<Reference>) referenceList;
+          references = referenceList;
         }
         else
-          references = selection.PickObjects(ObjectType.Element, (ISelectionFilter) new FilterFI());
+          references = selection.PickObjects(ObjectType.Element, new FilterFI());
         List<Element> elementList = new List<Element>();
-        foreach (Reference reference in (IEnumerable<Reference>) references)
+        foreach (Reference reference in references)
         {
           try
           {
             FamilyInstance familyInstance = document.GetElement(reference) as FamilyInstance;
             // Elements without an electrical model or circuit throw or return null and are left
             // out by this check.
-            electricalSystem = ((IEnumerable<ElectricalSystem>) familyInstance.MEPModel.GetElectricalSystems()).FirstOrDefault<ElectricalSystem>();
+            electricalSystem = familyInstance.MEPModel.GetElectricalSystems().FirstOrDefault();
             if (electricalSystem != null)
-              elementList.Add((Element) familyInstance);
+              elementList.Add(familyInstance);
           }
           catch
           {
@@ -100,7 +100,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
             transactionGroup.Start();
             // Each circuit is changed once, however many of its elements are selected.
             List<string> changedCircuits = new List<string>();
-            foreach (Reference reference in (IEnumerable<Reference>) references)
+            foreach (Reference reference in references)
             {
               try
               {
@@ -108,15 +108,15 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
                 ISet<ElectricalSystem> electricalSystems = element.MEPModel.GetElectricalSystems();
                 // Reads the circuit found in the first pass or the previous iteration, then clears
                 // it, so an element with no circuit to change is skipped below.
-                string name = ((Element) electricalSystem)?.Name;
-                electricalSystem = (ElectricalSystem) null;
+                string name = electricalSystem?.Name;
+                electricalSystem = null;
                 // For a panel, the circuit it feeds from is taken, not one it supplies: systems
                 // whose panel name equals this panel's own name are skipped.
-                if (((Element) element).Category.Id.IntegerValue == (int) BuiltInCategory.OST_ElectricalEquipment)
+                if (element.Category.Id.IntegerValue == (int) BuiltInCategory.OST_ElectricalEquipment)
                 {
-                  foreach (ElectricalSystem system in (IEnumerable<ElectricalSystem>) electricalSystems)
+                  foreach (ElectricalSystem system in electricalSystems)
                   {
-                    if (system.PanelName.Equals(((Element) element).get_Parameter(BuiltInParameter.RBS_ELEC_PANEL_NAME).AsString()))
+                    if (system.PanelName.Equals(element.get_Parameter(BuiltInParameter.RBS_ELEC_PANEL_NAME).AsString()))
                       continue;
                     electricalSystem = system;
                     break;
@@ -124,7 +124,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
                 }
                 else
                 {
-                  foreach (ElectricalSystem system in (IEnumerable<ElectricalSystem>) electricalSystems)
+                  foreach (ElectricalSystem system in electricalSystems)
                   {
                     electricalSystem = system;
                     break;
@@ -137,20 +137,20 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
               {
                 continue;
               }
-              if (changedCircuits.Contains(electricalSystem.PanelName + "\n" + ((Element) electricalSystem).Name))
+              if (changedCircuits.Contains(electricalSystem.PanelName + "\n" + electricalSystem.Name))
                 continue;
-              changedCircuits.Add(electricalSystem.PanelName + "\n" + ((Element) electricalSystem).Name);
+              changedCircuits.Add(electricalSystem.PanelName + "\n" + electricalSystem.Name);
               Result result = Result.Succeeded;
               // The voltage is compared as its display string, so the swap only triggers on these
               // four exact formatted values and depends on the project's unit display: 400↔230 and
               // 380↔220, three-phase going to one pole and single-phase to three.
-              if (((Element) electricalSystem).get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "400 В")
+              if (electricalSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "400 В")
                 result = this.ChangeVoltage(document, electricalSystem, symbol230, voltage230, singlePhasePoles, parameterNamesFromExtensibleStorage);
-              else if (((Element) electricalSystem).get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "380 В")
+              else if (electricalSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "380 В")
                 result = this.ChangeVoltage(document, electricalSystem, symbol220, voltage220, singlePhasePoles, parameterNamesFromExtensibleStorage);
-              else if (((Element) electricalSystem).get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "230 В")
+              else if (electricalSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "230 В")
                 result = this.ChangeVoltage(document, electricalSystem, symbol400, voltage400, threePhasePoles, parameterNamesFromExtensibleStorage);
-              else if (((Element) electricalSystem).get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "220 В")
+              else if (electricalSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString() == "220 В")
                 result = this.ChangeVoltage(document, electricalSystem, symbol380, voltage380, threePhasePoles, parameterNamesFromExtensibleStorage);
               if (result == Result.Failed)
                 return Result.Failed;
@@ -179,22 +179,22 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
       int polus,
       FamilyParameterData familyParameterNames)
     {
-      string systemName = ((Element) system).Name;
-      string loadName = ((Element) system).get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NAME).AsString();
-      double cableLength = ((Element) system).LookupParameter(familyParameterNames.CableLength).AsDouble();
-      string cableSection = ((Element) system).LookupParameter(familyParameterNames.CableNumberAndCrossSectionOfConductors).AsString();
-      string cableMark = ((Element) system).LookupParameter(familyParameterNames.CableMark).AsString();
-      string layoutMethod = ((Element) system).LookupParameter(familyParameterNames.LayoutMethod).AsString();
-      FamilyInstance tempInstance = (FamilyInstance) null;
-      ElectricalSystem newSystem = (ElectricalSystem) null;
+      string systemName = system.Name;
+      string loadName = system.get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NAME).AsString();
+      double cableLength = system.LookupParameter(familyParameterNames.CableLength).AsDouble();
+      string cableSection = system.LookupParameter(familyParameterNames.CableNumberAndCrossSectionOfConductors).AsString();
+      string cableMark = system.LookupParameter(familyParameterNames.CableMark).AsString();
+      string layoutMethod = system.LookupParameter(familyParameterNames.LayoutMethod).AsString();
+      FamilyInstance tempInstance = null;
+      ElectricalSystem newSystem = null;
       FamilyInstance panel = system.BaseEquipment;
       int oldSlot = system.StartSlot;
-      IList<ElementId> elementIds = (IList<ElementId>) new List<ElementId>();
+      IList<ElementId> elementIds = new List<ElementId>();
       ElementSet systemElements = system.Elements;
       // Member ids are captured before the delete, since the circuit element, not its members,
       // goes away.
       foreach (FamilyInstance instance in systemElements)
-        elementIds.Add(((Element) instance).Id);
+        elementIds.Add(instance.Id);
       using (Transaction transaction = new Transaction(doc))
       {
         transaction.Start(Caption);
@@ -208,17 +208,17 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
         tempInstance = doc.Create.NewFamilyInstance(origin, symbol, StructuralType.NonStructural);
         // The old circuit must be deleted before its members can join a new one; its load name,
         // cable data, panel and slot were read above because they are lost here.
-        doc.Delete(((Element) system).Id);
+        doc.Delete(system.Id);
         foreach (FamilyInstance instance in systemElements)
         {
           try
           {
             // Voltage and pole count must be instance parameters; a type parameter or a missing
             // one lands in the catch, which stops the whole command.
-            Parameter voltageParameter = ((Element) instance).LookupParameter(familyParameterNames.Voltage);
+            Parameter voltageParameter = instance.LookupParameter(familyParameterNames.Voltage);
             if (!voltageParameter.IsReadOnly)
               voltageParameter.Set(voltage);
-            Parameter polesParameter = ((Element) instance).LookupParameter(familyParameterNames.NumOfPoles);
+            Parameter polesParameter = instance.LookupParameter(familyParameterNames.NumOfPoles);
             if (!polesParameter.IsReadOnly)
               polesParameter.Set(polus);
           }
@@ -232,7 +232,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
             return Result.Failed;
           }
         }
-        elementIds.Add(((Element) tempInstance).Id);
+        elementIds.Add(tempInstance.Id);
         transaction.Commit();
       }
       using (Transaction transaction = new Transaction(doc))
@@ -263,31 +263,31 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
         transaction.Start(Caption);
         // The slot the panel gave the new circuit, read before the marker instance is removed.
         int newSlot = newSystem.StartSlot;
-        doc.Delete(((Element) tempInstance).Id);
+        doc.Delete(tempInstance.Id);
         // Schedules are matched by panel name, so the first schedule of any panel with the same
         // name is used.
-        PanelScheduleView scheduleView = new FilteredElementCollector(doc).OfClass(typeof (PanelScheduleView)).Cast<PanelScheduleView>().Where<PanelScheduleView>((Func<PanelScheduleView, bool>) (v => doc.GetElement(v.GetPanel()).Name == ((Element) panel).Name)).FirstOrDefault<PanelScheduleView>();
+        PanelScheduleView scheduleView = new FilteredElementCollector(doc).OfClass(typeof(PanelScheduleView)).Cast<PanelScheduleView>().Where(v => doc.GetElement(v.GetPanel()).Name == panel.Name).FirstOrDefault();
         if (scheduleView == null)
         {
           // Only when the panel has no schedule yet; a new one is made from the template with this
           // fixed name.
-          PanelScheduleTemplate template = new FilteredElementCollector(doc).OfClass(typeof (PanelScheduleTemplate)).Cast<PanelScheduleTemplate>().Where<PanelScheduleTemplate>((Func<PanelScheduleTemplate, bool>) (sh => ((Element) sh).Name == "Силовой щит")).FirstOrDefault<PanelScheduleTemplate>();
-          scheduleView = PanelScheduleView.CreateInstanceView(doc, ((Element) template).Id, ((Element) panel).Id);
+          PanelScheduleTemplate template = new FilteredElementCollector(doc).OfClass(typeof(PanelScheduleTemplate)).Cast<PanelScheduleTemplate>().Where(sh => sh.Name == "Силовой щит").FirstOrDefault();
+          scheduleView = PanelScheduleView.CreateInstanceView(doc, template.Id, panel.Id);
         }
-        ((Element) newSystem).get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NAME).Set(loadName);
-        ((Element) newSystem).LookupParameter(familyParameterNames.CableLength).Set(cableLength);
-        ((Element) newSystem).LookupParameter(familyParameterNames.CableNumberAndCrossSectionOfConductors).Set(cableSection);
-        ((Element) newSystem).LookupParameter(familyParameterNames.CableMark).Set(cableMark);
-        ((Element) newSystem).LookupParameter(familyParameterNames.LayoutMethod).Set(layoutMethod);
+        newSystem.get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NAME).Set(loadName);
+        newSystem.LookupParameter(familyParameterNames.CableLength).Set(cableLength);
+        newSystem.LookupParameter(familyParameterNames.CableNumberAndCrossSectionOfConductors).Set(cableSection);
+        newSystem.LookupParameter(familyParameterNames.CableMark).Set(cableMark);
+        newSystem.LookupParameter(familyParameterNames.LayoutMethod).Set(layoutMethod);
         // Panel schedule rows are zero-based while StartSlot is one-based, hence the +1; e.g. a
         // circuit that was in slot 5 and landed in slot 9 moves from row 10 back to row 6, column
         // 2.
-        if (((Element) newSystem).Name != systemName)
+        if (newSystem.Name != systemName)
           scheduleView.MoveSlotTo(newSlot + 1, 2, oldSlot + 1, 2);
         transaction.Commit();
       }
-      string newVoltage = ((Element) newSystem).get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString();
-      string circuitNumber = ((Element) newSystem).get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NUMBER).AsString();
+      string newVoltage = newSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE).AsValueString();
+      string circuitNumber = newSystem.get_Parameter(BuiltInParameter.RBS_ELEC_CIRCUIT_NUMBER).AsString();
       // Accumulates one line per changed circuit for the closing summary.
       this.Result_Mess = this.Result_Mess + "Напряжение цепи " + circuitNumber + " изменено на " + newVoltage + "\n";
       return Result.Succeeded;
