@@ -7,6 +7,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
+using Miratia.Common;
 
 #endregion
 
@@ -63,11 +64,11 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_LengthSum
                 double.TryParse(i.Name.Split('_').Last(), out lenCV);
                 if (!d5.ContainsKey(i.Name))
                 {
-                    d5.Add(i.Name, new List<double>() { lenCV / 304.8 });
+                    d5.Add(i.Name, new List<double>() { lenCV / MainConstants.MillimeterMultiplier });
                 }
                 else 
                 {
-                    d5[i.Name].Add(lenCV / 304.8);
+                    d5[i.Name].Add(lenCV / MainConstants.MillimeterMultiplier);
                 }
             }
             // Sorting by name orders the report lines alphabetically. The entries added after this

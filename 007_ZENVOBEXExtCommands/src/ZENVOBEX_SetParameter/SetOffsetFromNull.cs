@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Miratia.Common;
 
 namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
 {
@@ -222,8 +223,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                         double ofseth = level.get_Parameter(BuiltInParameter.LEVEL_ELEV).AsDouble();
                         if (f.get_Parameter(guidfinish) != null && f.get_Parameter(guidbasis) != null)
                         {
-                            f.get_Parameter(guidfinish).Set(ofseth * 304.8);
-                            f.get_Parameter(guidbasis).Set(ofsethole * 304.8);
+                            f.get_Parameter(guidfinish).Set(ofseth * MainConstants.MillimeterMultiplier);
+                            f.get_Parameter(guidbasis).Set(ofsethole * MainConstants.MillimeterMultiplier);
                         }
                         // The level elevation is written here in internal units, without the
                         // millimetre conversion used above.
@@ -270,8 +271,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                         // For these families the finish value is the level elevation plus the
                         // instance offset, both in mm. For example, a level at 3000 mm and an
                         // offset of 500 mm gives 3500 mm.
-                        double ofsetd = f.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM).AsDouble() * 304.8;
-                        double ofset = level.get_Parameter(BuiltInParameter.LEVEL_ELEV).AsDouble() * 304.8 + ofsetd;
+                        double ofsetd = f.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM).AsDouble() * MainConstants.MillimeterMultiplier;
+                        double ofset = level.get_Parameter(BuiltInParameter.LEVEL_ELEV).AsDouble() * MainConstants.MillimeterMultiplier + ofsetd;
                         f.get_Parameter(guidbasis).Set(ofsetd);
                         f.get_Parameter(guidfinish).Set(ofset);
                         // A family without the mark parameter is skipped and not counted, unlike

@@ -6,6 +6,7 @@ using Autodesk.Revit.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Miratia.Common;
 
 namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter;
 
@@ -104,7 +105,7 @@ internal class SetParamSpec: SetLamps
                 { 
                     // 304.8 gives millimetres: studs under 1000 mm count as half a piece, others
                     // as one.
-                    double length = familyInstance.LookupParameter("Длина").AsDouble() * 304.8;
+                    double length = familyInstance.LookupParameter("Длина").AsDouble() * MainConstants.MillimeterMultiplier;
                     if (length < 1000)
                     familyInstance.LookupParameter("CYNENIA_Спецификация количество").Set(0.5);
                     else

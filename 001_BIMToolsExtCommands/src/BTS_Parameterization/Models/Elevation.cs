@@ -66,7 +66,7 @@ public class Elevation : IParameterizationCommand
                         if (element.GetParameters(_familyParameterNames.RelativeElevation).First().Definition
                                 .GetDataType() == SpecTypeId.Currency)
                             element.LookupParameter(_familyParameterNames.RelativeElevation)
-                                ?.Set(offset.HeightFromLevel * 304.8);
+                                ?.Set(offset.HeightFromLevel * MainConstants.MillimeterMultiplier);
                         else
                             element.LookupParameter(_familyParameterNames.RelativeElevation)
                                 ?.Set(offset.HeightFromLevel);
@@ -77,7 +77,7 @@ public class Elevation : IParameterizationCommand
                         if (element.GetParameters(_familyParameterNames.Elevation).First().Definition
                                 .GetDataType() == SpecTypeId.Currency)
                             element.LookupParameter(_familyParameterNames.Elevation)
-                                ?.Set(offset.HeightFromZero * 304.8);
+                                ?.Set(offset.HeightFromZero * MainConstants.MillimeterMultiplier);
                         else
                             element.LookupParameter(_familyParameterNames.Elevation)
                                 ?.Set(offset.HeightFromZero);
@@ -90,7 +90,7 @@ public class Elevation : IParameterizationCommand
                         if (element.GetParameters(_familyParameterNames.CleanFloorElevation).First()
                                 .Definition.GetDataType() == SpecTypeId.Currency)
                             element.LookupParameter(_familyParameterNames.CleanFloorElevation)
-                                ?.Set(offset.HeightFromCleanFloor * 304.8);
+                                ?.Set(offset.HeightFromCleanFloor * MainConstants.MillimeterMultiplier);
                         else
                             element.LookupParameter(_familyParameterNames.CleanFloorElevation).Set(offset
                                 .HeightFromCleanFloor);

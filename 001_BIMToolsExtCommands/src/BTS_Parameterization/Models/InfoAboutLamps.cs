@@ -57,7 +57,7 @@ public class InfoAboutLamps : IParameterizationCommand
 					var offset = new Offset(_doc, lamp);
 					// Internal feet become metres: 304.8 mm per foot, divided by 1000, rounded to
 					// 2 places, so 9.84252 ft gives 3.0 m.
-					var height = Math.Round(offset.HeightFromCleanFloor * 304.8 / 1000, 2);
+					var height = Math.Round(offset.HeightFromCleanFloor * MainConstants.MillimeterMultiplier / 1000, 2);
 
 					// The type parameter wins over the instance one; if neither exists the mark
 					// stays empty and the family type name is used later.
