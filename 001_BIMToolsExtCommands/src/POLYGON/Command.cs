@@ -235,12 +235,12 @@ namespace BIMTools.ExtCommands.POLYGON
 
                         if (parName.Contains("Степень защиты IP"))
                         {
-                            NewMethod(doc, par);
+                            ReplaceWithFamilyParameter(doc, par);
                         }
 
                         if (parName.Contains("Тип установки"))
                         {
-                            NewMethod(doc, par);
+                            ReplaceWithFamilyParameter(doc, par);
                         }
                     }
                 }
@@ -388,7 +388,7 @@ namespace BIMTools.ExtCommands.POLYGON
             return result;
         }
 
-        private static void NewMethod(Document doc, FamilyParameter par)
+        private static void ReplaceWithFamilyParameter(Document doc, FamilyParameter par)
         {
 
             try
