@@ -9,7 +9,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using OfType = Autodesk.Revit.DB.Parameter;
 
 namespace Miratia.Common
 {
@@ -73,10 +72,10 @@ namespace Miratia.Common
                     }
                     // Fittings expose no Height or Width property, so the size parameters are
                     // found by name.
-                    var parameters = elementCableTray.Parameters.OfType<OfType>().ToList();
+                    var parameters = elementCableTray.Parameters.OfType<Parameter>().ToList();
 
-                    OfType parameterHeight;
-                    OfType parameterWidth;
+                    Parameter parameterHeight;
+                    Parameter parameterWidth;
                     try
                     {
                         // Names containing "1_Высота" and "1_Ширина" are tried first; if either is
