@@ -5,7 +5,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Miratia.Common;
-using PlatformServices = Miratia.Common.MainService;
 using LibraryMethods = BIMTools.Library.Methods.Methods;
 using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Abstractions;
 using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Models;
@@ -48,7 +47,7 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Services
                 // Parameter names come from extensible storage on the first Project Information
                 // element; First throws if the collector returns nothing, which lands in the catch
                 // below.
-                var parameterList = PlatformServices.GetParameterNamesFromExtensibleStorage(forge);
+                var parameterList = MainService.GetParameterNamesFromExtensibleStorage(forge);
 
                 // All deletions, connections and parameter writes share one transaction, so they
                 // are committed together or not at all.

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Miratia.Common;
-using PlatformServices = Miratia.Common.MainService;
 using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Abstractions;
 using BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Models;
 
@@ -238,12 +237,12 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Services
         public void SetHalftoneSettings(UIDocument uIDocument, List<ElementId> selectedIds, int mode)
         {
             // The meaning of mode is defined by the platform service.
-            PlatformServices.SetHalftoneSettings(uIDocument, selectedIds, mode);
+            MainService.SetHalftoneSettings(uIDocument, selectedIds, mode);
         }
         // Метод сброса полутонов в видах.
         public void ResetHalftoneSettings(UIDocument uIDocument)
         {
-            PlatformServices.ResetHalftoneSettings(uIDocument);
+            MainService.ResetHalftoneSettings(uIDocument);
         }
     }
 }
