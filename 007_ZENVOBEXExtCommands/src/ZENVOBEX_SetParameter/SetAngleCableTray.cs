@@ -42,14 +42,14 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                         // Sorting by Z puts the lower endpoint first, so the direction vector
                         // always points downward whatever way the tray was drawn.
                         curPoints.Sort((a, b) => a.Z.CompareTo(b.Z));
-                        XYZ XUp = curPoints[0];
-                        XYZ XDowm = curPoints[1];
-                        XYZ dir = XUp - XDowm;
+                        XYZ lowerPoint = curPoints[0];
+                        XYZ upperPoint = curPoints[1];
+                        XYZ dir = lowerPoint - upperPoint;
                         // The angle to the Z axis is converted to degrees and rounded, then
                         // divided by 100 and offset by 0.9; a level tray at 90 degrees gives 0.9 -
                         // 0.9 = 0, and one at 100 degrees gives 1.0 - 0.9 = 0.1.
-                        double angel_in_radial = Math.Round(Math.Abs(dir.AngleTo(XYZ.BasisZ)) * 57.29577951308) / 100 - 0.9;
-                        curParameter.Set(angel_in_radial);
+                        double slope = Math.Round(Math.Abs(dir.AngleTo(XYZ.BasisZ)) * 57.29577951308) / 100 - 0.9;
+                        curParameter.Set(slope);
                     }
                     t.Commit();
 
