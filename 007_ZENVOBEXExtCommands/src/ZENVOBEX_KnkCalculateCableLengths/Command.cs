@@ -536,8 +536,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
 
                         // The search starts from the first segment in the network. FirstOrDefault
                         // returns null when the network has only fittings.
-                        var minDistance = _graphList.FirstOrDefault(f => f.Element is Conduit || f.Element is CableTray);
-                        var minCurveDistance = minDistance.Curve.Distance(xyzTarget);
+                        var nearestSegment = _graphList.FirstOrDefault(f => f.Element is Conduit || f.Element is CableTray);
+                        var minCurveDistance = nearestSegment.Curve.Distance(xyzTarget);
 
                         // Finds the network segment nearest the load, which becomes the finish
                         // element of the route.
@@ -562,7 +562,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                             if (newDistance >= minCurveDistance) { continue; }
 
                             minCurveDistance = newDistance;
-                            minDistance = elementWrapper;
+                            nearestSegment = elementWrapper;
                         }
 
                         ConnectorSet connectorSetStartElement = null;
@@ -577,13 +577,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                             connectorSetStartElement = startElement.ConnectorSet;
                         }
 
-                        if (minDistance.Element is CableTray cableTrayEnd)
+                        if (nearestSegment.Element is CableTray cableTrayEnd)
                         {
                             connectorSetEndElement = cableTrayEnd.ConnectorManager.Connectors;
                         }
                         else
                         {
-                            connectorSetEndElement = (minDistance.Element as Conduit).ConnectorManager.Connectors;
+                            connectorSetEndElement = (nearestSegment.Element as Conduit).ConnectorManager.Connectors;
                         }
 
                         var connectorStart = connectorSetStartElement.OfType<Connector>().First();
@@ -633,7 +633,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                         }
 
                         _lastStartElement = startElement.Element;
-                        _lastEndElement = minDistance.Element;
+                        _lastEndElement = nearestSegment.Element;
 
                         (bool additionalLengthExecute, double outherLength, ElementId typeObjectAdd, string errorMessage, ElementId typeObjectAdd2, double outherLength2) = (false, 0.0, null, string.Empty, null, 0.0);
 
@@ -667,7 +667,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                         else
                         {
                             (additionalLengthExecute, outherLength, typeObjectAdd, errorMessage, typeObjectAdd2, outherLength2) = 
-                                AdditionalLength(document, baseEq, startElement.Element, fi, minDistance.Element);
+                                AdditionalLength(document, baseEq, startElement.Element, fi, nearestSegment.Element);
 
                             if (!additionalLengthExecute)
                             {
