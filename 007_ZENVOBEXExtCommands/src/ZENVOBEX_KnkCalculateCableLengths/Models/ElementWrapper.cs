@@ -131,7 +131,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths.Models
 
             // Shared parameter GUID used to read circuit numbers. The same parameter is looked up
             // on conduits, cable trays and family instances.
-            var indent = new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8");
+            var guidKnkNumberCircuit = new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8");
 
             // Only conduits, cable trays and family instances fill geometry, connectors, category,
             // level and circuit data. For any other element, those members keep their defaults and
@@ -150,7 +150,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths.Models
                     // enum member.
                     BuiltInCategory = (BuiltInCategory)conduit.Category.Id.IntegerValue;
                     LevelId = conduit.LevelId;
-                    ParamCircuitNumbers = conduit.get_Parameter(indent);
+                    ParamCircuitNumbers = conduit.get_Parameter(guidKnkNumberCircuit);
                     // The element may not carry the shared parameter. CircuitNumbers then stays
                     // null, and AsString can also return null when the parameter has no value.
                     if (ParamCircuitNumbers != null)
@@ -167,7 +167,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths.Models
                     ConnectorSet = cableTray.ConnectorManager.Connectors;
                     BuiltInCategory = (BuiltInCategory)cableTray.Category.Id.IntegerValue;
                     LevelId = cableTray.LevelId;
-                    ParamCircuitNumbers = cableTray.get_Parameter(indent);
+                    ParamCircuitNumbers = cableTray.get_Parameter(guidKnkNumberCircuit);
                     if (ParamCircuitNumbers != null)
                     {
                         CircuitNumbers = ParamCircuitNumbers.AsString();
@@ -184,7 +184,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths.Models
                     ConnectorSet = familyInstance.MEPModel.ConnectorManager.Connectors;
                     BuiltInCategory = (BuiltInCategory)familyInstance.Category.Id.IntegerValue;
                     LevelId = familyInstance.LevelId;
-                    ParamCircuitNumbers = familyInstance.get_Parameter(indent);
+                    ParamCircuitNumbers = familyInstance.get_Parameter(guidKnkNumberCircuit);
                     if (ParamCircuitNumbers != null)
                     {
                         CircuitNumbers = ParamCircuitNumbers.AsString();
