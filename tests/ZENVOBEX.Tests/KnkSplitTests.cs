@@ -47,7 +47,7 @@ namespace ZENVOBEX.Tests
             var tray = Tray();
 
             Command.SortLight(out var eo, out var em);
-            Command.ExternalEvent(tray.Document, eo, em, new List<string>());
+            Command.WriteSplitCircuitNumbers(tray.Document, eo, em, new List<string>());
 
             Assert.Equal("Гр.1", tray.get_Parameter(Eo).AsString());
             Assert.Equal("Гр.10\nГр.2", tray.get_Parameter(Em).AsString());
@@ -75,7 +75,7 @@ namespace ZENVOBEX.Tests
             var tray = Tray();
 
             // "Гр.1" must not follow "Гр.10 - Розетки"; "Гр.5" is in no group.
-            Command.ExternalEvent(tray.Document, new List<string> { "Гр.10 - Розетки" }, new List<string> { "Гр.1" },
+            Command.WriteSplitCircuitNumbers(tray.Document, new List<string> { "Гр.10 - Розетки" }, new List<string> { "Гр.1" },
                 new List<string> { "Гр.2 - Указатели" });
 
             Assert.Equal("Гр.10", tray.get_Parameter(Eo).AsString());
@@ -88,7 +88,7 @@ namespace ZENVOBEX.Tests
         {
             var tray = Tray("2\\n12");
 
-            Command.ExternalEvent(tray.Document, new List<string> { "12 - Освещение лестницы" }, new List<string> { "2 - Розетки" }, new List<string>());
+            Command.WriteSplitCircuitNumbers(tray.Document, new List<string> { "12 - Освещение лестницы" }, new List<string> { "2 - Розетки" }, new List<string>());
 
             Assert.Equal("12", tray.get_Parameter(Eo).AsString());
             Assert.Equal("2", tray.get_Parameter(Em).AsString());

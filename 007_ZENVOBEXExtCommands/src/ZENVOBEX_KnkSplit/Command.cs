@@ -188,7 +188,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
                 }
             }
 
-            // The static field keeps the chosen elements so ExternalEvent can write to them after
+            // The static field keeps the chosen elements so WriteSplitCircuitNumbers can write to them after
             // the dialog closes.
             _listElements = listElement;
 
@@ -550,7 +550,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
                 var str = string.Empty;
 
                 // The display string has the same format as in Execute, "number - load name" or
-                // the bare number, so ExternalEvent can match it back.
+                // the bare number, so WriteSplitCircuitNumbers can match it back.
                 if (string.IsNullOrEmpty(ElSystem.LoadName))
                 {
                     str = item.ToString();
@@ -574,7 +574,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
             return r;
         }
 
-        public static Result ExternalEvent(Document doc, List<string> listNumberCircuitEO, List<string> listNumberCircuitEM, List<string> listNumberCircuitOther)
+        public static Result WriteSplitCircuitNumbers(Document doc, List<string> listNumberCircuitEO, List<string> listNumberCircuitEM, List<string> listNumberCircuitOther)
         {
             var guidKnkNumberCircuit = new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8");
             var guidKnkNumberCircuitEo = new Guid("1b3a47d6-3e2d-460f-a933-54b1fff76504");

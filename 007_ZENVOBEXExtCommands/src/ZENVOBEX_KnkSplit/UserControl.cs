@@ -76,7 +76,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
             }
             // Hands the three groups over to the command, which applies them to the model; the
             // window closes right after.
-            Command.ExternalEvent(_commandData.Application.ActiveUIDocument.Document, _listLeftCom, _listMidCom, _listRightCom);
+            Command.WriteSplitCircuitNumbers(_commandData.Application.ActiveUIDocument.Document, _listLeftCom, _listMidCom, _listRightCom);
 
 
             this.Close();
