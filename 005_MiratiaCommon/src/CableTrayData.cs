@@ -484,15 +484,15 @@ namespace Miratia.Common
             XYZ v2 = new XYZ(0.0, 1.0, 0.0);
 
             // The circle radius has a lower limit of 0.5 mm.
-            double diameterCircle = diameter / 2;
-            var minDiameterCircle = UnitUtils.ConvertToInternalUnits(0.5, UnitTypeId.Millimeters);
-            if (diameterCircle < minDiameterCircle)
+            double radius = diameter / 2;
+            var minRadius = UnitUtils.ConvertToInternalUnits(0.5, UnitTypeId.Millimeters);
+            if (radius < minRadius)
             {
-                diameterCircle = minDiameterCircle;
+                radius = minRadius;
             }
 
             // Arc.Create takes angles in radians, so a sweep from 0 to 2π covers one full turn.
-            Arc arc = Arc.Create(insertPoint, diameterCircle, 0.0,
+            Arc arc = Arc.Create(insertPoint, radius, 0.0,
                 2 * Math.PI, v1, v2);
             arcLine.Add(doc.Create.NewDetailCurve(doc.ActiveView, arc).Id);
 
