@@ -311,9 +311,8 @@ namespace Miratia.Common
             List<(string, string, string)> textNote = new List<(string, string, string)>();
             var listGroupDetailElements = new List<ElementId>();
             var baseX = startPoint.X;
-            // baseY is used as the running horizontal offset between groups, not as a vertical
-            // coordinate.
-            var baseY = startPoint.X;
+            // The running horizontal offset between groups.
+            var groupOffsetX = startPoint.X;
             try
             {
                 for (int i = 0; i < gMList.Count; i++)
@@ -329,13 +328,13 @@ namespace Miratia.Common
                     baseLength = baseLength * scale;
                     if (i == 0)
                     {
-                        baseY = baseLength;
+                        groupOffsetX = baseLength;
                         startPoint = new XYZ(pickPoint.X + diameter / 2, pickPoint.Y, pickPoint.Z);
                     }
                     else
                     {
-                        startPoint = new XYZ(pickPoint.X + baseY + diameter / 2, pickPoint.Y, pickPoint.Z);
-                        baseY = baseY + baseLength;
+                        startPoint = new XYZ(pickPoint.X + groupOffsetX + diameter / 2, pickPoint.Y, pickPoint.Z);
+                        groupOffsetX = groupOffsetX + baseLength;
                     }
 
                     var needsCount = cGM.CableCount;
