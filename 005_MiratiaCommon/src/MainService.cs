@@ -368,9 +368,9 @@ namespace Miratia.Common
             };
             // Temporary hiding takes category ids, so the ids of the filtered elements' categories
             // are collected, with duplicates included.
-            var elementsIds = new FilteredElementCollector(doc).WherePasses(new ElementMulticategoryFilter(hideCategories))
+            var hiddenCategoryIds = new FilteredElementCollector(doc).WherePasses(new ElementMulticategoryFilter(hideCategories))
                 .Select(x => x.Category.Id).ToList();
-            var revitLinkLines = new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_Lines).WhereElementIsNotElementType()
+            var invisibleLineIds = new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_Lines).WhereElementIsNotElementType()
                 .OfType<CurveElement>()
                 .Where(x =>  x.LineStyle.Name == "<Невидимые линии>")
                 .Select(y => y.Id).ToList();
@@ -399,23 +399,23 @@ namespace Miratia.Common
                     viewModel3D.SetOrientation(orestationFar);
                     viewModel3D.SaveOrientationAndLock();
                     viewModel3D.Scale = 1;
-                    viewModel3D.HideCategoriesTemporary(elementsIds);
-                    viewModel3D.HideElementsTemporary(revitLinkLines);
+                    viewModel3D.HideCategoriesTemporary(hiddenCategoryIds);
+                    viewModel3D.HideElementsTemporary(invisibleLineIds);
                     viewModel3D.HideElementsTemporary(extrusions);
                     viewModel3D.TemporaryViewModes.PreviewFamilyVisibility = PreviewFamilyVisibilityMode.On;
                 }
                 else if (viewSheet != null)
                 {
-                    viewSheet.HideCategoriesTemporary(elementsIds);
-                    viewSheet.HideElementsTemporary(revitLinkLines);
+                    viewSheet.HideCategoriesTemporary(hiddenCategoryIds);
+                    viewSheet.HideElementsTemporary(invisibleLineIds);
                     viewSheet.HideElementsTemporary(extrusions);
                     viewSheet.TemporaryViewModes.PreviewFamilyVisibility = PreviewFamilyVisibilityMode.On;
                 }
                 else
                 {
                     // 2D
-                    viewPlane.HideCategoriesTemporary(elementsIds);
-                    viewPlane.HideElementsTemporary(revitLinkLines);
+                    viewPlane.HideCategoriesTemporary(hiddenCategoryIds);
+                    viewPlane.HideElementsTemporary(invisibleLineIds);
                     viewPlane.HideElementsTemporary(extrusions);
                     viewPlane.TemporaryViewModes.PreviewFamilyVisibility = PreviewFamilyVisibilityMode.On;
                 }
