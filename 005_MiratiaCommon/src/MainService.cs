@@ -443,33 +443,33 @@ namespace Miratia.Common
 
         public static ViewDrafting CreateDraftingView(Document doc, string viewDraftingName)
         {
-            var viewTemplate =
+            var existingView =
                 new FilteredElementCollector(doc).OfClass(typeof(ViewDrafting))
                     .OfType<ViewDrafting>()
                     .FirstOrDefault(t =>
                         t.Name.Equals(viewDraftingName));
             // Returns an existing drafting view with this exact name; otherwise creates one at
             // scale 1. Returns null if the document has no drafting view family type.
-            if (viewTemplate is null)
+            if (existingView is null)
             {
-                var viewTypeTemplate = new FilteredElementCollector(doc)
+                var draftingViewType = new FilteredElementCollector(doc)
                     .OfClass(typeof(ViewFamilyType))
                     .OfType<ViewFamilyType>()
                     .FirstOrDefault(t =>
                         t.ViewFamily ==
                         ViewFamily.Drafting);
-                if (viewTypeTemplate is {})
+                if (draftingViewType is {})
                 {
-                    var newViewTypeTemplate = ViewDrafting.Create(doc, viewTypeTemplate.Id);
-                    newViewTypeTemplate.Name = viewDraftingName;
-                    newViewTypeTemplate.Scale = 1;
+                    var newView = ViewDrafting.Create(doc, draftingViewType.Id);
+                    newView.Name = viewDraftingName;
+                    newView.Scale = 1;
                     doc.Regenerate();
 
-                    return newViewTypeTemplate;
+                    return newView;
                 }
             }
 
-            return viewTemplate;
+            return existingView;
         }
 
         /// <summary>
@@ -674,16 +674,16 @@ namespace Miratia.Common
                     return resultSystems;
                 }
 
-                var systemsIn = mepModel.GetElectricalSystems();
+                var allSystems = mepModel.GetElectricalSystems();
                 var systemsOut = mepModel.GetAssignedElectricalSystems();
                 // Incoming circuits are found by name: any connected system whose name matches an
                 // outgoing one is excluded.
                 var outElectricalSystemNames = systemsOut.Select(es => es.Name);
-                var inElectricalSystems = systemsIn.Where(es => !outElectricalSystemNames.Contains(es.Name)).ToList();
+                var inElectricalSystems = allSystems.Where(es => !outElectricalSystemNames.Contains(es.Name)).ToList();
                 switch (electricalEquipmentCircuitType)
                 {
                     case ElectricalEquipmentCircuitType.All:
-                        resultSystems.AddRange(systemsIn);
+                        resultSystems.AddRange(allSystems);
                         break;
                     case ElectricalEquipmentCircuitType.Outgoing:
                         resultSystems.AddRange(systemsOut);
@@ -692,7 +692,7 @@ namespace Miratia.Common
                         resultSystems.AddRange(inElectricalSystems);
                         break;
                     default:
-                        resultSystems.AddRange(systemsIn);
+                        resultSystems.AddRange(allSystems);
                         break;
                 }
             }
@@ -1252,14 +1252,14 @@ namespace Miratia.Common
             XYZ vx = transform.BasisX;
             XYZ vy = transform.BasisY;
             XYZ vz = transform.BasisZ;
-            XYZ or = transform.Origin;
+            XYZ origin = transform.Origin;
             // Builds a 3x4 matrix from the basis vectors and origin and multiplies it by the
             // homogeneous point (x, y, z, 1). The result is BasisX·x + BasisY·y + BasisZ·z +
             // Origin.
             double[,] am = new double[,] 
-                { { vx.X, vy.X, vz.X, or.X },
-                { vx.Y, vy.Y, vz.Y, or.Y },
-                { vx.Z, vy.Z, vz.Z, or.Z } };
+                { { vx.X, vy.X, vz.X, origin.X },
+                { vx.Y, vy.Y, vz.Y, origin.Y },
+                { vx.Z, vy.Z, vz.Z, origin.Z } };
             double[,] ap = new double[,] { { point.X }, { point.Y }, { point.Z }, { 1 } };
             double[,] ar = new double[3, 1];
             for (int i = 0; i < 3; ++i)
