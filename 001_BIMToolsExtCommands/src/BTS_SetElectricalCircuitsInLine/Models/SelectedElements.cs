@@ -9,46 +9,46 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Models
     public class SelectedElements
     {
         /// <summary>
-        /// Первый экземпляр семейства.
+        /// Участки линии целевых семейств.
         /// </summary>
-        private readonly List<FamilyInstance> _familyInstances1;
+        private readonly List<FamilyInstance> _targetSegments;
         /// <summary>
-        /// Второй экземпляр семейства.
+        /// Прочие элементы с моделью MEP.
         /// </summary>
-        private readonly List<FamilyInstance> _familyInstances2;
+        private readonly List<FamilyInstance> _otherMepElements;
 
         /// <summary>
         /// Устанавливает экземпляры семейств.
         /// </summary>
-        /// <param name="familyInstances1">Первый экземпляр семейства.</param>
-        /// <param name="familyInstances2">Второй экземпляр семейства.</param>
-        public SelectedElements(List<FamilyInstance> familyInstances1, List<FamilyInstance> familyInstances2)
+        /// <param name="targetSegments">Участки линии целевых семейств.</param>
+        /// <param name="otherMepElements">Прочие элементы с моделью MEP.</param>
+        public SelectedElements(List<FamilyInstance> targetSegments, List<FamilyInstance> otherMepElements)
         {
             // The lists are stored as given, not copied, so later changes by the caller show
             // through both getters; a null argument is kept as null.
-            _familyInstances1 = familyInstances1;
-            _familyInstances2 = familyInstances2;
+            _targetSegments = targetSegments;
+            _otherMepElements = otherMepElements;
         }
 
         /// <summary>
-        /// Возвращает список экземпляров первого семейства.
+        /// Возвращает участки линии целевых семейств.
         /// </summary>
-        /// <returns>Список экземпляров первого семейства.</returns>
-        public List<FamilyInstance> GetFamilyInstances1()
+        /// <returns>Участки линии целевых семейств.</returns>
+        public List<FamilyInstance> GetTargetSegments()
         {
             // Returns the stored list itself, so a caller that adds or removes items changes what
             // this object holds.
-            return _familyInstances1;
+            return _targetSegments;
         }
 
         /// <summary>
-        /// Возвращает список экземпляров второго семейства.
+        /// Возвращает прочие элементы с моделью MEP.
         /// </summary>
-        /// <returns>Список экземпляров второго семейства.</returns>
-        public List<FamilyInstance> GetFamilyInstances2()
+        /// <returns>Прочие элементы с моделью MEP.</returns>
+        public List<FamilyInstance> GetOtherMepElements()
         {
-            // Same as the first group: the stored list is returned directly, not a copy.
-            return _familyInstances2;
+            // Same as the target segments: the stored list is returned directly, not a copy.
+            return _otherMepElements;
         }
     }
 }

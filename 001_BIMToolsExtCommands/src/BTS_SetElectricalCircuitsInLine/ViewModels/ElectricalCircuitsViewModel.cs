@@ -741,12 +741,12 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.ViewModels
                     // Сначала получаем первый набор выбранных элементов с плана
       var selectedElements = _selectedElementsService.GetSelectedElementsInPlan();
     
-      // Добавляем FamilyInstances1 (которые мы будем модифицировать)
-      _elements.AddRange(selectedElements.GetFamilyInstances1());
+      // Добавляем участки линии (которые мы будем модифицировать)
+      _elements.AddRange(selectedElements.GetTargetSegments());
     
       // Но также запоминаем их электросистемы
       selectedCircuitsInLeftList = _selectedElementsService.GetSelectedElementElectricalSystems(
-      selectedElements.GetFamilyInstances2());
+      selectedElements.GetOtherMepElements());
 
                 }
                 catch (Autodesk.Revit.Exceptions.OperationCanceledException)
