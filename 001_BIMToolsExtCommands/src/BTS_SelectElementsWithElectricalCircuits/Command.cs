@@ -25,7 +25,7 @@ namespace BIMTools.ExtCommands.BTS_SelectElementsWithElectricalCircuits
 
                 MetricService.SendMetrics(Caption, "BTS_SelectElementsWithElectricalCircuits", uiApplication.Application.VersionNumber);
 
-                new POLYGON.Command().Test(uiDocument.Document, uiDocument.Selection);
+                new POLYGON.Command().SelectElementsWithElectricalCircuits(uiDocument.Document, uiDocument.Selection);
 
                 return Result.Succeeded;
             }
@@ -35,7 +35,7 @@ namespace BIMTools.ExtCommands.BTS_SelectElementsWithElectricalCircuits
             }
             catch (ArgumentOutOfRangeException)
             {
-                // Test reads the first circuit found, and there is none.
+                // SelectElementsWithElectricalCircuits reads the first circuit found, and there is none.
                 MessageUtils.ShowWarningClose(Caption, "Выполнение прервано!", "Выбранные элементы не подключены к электрическим цепям.");
                 return Result.Cancelled;
             }

@@ -610,7 +610,7 @@ namespace BIMTools.ExtCommands.POLYGON
             }
         }
 
-        internal void Test(Document doc, Autodesk.Revit.UI.Selection.Selection sel)
+        internal void SelectElementsWithElectricalCircuits(Document doc, Autodesk.Revit.UI.Selection.Selection sel)
         {
             List<ElectricalSystem> systems = new List<ElectricalSystem>();
             List<ElementId> collection = new List<ElementId>();
