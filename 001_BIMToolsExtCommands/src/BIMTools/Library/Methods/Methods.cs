@@ -26,13 +26,13 @@ namespace BIMTools.Library.Methods
                 if (electricalSystem == null)
                     continue;
                 
-                var pfCurrentOpYes = electricalSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE);
-                var strPfCurrentOpYes = pfCurrentOpYes.AsValueString();
+                var voltageParameter = electricalSystem.get_Parameter(BuiltInParameter.RBS_ELEC_VOLTAGE);
+                var voltageText = voltageParameter.AsValueString();
 
                 // Keeps only the digits of the formatted voltage, so "230 V" gives 230. A value
                 // with decimals such as "12.5 V" gives 125. When there are no digits the value
                 // stays 0 and no power circuit range matches.
-                int.TryParse(string.Join(string.Empty, strPfCurrentOpYes.Where(char.IsDigit)), out var intPfCurrentOpYes);
+                int.TryParse(string.Join(string.Empty, voltageText.Where(char.IsDigit)), out var voltage);
 
                 var connectorSet = mepModel.ConnectorManager.Connectors;
                 var goodConnectorSet = new ConnectorSet();
@@ -55,25 +55,25 @@ namespace BIMTools.Library.Methods
                         // Power circuits need the voltage within a small band and the nominal
                         // number in the connector description. For example, 24 needs a voltage of
                         // 23 to 25 and "24" in the text.
-                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && intPfCurrentOpYes >= 11 && intPfCurrentOpYes <= 13 && connector.Description.Contains("12"))
+                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && voltage >= 11 && voltage <= 13 && connector.Description.Contains("12"))
                         {
                             goodConnectorSet.Insert(connector);
                             break;
                         }
 
-                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && intPfCurrentOpYes >= 23 && intPfCurrentOpYes <= 25 && connector.Description.Contains("24"))
+                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && voltage >= 23 && voltage <= 25 && connector.Description.Contains("24"))
                         {
                             goodConnectorSet.Insert(connector);
                             break;
                         }
                     
-                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && intPfCurrentOpYes >= 35 && intPfCurrentOpYes <= 37 && connector.Description.Contains("36"))
+                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && voltage >= 35 && voltage <= 37 && connector.Description.Contains("36"))
                         {
                             goodConnectorSet.Insert(connector);
                             break;
                         }
                     
-                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && intPfCurrentOpYes >= 47 && intPfCurrentOpYes <= 49 && connector.Description.Contains("48"))
+                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && voltage >= 47 && voltage <= 49 && connector.Description.Contains("48"))
                         {
                             goodConnectorSet.Insert(connector);
                             break;
@@ -81,13 +81,13 @@ namespace BIMTools.Library.Methods
                     
                         // The 220–230 band accepts either label, so a "220" connector also takes a
                         // 230 circuit.
-                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && intPfCurrentOpYes >= 220 && intPfCurrentOpYes <= 230 && (connector.Description.Contains("230") || connector.Description.Contains("220")))
+                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && voltage >= 220 && voltage <= 230 && (connector.Description.Contains("230") || connector.Description.Contains("220")))
                         {
                             goodConnectorSet.Insert(connector);
                             break;
                         }
                     
-                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && intPfCurrentOpYes >= 380 && intPfCurrentOpYes <= 400 && (connector.Description.Contains("400") || connector.Description.Contains("380")))
+                        if (connector.ElectricalSystemType == ElectricalSystemType.PowerCircuit && voltage >= 380 && voltage <= 400 && (connector.Description.Contains("400") || connector.Description.Contains("380")))
                         {
                             goodConnectorSet.Insert(connector);
                             break;
