@@ -32,18 +32,18 @@ namespace BIMTools.ExtCommands.BTS_ChangeParametersInFamilies
 
                 // Settings are kept in extensible storage on the project information element;
                 // First throws if the document has none, which the outer catch turns into Failed.
-                var SettingsElement = new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_ProjectInformation).ToElements().First();
+                var projectInformation = new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_ProjectInformation).ToElements().First();
 
                 CyneniaSettings cyneniaSettings = new CyneniaSettings();
 
                 // With no stored settings the window opens in mode 1 without asking.
-                if (!MainService.CheckExtensibleStorage(SettingsElement, "636b3df5-2a21-4d9f-a452-e56c24fcca76"))
+                if (!MainService.CheckExtensibleStorage(projectInformation, "636b3df5-2a21-4d9f-a452-e56c24fcca76"))
                 {
                     cyneniaSettings.Mode = 1;
                 }
                 else
                 {
-                    string settingsCynenia = MainService.ReadExtensibleStorage(SettingsElement, "636b3df5-2a21-4d9f-a452-e56c24fcca76", "JSON");
+                    string settingsCynenia = MainService.ReadExtensibleStorage(projectInformation, "636b3df5-2a21-4d9f-a452-e56c24fcca76", "JSON");
                     try
                     {
                         // A stored value that fails to deserialize asks whether to use defaults;
@@ -84,7 +84,7 @@ namespace BIMTools.ExtCommands.BTS_ChangeParametersInFamilies
                     // Making Revit the owner keeps the modeless window above the main window and
                     // closes it together with Revit.
                     SetOwner(_changeParametersInFamiliesView, commandData.Application);
-                    ChangeParametersInFamiliesViewModel familyViewModel = new ChangeParametersInFamiliesViewModel(uiDocument, Title, SettingsElement, cyneniaSettings);
+                    ChangeParametersInFamiliesViewModel familyViewModel = new ChangeParametersInFamiliesViewModel(uiDocument, Title, projectInformation, cyneniaSettings);
                     _changeParametersInFamiliesView.DataContext = familyViewModel;
                     // Clearing the field on close lets the next run build a new window and view
                     // model from current settings.

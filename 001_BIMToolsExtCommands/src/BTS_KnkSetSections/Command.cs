@@ -27,12 +27,12 @@ namespace BIMTools.ExtCommands.BTS_KnkSetSections
                 var uiDoc = uiapp.ActiveUIDocument;
                 var doc = uiDoc.Document;
                 var sel = uiDoc.Selection;
-                var famType =
+                var projectInformation =
                     new FilteredElementCollector(doc)
                         .OfCategory(BuiltInCategory.OST_ProjectInformation)
                         .ToElements()
                         .First();
-                var paramData = MainService.GetParameterNamesFromExtensibleStorage(famType);
+                var paramData = MainService.GetParameterNamesFromExtensibleStorage(projectInformation);
                 var knkSystems = KnkService.GetKnkElements(doc);
                 // Maps each circuit number to the distinct section names (instance comments) of
                 // trays that carry it.

@@ -39,12 +39,12 @@ namespace BIMTools.ExtCommands.BTS_KnkShowPath
                 _sel = _uIDoc.Selection;
                 // Parameter name settings are kept in extensible storage on the project
                 // information element; First throws if the document has none.
-                var famType =
+                var projectInformation =
                     new FilteredElementCollector(_doc)
                         .OfCategory(BuiltInCategory.OST_ProjectInformation)
                         .ToElements()
                         .First();
-                var paramData = MainService.GetParameterNamesFromExtensibleStorage(famType);
+                var paramData = MainService.GetParameterNamesFromExtensibleStorage(projectInformation);
                 using (var tg = new TransactionGroup(_doc, Caption))
                 {
                     tg.Start();

@@ -43,11 +43,11 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.Services
                 _electricalSystemsInDocument = _selectedElementsService.GetElectricalSystems();
 
                 // Получаем информацию об имени параметров из сведений о проекте
-                var forge = new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_ProjectInformation).ToElements().First();
+                var projectInformation = new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_ProjectInformation).ToElements().First();
                 // Parameter names come from extensible storage on the first Project Information
                 // element; First throws if the collector returns nothing, which lands in the catch
                 // below.
-                var parameterList = MainService.GetParameterNamesFromExtensibleStorage(forge);
+                var parameterList = MainService.GetParameterNamesFromExtensibleStorage(projectInformation);
 
                 // All deletions, connections and parameter writes share one transaction, so they
                 // are committed together or not at all.

@@ -45,11 +45,11 @@ internal class LogicService : ILogicService
                 {
                     // Parameter names are read from extensible storage on the first Project
                     // Information element. First() throws if the collector finds none.
-                    var frameElem = new FilteredElementCollector(_doc)
+                    var projectInformation = new FilteredElementCollector(_doc)
                         .OfCategory(BuiltInCategory.OST_ProjectInformation)
                         .ToElements()
                         .First();
-                    FamilyParameterData paramData = MainService.GetParameterNamesFromExtensibleStorage(frameElem);
+                    FamilyParameterData paramData = MainService.GetParameterNamesFromExtensibleStorage(projectInformation);
                     TaskDialog actionDialog = new TaskDialog(_pluginSettings.PluginName)
                     {
                         CommonButtons = TaskDialogCommonButtons.Cancel
