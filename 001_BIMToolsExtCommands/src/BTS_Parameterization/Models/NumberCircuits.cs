@@ -132,7 +132,7 @@ public class NumberCircuits : IParameterizationCommand
                     familyInstance.LookupParameter(_familyParameterNames.NumberOfTheOutgoingCircuit)?.Set(string.Empty);
                     continue;
                 }
-                var supplyElectricalSystemNames = familyInstance.MEPModel.GetElectricalSystems().OfType<ElectricalSystem>().Select(es => es.Name).ToList();
+                var allElectricalSystemNames = familyInstance.MEPModel.GetElectricalSystems().OfType<ElectricalSystem>().Select(es => es.Name).ToList();
                 var outgoingElectricalSystemNames = new List<string>();
                 if (mepModel.GetAssignedElectricalSystems() != null)
                 {
@@ -140,18 +140,18 @@ public class NumberCircuits : IParameterizationCommand
                 }
                 // Supply circuits are the element's systems minus the ones it feeds itself. For a
                 // panel in systems A, B and feeding B, the supply is A and the outgoing list is B.
-                var demolishedElectricalSystemNames = supplyElectricalSystemNames.Except(outgoingElectricalSystemNames).ToList();
+                var supplyElectricalSystemNames = allElectricalSystemNames.Except(outgoingElectricalSystemNames).ToList();
 
                 // Names are written one per line, sorted and without duplicates, so the same
                 // circuit reached twice appears once.
-                familyInstance.LookupParameter(_familyParameterNames.NumberOfTheSupplyCircuit)?.Set(string.Join("\n", MainService.GetSortUniqList(demolishedElectricalSystemNames)));
+                familyInstance.LookupParameter(_familyParameterNames.NumberOfTheSupplyCircuit)?.Set(string.Join("\n", MainService.GetSortUniqList(supplyElectricalSystemNames)));
                 familyInstance.LookupParameter(_familyParameterNames.NumberOfTheOutgoingCircuit)?.Set(string.Join("\n", MainService.GetSortUniqList(outgoingElectricalSystemNames)));
                 // A failure in the grouped fields is swallowed so it does not mark the element as
                 // an error after the main fields are already set.
                 try
                 {
-                    familyInstance.LookupParameter("CYNENIA_Номер питающей цепи (сгруппированный)")?.Set(string.Join("\n", MainService.GetGroupedItems(demolishedElectricalSystemNames)));
-                    familyInstance.LookupParameter("SMNX_Номер питающей цепи (сгруппированный)")?.Set(string.Join("\n", MainService.GetGroupedItems(demolishedElectricalSystemNames)));
+                    familyInstance.LookupParameter("CYNENIA_Номер питающей цепи (сгруппированный)")?.Set(string.Join("\n", MainService.GetGroupedItems(supplyElectricalSystemNames)));
+                    familyInstance.LookupParameter("SMNX_Номер питающей цепи (сгруппированный)")?.Set(string.Join("\n", MainService.GetGroupedItems(supplyElectricalSystemNames)));
                 }
                 catch (Exception)
                 {
