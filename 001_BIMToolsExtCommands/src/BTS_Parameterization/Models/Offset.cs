@@ -84,31 +84,31 @@ public class Offset
                     heightFromCleanFloor = element.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM).AsDouble() - levelOffsetFromFinishFloor;
                 }
 
-                if (element is FamilyInstance { Host: not null } fiii)
+                if (element is FamilyInstance { Host: not null } hostedInstance)
                 {
-                    var strt = 0.0;
-                    var glzb = 0.0;
+                    var hostBaseOffset = 0.0;
+                    var instanceElevation = 0.0;
                     try
                     {
                         // Hosts that are not walls may lack the base offset or throw on reading
                         // it; both cases count as zero.
-                        strt = fiii.Host.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET)?.AsDouble() ?? 0;
+                        hostBaseOffset = hostedInstance.Host.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET)?.AsDouble() ?? 0;
                     }
                     catch (System.InvalidOperationException)
                     {
-                        strt = 0;
+                        hostBaseOffset = 0;
                     }
-                    glzb = element.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM).AsDouble();
+                    instanceElevation = element.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM).AsDouble();
                     if (element.LookupParameter("ADSK_Размер_Толщина стенки") != null)
                     {
-                        var dwgt = element.LookupParameter("ADSK_Размер_Толщина стенки")?.AsDouble() ?? 0;
+                        var wallThickness = element.LookupParameter("ADSK_Размер_Толщина стенки")?.AsDouble() ?? 0;
                         // When a wall thickness parameter is present it is subtracted from the
                         // summed host offset and elevation.
-                        heightFromLevel = strt + glzb - dwgt;  
+                        heightFromLevel = hostBaseOffset + instanceElevation - wallThickness;  
                     }
                     else
                     {
-                        heightFromLevel = strt + glzb;
+                        heightFromLevel = hostBaseOffset + instanceElevation;
                     }
                 }
                 else
