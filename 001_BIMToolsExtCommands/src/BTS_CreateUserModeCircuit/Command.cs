@@ -177,7 +177,7 @@ namespace BIMTools.ExtCommands.BTS_CreateUserModeCircuit
 
 
                         //Полюс начала траектории
-                        var startPoint = ((MEPSystem)selectedElectricalSystem)
+                        var startPoint = selectedElectricalSystem
                         .BaseEquipment.MEPModel.ConnectorManager.Connectors
                         .OfType<Connector>()
                         .Where(c => c.Domain == Domain.DomainElectrical

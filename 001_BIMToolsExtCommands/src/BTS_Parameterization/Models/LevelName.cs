@@ -35,7 +35,7 @@ public class LevelName : IParameterizationCommand
 			// why the base-level and plain level branches below are reached only through those first
 			// checks failing.
 			var elements = new FilteredElementCollector(_doc).WhereElementIsNotElementType().ToElements()
-				.Where(e => e.Category != null && (object)e.get_BoundingBox is not null && !e.ViewSpecific
+				.Where(e => e.Category != null && e.get_BoundingBox != null && !e.ViewSpecific
 							&& e.Category.Id.IntegerValue != -2008139
 							&& e.Category.Id.IntegerValue != -2008141
 							&& (e.get_Parameter(BuiltInParameter.FAMILY_LEVEL_PARAM) is not null ||

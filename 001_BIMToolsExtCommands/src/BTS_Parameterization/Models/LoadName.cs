@@ -48,7 +48,7 @@ public class LoadName : IParameterizationCommand
 					var currentViewElements = new FilteredElementCollector(_doc, _doc.ActiveView.Id).WhereElementIsNotElementType().ToElements()
 						.Where(e => 
 							e.Category is not null && 
-							(object)e.get_BoundingBox is not null && 
+							e.get_BoundingBox != null && 
 							!e.ViewSpecific && 
 							e.Category.Id.IntegerValue != -2008139 &&
 							e.Category.Id.IntegerValue != -2008141).ToList();
@@ -61,7 +61,7 @@ public class LoadName : IParameterizationCommand
 					var documentElements = new FilteredElementCollector(_doc).WhereElementIsNotElementType().ToElements()
 						.Where(e =>
 							e.Category is not null &&
-							(object)e.get_BoundingBox is not null &&
+							e.get_BoundingBox != null &&
 							!e.ViewSpecific &&
 							e.Category.Id.IntegerValue != -2008139 &&
 							e.Category.Id.IntegerValue != -2008141).ToList();
@@ -103,7 +103,6 @@ public class LoadName : IParameterizationCommand
 		// connected instances; only the first of each id is written.
 		var systems = electricalSystems
 			.GroupBy(x => x.Id)
-			.Select(x => x)
 			.ToList();
 
 		if (systems.Any())
