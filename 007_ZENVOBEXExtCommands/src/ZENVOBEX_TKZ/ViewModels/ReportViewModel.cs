@@ -399,16 +399,16 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
 
                         if (group != null)
                         {
-                            var ttbb = group.GetMemberIds().Select(_doc.GetElement);
+                            var groupMembers = group.GetMemberIds().Select(_doc.GetElement);
 
-                            var r = ttbb.OfType<FamilyInstance>().ToList();
+                            var memberInstances = groupMembers.OfType<FamilyInstance>().ToList();
 
                             // The first family instance in the old group gives the insertion
                             // point, so a regenerated report lands where the old one was.
-                            var F = r[0];
+                            var firstInstance = memberInstances[0];
 
 
-                            if (F != null && F.Location is LocationPoint lp)
+                            if (firstInstance != null && firstInstance.Location is LocationPoint lp)
                             {
                                 locationPoint = lp.Point;
                             }
@@ -606,14 +606,12 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
         {
             // Only report group types with no remaining instances are removed, so reports of other
             // panels stay.
-            Func<GroupType, bool> predicate3 = (GroupType g) => g.Name.Contains("CYNENIA_ТКЗ_") && g.Groups.IsEmpty;
-            Func<GroupType, ElementId> selector6 = (GroupType g) => g.Id;
-            var lll = new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_IOSDetailGroups)
+            var unusedReportTypeIds = new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_IOSDetailGroups)
                 .OfType<GroupType>()
-                .Where(predicate3)
-                .Select(selector6)
+                .Where(g => g.Name.Contains("CYNENIA_ТКЗ_") && g.Groups.IsEmpty)
+                .Select(g => g.Id)
                 .ToList();
-            _doc.Delete(lll);
+            _doc.Delete(unusedReportTypeIds);
         }
 
         #endregion
