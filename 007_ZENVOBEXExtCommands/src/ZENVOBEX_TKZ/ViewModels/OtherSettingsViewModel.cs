@@ -36,13 +36,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
         /// The setters below raise change notification, so swapping a whole collection rebinds the
         /// table.
         /// </summary>
-        ObservableCollection<CurrentTransformer> _сurrentTransformerData = new ObservableCollection<CurrentTransformer>();
+        ObservableCollection<CurrentTransformer> _currentTransformerData = new ObservableCollection<CurrentTransformer>();
         public ObservableCollection<CurrentTransformer> CurrentTransformerData
         {
-            get => _сurrentTransformerData;
+            get => _currentTransformerData;
             set
             {
-                _сurrentTransformerData = value;
+                _currentTransformerData = value;
                 RaisePropertyChanged("CurrentTransformerData");
             }
         }
@@ -89,13 +89,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
             }
         }
 
-        ObservableCollection<CircuitBreaker> _сircuitBreakersData = new ObservableCollection<CircuitBreaker>();
+        ObservableCollection<CircuitBreaker> _circuitBreakersData = new ObservableCollection<CircuitBreaker>();
         public ObservableCollection<CircuitBreaker> CircuitBreakersData
         {
-            get => _сircuitBreakersData;
+            get => _circuitBreakersData;
             set
             {
-                _сircuitBreakersData = value;
+                _circuitBreakersData = value;
                 RaisePropertyChanged("CircuitBreakersData");
             }
         }
@@ -183,13 +183,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
             }
         }
 
-        ObservableCollection<ContactsCable> _сontactsCableData = new ObservableCollection<ContactsCable>();
+        ObservableCollection<ContactsCable> _contactsCableData = new ObservableCollection<ContactsCable>();
         public ObservableCollection<ContactsCable> ContactsCableData
         {
-            get => _сontactsCableData;
+            get => _contactsCableData;
             set
             {
-                _сontactsCableData = value;
+                _contactsCableData = value;
                 RaisePropertyChanged("ContactsCableData");
             }
         }
@@ -229,13 +229,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
             }
         }
 
-        ObservableCollection<ContactsDevice> _сontactsDeviceData = new ObservableCollection<ContactsDevice>();
+        ObservableCollection<ContactsDevice> _contactsDeviceData = new ObservableCollection<ContactsDevice>();
         public ObservableCollection<ContactsDevice> СontactsDeviceData
         {
-            get => _сontactsDeviceData;
+            get => _contactsDeviceData;
             set
             {
-                _сontactsDeviceData = value;
+                _contactsDeviceData = value;
                 // The string must keep the Cyrillic first letter to match the property name.
                 RaisePropertyChanged("СontactsDeviceData");
             }
