@@ -23,11 +23,11 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
             List<FamilyInstance> doorbox_without = new List<FamilyInstance>();
             List<FamilyInstance> doorbox_with = new List<FamilyInstance>();
             List<ElementId> lst_id = new List<ElementId>();
-            string llst_id = "";
-            int noop = 0;
-            int with_mon = 0;
-            int with_spo = 0;
-            int with_pol = 0;
+            string unprocessedIds = "";
+            int unprocessedCount = 0;
+            int monolithicCount = 0;
+            int hollowCount = 0;
+            int solidCount = 0;
             ////коллекция коробок в проекте
 
 
@@ -174,7 +174,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
                                 f.SuperComponent.LookupParameter("Тип установочной коробки").Set(gk_1);
 
                                 doorbox_with.Add(f);
-                                with_mon = with_mon + 1;
+                                monolithicCount = monolithicCount + 1;
                             }
 
 
@@ -185,14 +185,14 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
 
 
                                 doorbox_with.Add(f);
-                                with_spo = with_spo + 1;
+                                hollowCount = hollowCount + 1;
                             }
 
                             else
                             {
                                 f.SuperComponent.LookupParameter("Тип установочной коробки").Set(doorbox_2);
                                 doorbox_with.Add(f);
-                                with_pol = with_pol + 1;
+                                solidCount = solidCount + 1;
                             }
 
                         }
@@ -220,13 +220,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_InstallationBox
                 foreach (FamilyInstance f in doorbox_without)
                 {
 
-                    llst_id = llst_id + f.Id.ToString() + ",";
-                    noop = noop + 1;
+                    unprocessedIds = unprocessedIds + f.Id.ToString() + ",";
+                    unprocessedCount = unprocessedCount + 1;
                 }
 
                 _tranaction.Commit();
                 // The counts are written to the text box only after the commit.
-                form.richTextBox_instbox.Text = "Монолитные: " + with_mon + "\n" + "Сплошные: " + with_pol + "\n" + "Полые: " + with_spo + "\n" + "Не обработано " + noop + " элементов.\nСписок необработанных: " + llst_id;
+                form.richTextBox_instbox.Text = "Монолитные: " + monolithicCount + "\n" + "Сплошные: " + solidCount + "\n" + "Полые: " + hollowCount + "\n" + "Не обработано " + unprocessedCount + " элементов.\nСписок необработанных: " + unprocessedIds;
             }
          
             return Result.Succeeded;
