@@ -25,7 +25,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_LengthSum
             Form_LengthSum form = new Form_LengthSum();
             // находим выделенные элементы
             Selection uidoc_select = commandData.Application.ActiveUIDocument.Selection;
-            double len_0 = 0;
+            double totalLength = 0;
             List<ElementId> ids = uidoc_select.GetElementIds().ToList();
             // Если объекта нет - выбираем 
             if (uidoc_select.GetElementIds().Count == 0)
@@ -55,25 +55,25 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_LengthSum
             var lin = new FilteredElementCollector(document, ids).WhereElementIsNotElementType().OfClass(typeof(CurveElement))
                 .OfCategory(BuiltInCategory.OST_Lines).Cast<CurveElement>().ToList();
 
-            Dictionary<string, List<double>> d5 = new Dictionary<string, List<double>>();
+            Dictionary<string, List<double>> lengthsByName = new Dictionary<string, List<double>>();
             foreach (var i in cvs_sel)
             {
                 double lenCV;
                 // The part after the last underscore is taken as millimetres, e.g. "CYNENIA_DC_1500"
                 // gives 1500 / 304.8 ≈ 4.92 ft. If parsing fails, 0 is added.
                 double.TryParse(i.Name.Split('_').Last(), out lenCV);
-                if (!d5.ContainsKey(i.Name))
+                if (!lengthsByName.ContainsKey(i.Name))
                 {
-                    d5.Add(i.Name, new List<double>() { lenCV / MainConstants.MillimeterMultiplier });
+                    lengthsByName.Add(i.Name, new List<double>() { lenCV / MainConstants.MillimeterMultiplier });
                 }
                 else 
                 {
-                    d5[i.Name].Add(lenCV / MainConstants.MillimeterMultiplier);
+                    lengthsByName[i.Name].Add(lenCV / MainConstants.MillimeterMultiplier);
                 }
             }
             // Sorting by name orders the report lines alphabetically. The entries added after this
             // point are sorted as well.
-            SortedDictionary<string, List<double>> d55 = new SortedDictionary<string, List<double>>(d5);
+            SortedDictionary<string, List<double>> sortedLengthsByType = new SortedDictionary<string, List<double>>(lengthsByName);
 
             foreach (var i in cv_l)
             {
@@ -81,25 +81,25 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_LengthSum
                 // 4.921259842519685 ft equals 1500 mm.
                 if (i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() < 1.5 / 0.3048)
                 {
-                    if (!d55.ContainsKey(i.Name))
+                    if (!sortedLengthsByType.ContainsKey(i.Name))
                     {
-                        d55.Add(i.Name, new List<double>() { 4.921259842519685 });
+                        sortedLengthsByType.Add(i.Name, new List<double>() { 4.921259842519685 });
                     }
                     else 
                     {
-                        d55[i.Name].Add(4.921259842519685);
+                        sortedLengthsByType[i.Name].Add(4.921259842519685);
                     }
                 }
                 else
                 {
-                    if (!d55.ContainsKey(i.Name))
+                    if (!sortedLengthsByType.ContainsKey(i.Name))
                     {
-                        d55.Add(i.Name, new List<double>() {i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH)
+                        sortedLengthsByType.Add(i.Name, new List<double>() {i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH)
                             .AsDouble()});
                     }
                     else
                     {
-                        d55[i.Name].Add(i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble());
+                        sortedLengthsByType[i.Name].Add(i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble());
                     }
                 }
             }
@@ -108,26 +108,26 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_LengthSum
             {
                 // Model and detail lines are grouped by line style name, so a style sharing a name
                 // with a detail item type adds to the same total.
-                if (!d55.ContainsKey(i.LineStyle.Name))
+                if (!sortedLengthsByType.ContainsKey(i.LineStyle.Name))
                 {
-                    d55.Add(i.LineStyle.Name, new List<double>() { i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble()
+                    sortedLengthsByType.Add(i.LineStyle.Name, new List<double>() { i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble()
 
                     });
                 }
                 else
                 {
-                    d55[i.LineStyle.Name].Add(i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble());
+                    sortedLengthsByType[i.LineStyle.Name].Add(i.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble());
                 }
             }
             string txt = "Тип линий / Длина, м.\n";
-            foreach (var i in d55)
+            foreach (var i in sortedLengthsByType)
             {
                 // Lengths are stored in feet (internal units) and converted to metres only for
                 // display; 0.3048 m per foot.
                 txt += $"{i.Key} : {Math.Round(i.Value.Sum()*0.3048,2)} м.\n";
-                len_0 += i.Value.Sum();
+                totalLength += i.Value.Sum();
             }
-            form.form_curr_length = $"Итого: {Math.Round(len_0*0.3048,2)} м.";
+            form.form_curr_length = $"Итого: {Math.Round(totalLength*0.3048,2)} м.";
             form.form_text_linetypes = txt;
             // The form is shown modeless, so it stays open after Execute returns.
             form.Show();
