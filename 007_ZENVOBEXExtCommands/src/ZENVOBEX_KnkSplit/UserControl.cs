@@ -40,7 +40,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         /// Each move button acts only when this matches its source list, so a stale selection from
         /// another box is never moved.
         /// </summary>
-        int i = 0;
+        int lastSelectedBox = 0;
 
         public UserControl(Data data)
         {
@@ -94,7 +94,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         /// </summary>
         private void MoveLeftMiddle(object sender, RoutedEventArgs e)
         {
-            if (i == 1)
+            if (lastSelectedBox == 1)
             {
                 List<string> withOut1 = new List<string>();
                 List<string> withOut2 = new List<string>();
@@ -125,11 +125,11 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         }
 
         /// <summary>
-        /// Middle to left, guarded by i == 2.
+        /// Middle to left, guarded by lastSelectedBox == 2.
         /// </summary>
         private void MoveMiddleLeft(object sender, RoutedEventArgs e)
         {
-            if (i == 2)
+            if (lastSelectedBox == 2)
             {
                 List<string> withOut1 = new List<string>();
                 List<string> withOut2 = new List<string>();
@@ -158,11 +158,11 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         }
 
         /// <summary>
-        /// Middle to right, guarded by i == 2.
+        /// Middle to right, guarded by lastSelectedBox == 2.
         /// </summary>
         private void MoveMiddleRight(object sender, RoutedEventArgs e)
         {
-            if (i == 2)
+            if (lastSelectedBox == 2)
             {
                 List<string> withOut1 = new List<string>();
                 List<string> withOut2 = new List<string>();
@@ -191,11 +191,11 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         }
 
         /// <summary>
-        /// Right to middle, guarded by i == 3.
+        /// Right to middle, guarded by lastSelectedBox == 3.
         /// </summary>
         private void MoveRightMiddle(object sender, RoutedEventArgs e)
         {
-            if (i == 3)
+            if (lastSelectedBox == 3)
             {
                 List<string> _withOut1 = new List<string>();
                 List<string> _withOut2 = new List<string>();
@@ -229,7 +229,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         /// </summary>
         public void ListBox_SelectionChangedRight(object sender, SelectionChangedEventArgs e)
         {
-            i = 3;
+            lastSelectedBox = 3;
             // Any non-empty selection discards whatever was collected from this or another box.
             if (listBoxRight.SelectedItems.Count > 0)
             {
@@ -254,7 +254,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
 
         public void ListBox_SelectionChangedLeft(object sender, SelectionChangedEventArgs e)
         {
-            i = 1;
+            lastSelectedBox = 1;
             if(listBoxLeft.SelectedItems.Count > 0)
             {
                 selList.Clear();
@@ -275,7 +275,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         }
         public void ListBox_SelectionChangedMiddle(object sender, SelectionChangedEventArgs e)
         {
-            i = 2;
+            lastSelectedBox = 2;
             if( listBoxMiddle.SelectedItems.Count > 0)
             {
                 selList.Clear();
