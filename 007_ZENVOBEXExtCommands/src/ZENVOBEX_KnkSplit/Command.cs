@@ -408,31 +408,31 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkSplit
         }
 
         public static Result Move(
-            List<string> listSel,
-            List<string> transformerAndPowerSystemSettings,
-            List<string> cableSettings,
-            out List<string> transformerAndPowerSystemSettingsNew,
-            out List<string> cableSettingsNew)
+            List<string> selectedItems,
+            List<string> sourceItems,
+            List<string> targetItems,
+            out List<string> newSourceItems,
+            out List<string> newTargetItems)
         {
-            transformerAndPowerSystemSettingsNew = new List<string>();
-            cableSettingsNew = new List<string>();
+            newSourceItems = new List<string>();
+            newTargetItems = new List<string>();
 
             // The out lists are the caller's own list objects, not copies. Remove and Add
             // therefore change the caller's lists until the GetSortUniqList results replace these
             // references.
-            transformerAndPowerSystemSettingsNew = transformerAndPowerSystemSettings;
-            cableSettingsNew = cableSettings;
+            newSourceItems = sourceItems;
+            newTargetItems = targetItems;
 
             // Remove drops only the first equal entry. Add appends even if the value is already
             // present, so the target list relies on the GetSortUniqList pass that follows.
-            foreach (var sel in listSel)
+            foreach (var sel in selectedItems)
             {
-                transformerAndPowerSystemSettingsNew.Remove(sel);
-                cableSettingsNew.Add(sel);
+                newSourceItems.Remove(sel);
+                newTargetItems.Add(sel);
             }
 
-            transformerAndPowerSystemSettingsNew = Miratia.Common.MainService.GetSortUniqList(transformerAndPowerSystemSettingsNew);
-            cableSettingsNew = Miratia.Common.MainService.GetSortUniqList(cableSettingsNew);
+            newSourceItems = Miratia.Common.MainService.GetSortUniqList(newSourceItems);
+            newTargetItems = Miratia.Common.MainService.GetSortUniqList(newTargetItems);
 
             return Result.Succeeded;
         }
