@@ -10,22 +10,22 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
 {
     public class OtherSettingsViewModel:ViewModelBase
     {
-        public OtherSettingsViewModel(OtherSettings vm3Data)
+        public OtherSettingsViewModel(OtherSettings otherSettings)
         {
             Title = "Настройки элементов КЗ";
 
-            // These assign the collections from vm3Data, not copies, so rows added or removed here
-            // change the same collections held by vm3Data.
-            BusbarData = vm3Data.BusbarData;
-            CircuitBreakersData = vm3Data.CircuitBreakersData;
-            ContactsCableData = vm3Data.ContactsCableData;
-            CurrentTransformerData = vm3Data.CurrentTransformerData;
+            // These assign the collections from otherSettings, not copies, so rows added or removed here
+            // change the same collections held by otherSettings.
+            BusbarData = otherSettings.BusbarData;
+            CircuitBreakersData = otherSettings.CircuitBreakersData;
+            ContactsCableData = otherSettings.ContactsCableData;
+            CurrentTransformerData = otherSettings.CurrentTransformerData;
             // Rd is taken once here and has no change notification, so later assignments do not
             // refresh bound views.
-            Rd = vm3Data.Rd;
+            Rd = otherSettings.Rd;
             // The first letter of СontactsDeviceData is Cyrillic, not Latin; bindings and the
             // RaisePropertyChanged name must use the same character.
-            СontactsDeviceData = vm3Data.СontactsDeviceData;
+            СontactsDeviceData = otherSettings.СontactsDeviceData;
 
         }
         public string Title { get; set; }

@@ -15,21 +15,21 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TKZ.ViewModels
     /// </summary>
     public class TransformerAndPowerSystemSettingsViewModel : ViewModelBase
     {
-        public TransformerAndPowerSystemSettingsViewModel(TransformerAndPowerSystemSettings vm1Data)
+        public TransformerAndPowerSystemSettingsViewModel(TransformerAndPowerSystemSettings settings)
         {
             Title = "Настройки трансформатора и энергосистемы";
-            Ik = vm1Data.Ik;
-            IsChekIkData = vm1Data.IsChekIkData;
-            IsChekSkData = vm1Data.IsChekSkData;
-            IsTransformer1Data = vm1Data.IsTransformer1Data;
-            IsTransformer2Data = vm1Data.IsTransformer2Data;
-            Sk = vm1Data.Sk;
+            Ik = settings.Ik;
+            IsChekIkData = settings.IsChekIkData;
+            IsChekSkData = settings.IsChekSkData;
+            IsTransformer1Data = settings.IsTransformer1Data;
+            IsTransformer2Data = settings.IsTransformer2Data;
+            Sk = settings.Sk;
             // The same collection instances are assigned here, so rows added or removed in the
             // dialog also change the settings object.
-            Transformer1Data = vm1Data.Transformer1Data;
-            Transformer2Data = vm1Data.Transformer2Data;
-            Unn = vm1Data.Unn;
-            Uvn = vm1Data.Uvn;
+            Transformer1Data = settings.Transformer1Data;
+            Transformer2Data = settings.Transformer2Data;
+            Unn = settings.Unn;
+            Uvn = settings.Uvn;
             // Fills the transformer name list once at start, because the flag setters above ran
             // before the tables were assigned.
             CheckedTransformer();
