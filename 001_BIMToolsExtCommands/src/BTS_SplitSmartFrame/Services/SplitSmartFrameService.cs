@@ -52,7 +52,7 @@ internal class SplitSmartFrameService : ISplitSmartFrameService
 
             // Stays empty when the frame has no "_Рамка_" sub-component; mechanisms then receive
             // an empty accessory and the group names end in "()".
-            string burdle = string.Empty;
+            string frameAccessory = string.Empty;
             List<SubComponentData> components = new List<SubComponentData>();
 
             foreach (FamilyInstance subComponent in subComponents)
@@ -61,7 +61,7 @@ internal class SplitSmartFrameService : ISplitSmartFrameService
 
                 if (familyName.Contains("_Рамка_"))
                 {
-                    burdle = GetAccessory(badIds, smartFrame, countPost, burdle, components, subComponent,
+                    frameAccessory = GetAccessory(badIds, smartFrame, countPost, frameAccessory, components, subComponent,
                         familyParameterNamesInSettings);
                 }
             }
@@ -72,14 +72,14 @@ internal class SplitSmartFrameService : ISplitSmartFrameService
 
                 if (!familyName.Contains("_Рамка_"))
                 {
-                    GetAccessory(badIds, smartFrame, countPost, burdle, components, subComponent,
+                    GetAccessory(badIds, smartFrame, countPost, frameAccessory, components, subComponent,
                         familyParameterNamesInSettings);
                 }
             }
 
             // The group must be built before the frame is deleted, because CreateGroup reads the
             // frame's location point.
-            CreateGroup(smartFrame, burdle, groupName);
+            CreateGroup(smartFrame, frameAccessory, groupName);
             _doc.Delete(smartFrame.Id);
         }
 
