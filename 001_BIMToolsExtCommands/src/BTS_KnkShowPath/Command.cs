@@ -64,12 +64,12 @@ namespace BIMTools.ExtCommands.BTS_KnkShowPath
 
                         // Restricting picks to these categories keeps non-circuit elements out;
                         // annotation is included so circuit tags can be picked.
-                        var sfbcf = new FamilySelectionByCategoryFilter(categoriesForSelection);
+                        var selectionFilter = new FamilySelectionByCategoryFilter(categoriesForSelection);
                         while (true)
                         {
-                            var r1 = _sel.PickObject(ObjectType.Element, sfbcf,
+                            var pickedReference = _sel.PickObject(ObjectType.Element, selectionFilter,
                                 $"Выберите элемент электрической цепи. Для выхода нажмите Esc.");
-                            var elem = _doc.GetElement(r1.ElementId);
+                            var elem = _doc.GetElement(pickedReference.ElementId);
                             var listOfElements = new List<ElementId>();
                             var electricalSystemName = String.Empty;
                             switch (elem)
