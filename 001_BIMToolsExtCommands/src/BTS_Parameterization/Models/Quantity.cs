@@ -94,12 +94,10 @@ public class Quantity : IParameterizationCommand
                             }
                             catch (Exception)
                             {
-                                var em = element?.LookupParameter(_familyParameterNames.Units).AsString();
-                                var fam = element as FamilyInstance;
-                                var emfa = fam?.Symbol?.LookupParameter(_familyParameterNames.Units)?.AsString();
+                                var unitText = element?.LookupParameter(_familyParameterNames.Units).AsString();
                                 // A unit containing either of these piece markers means the item
                                 // is counted as one piece instead of by length.
-                                if (em.Contains("шт") || em.Contains("ком"))
+                                if (unitText.Contains("шт") || unitText.Contains("ком"))
                                 {
                                     element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                                 }
@@ -118,8 +116,8 @@ public class Quantity : IParameterizationCommand
                             }
                             catch (Exception)
                             {
-                                var em = element?.LookupParameter(_familyParameterNames.Units).AsString();
-                                if (em.Contains("шт") || em.Contains("ком"))
+                                var unitText = element?.LookupParameter(_familyParameterNames.Units).AsString();
+                                if (unitText.Contains("шт") || unitText.Contains("ком"))
                                 {
                                     element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                                 }
@@ -135,8 +133,8 @@ public class Quantity : IParameterizationCommand
                             }
                             catch (Exception)
                             {
-                                var em = element?.LookupParameter(_familyParameterNames.Units).AsString();
-                                if (em.Contains("шт") || em.Contains("ком"))
+                                var unitText = element?.LookupParameter(_familyParameterNames.Units).AsString();
+                                if (unitText.Contains("шт") || unitText.Contains("ком"))
                                 {
                                     element?.LookupParameter(_familyParameterNames.Quantity)?.Set(1.0);
                                 }
