@@ -47,9 +47,9 @@ public class CableInformation : IParameterizationCommand
             Ids = new List<int>()
         };
 
-        using (var tnc1 = new Transaction(_doc, Name))
+        using (var annotationTransaction = new Transaction(_doc, Name))
         {
-            tnc1.Start();
+            annotationTransaction.Start();
 
             _electricalSystems = new FilteredElementCollector(_doc)
                 .OfCategory(BuiltInCategory.OST_ElectricalCircuit)
@@ -134,12 +134,12 @@ public class CableInformation : IParameterizationCommand
                 }
             }
 
-            tnc1.Commit();
+            annotationTransaction.Commit();
         }
 
-        using (var tnc2 = new Transaction(_doc, Name))
+        using (var circuitTransaction = new Transaction(_doc, Name))
         {
-            tnc2.Start();
+            circuitTransaction.Start();
             if (_electricalSystems.Any())
                 foreach (var electricalSystem in _electricalSystems)
                 {
@@ -186,7 +186,7 @@ public class CableInformation : IParameterizationCommand
                     }
                 }
 
-            tnc2.Commit();
+            circuitTransaction.Commit();
         }
 
         return error;

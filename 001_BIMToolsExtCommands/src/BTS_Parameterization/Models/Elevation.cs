@@ -29,9 +29,9 @@ public class Elevation : IParameterizationCommand
             Ids = new List<int>()
         };
 
-        using (var tnc1 = new Transaction(_doc, Name))
+        using (var transaction = new Transaction(_doc, Name))
         {
-            tnc1.Start();
+            transaction.Start();
             // Elements must carry a level parameter and at least one of the three target elevation
             // parameters; two categories are excluded by id.
             var elements = new FilteredElementCollector(_doc)
@@ -104,7 +104,7 @@ public class Elevation : IParameterizationCommand
                 }
             }
 
-            tnc1.Commit();
+            transaction.Commit();
         }
 
         return error;

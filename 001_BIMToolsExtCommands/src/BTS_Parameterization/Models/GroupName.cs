@@ -29,9 +29,9 @@ public class GroupName : IParameterizationCommand
             Ids = new List<int>()
         };
 
-        using (var tnc1 = new Transaction(_doc, Name))
+        using (var transaction = new Transaction(_doc, Name))
         {
-            tnc1.Start();
+            transaction.Start();
 
             // Only elements whose group id is set and that have the group-name parameter are
             // collected; two categories are excluded by id.
@@ -67,7 +67,7 @@ public class GroupName : IParameterizationCommand
                 }
             }
             
-            tnc1.Commit();
+            transaction.Commit();
         }
 
         return error;

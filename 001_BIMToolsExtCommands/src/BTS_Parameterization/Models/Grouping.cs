@@ -29,9 +29,9 @@ internal class Grouping : IParameterizationCommand
             Ids = new List<int>()
         };
 
-        using (var tnc1 = new Transaction(_doc, Name))
+        using (var transaction = new Transaction(_doc, Name))
         {
-            tnc1.Start();
+            transaction.Start();
 
             // Only elements carrying both the grouping and the sorting parameter are considered;
             // two categories are excluded by id.
@@ -129,7 +129,7 @@ internal class Grouping : IParameterizationCommand
                     error.Ids.Add(element.Id.IntegerValue);
                 }
 
-            tnc1.Commit();
+            transaction.Commit();
         }
 
         return error;
