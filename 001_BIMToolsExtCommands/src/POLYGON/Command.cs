@@ -747,15 +747,15 @@ namespace BIMTools.ExtCommands.POLYGON
             // This is the dot product of the two facing vectors, and the quotient below becomes
             // their cosine when both are unit length. Note that it multiplies by the second length
             // instead of dividing.
-            double angle = (faceOr.X * faceOrKu.X) + (faceOr.Y * faceOrKu.Y) + (faceOr.Z * faceOrKu.Z);
+            double dotProduct = (faceOr.X * faceOrKu.X) + (faceOr.Y * faceOrKu.Y) + (faceOr.Z * faceOrKu.Z);
             double lengthFaceOr = Math.Sqrt(Math.Pow(faceOr.X, 2) + Math.Pow(faceOr.Y, 2) + Math.Pow(faceOr.Z, 2));
             double lengthFaceOrKu = Math.Sqrt(Math.Pow(faceOrKu.X, 2) + Math.Pow(faceOrKu.Y, 2) + Math.Pow(faceOrKu.Z, 2));
 
-            double a = angle / lengthFaceOr * lengthFaceOrKu;
+            double cosine = dotProduct / lengthFaceOr * lengthFaceOrKu;
 
             // Acos returns NaN when rounding pushes the value past ±1, for example with unit
             // vectors that are exactly parallel.
-            double acos = Math.Acos(a);
+            double acos = Math.Acos(cosine);
 
             XYZ p1 = locationPoint.Point;
             // A vertical axis through the insertion point, so the rotation happens in plan. Its
@@ -768,13 +768,13 @@ namespace BIMTools.ExtCommands.POLYGON
 
         private static void RotationKuRev(Document doc, LocationPoint locationPoint, FamilyInstance ku, XYZ faceOr, XYZ faceOrKu)
         {
-            double angle = (faceOr.X * faceOrKu.X) + (faceOr.Y * faceOrKu.Y) + (faceOr.Z * faceOrKu.Z);
+            double dotProduct = (faceOr.X * faceOrKu.X) + (faceOr.Y * faceOrKu.Y) + (faceOr.Z * faceOrKu.Z);
             double lengthFaceOr = Math.Sqrt(Math.Pow(faceOr.X, 2) + Math.Pow(faceOr.Y, 2) + Math.Pow(faceOr.Z, 2));
             double lengthFaceOrKu = Math.Sqrt(Math.Pow(faceOrKu.X, 2) + Math.Pow(faceOrKu.Y, 2) + Math.Pow(faceOrKu.Z, 2));
 
-            double a = angle / lengthFaceOr * lengthFaceOrKu;
+            double cosine = dotProduct / lengthFaceOr * lengthFaceOrKu;
 
-            double acos = Math.Acos(a);
+            double acos = Math.Acos(cosine);
 
             XYZ p1 = locationPoint.Point;
             XYZ p2 = new XYZ(locationPoint.Point.X, locationPoint.Point.Y, locationPoint.Point.Z + 10);
