@@ -353,7 +353,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
                     foreach (Element ele1 in elements)
                     {
                         if (ele1.Category.Id.IntegerValue != (int)BuiltInCategory.OST_ElectricalEquipment) continue;
-                        fatherField = (Element)ele1;
+                        fatherField = ele1;
                         break;
                     }
                     List<ElectricalSystem> childElectriacSystems = MainService.GetElectricalSystemsFromFamilyInstances(fatherField as FamilyInstance, ElectricalEquipmentCircuitType.SpaceCircuit);

@@ -337,7 +337,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                     .OfCategory(BuiltInCategory.OST_ConduitFitting)
                     .WhereElementIsNotElementType()
                     .OfType<FamilyInstance>()
-                    .Where(c => (c as FamilyInstance).MEPModel.ConnectorManager != null)
+                    .Where(c => c.MEPModel.ConnectorManager != null)
                     .Select(e => new ElementWrapper(e))
                     .ToList();
 
@@ -345,7 +345,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                     .OfCategory(BuiltInCategory.OST_CableTrayFitting)
                     .WhereElementIsNotElementType()
                     .OfType<FamilyInstance>()
-                    .Where(c => (c as FamilyInstance).MEPModel.ConnectorManager != null)
+                    .Where(c => c.MEPModel.ConnectorManager != null)
                     .Select(e => new ElementWrapper(e))
                     .ToList();
 

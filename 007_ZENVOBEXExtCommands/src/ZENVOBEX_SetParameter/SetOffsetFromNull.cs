@@ -126,30 +126,30 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_SetParameter
                         // This wall-opening list is collected from the active view even under the
                         // whole-model option.
                         holesH = new FilteredElementCollector(doc, doc.ActiveView.Id).OfClass(typeof(FamilyInstance))
-                            .Cast<FamilyInstance>().Where(elem => (elem as FamilyInstance).Symbol.Family.Name.Contains("Пересечение_Стена") || (elem as FamilyInstance).Symbol.Family.Name.Contains("Отв_Задание_Стены")).ToList();
+                            .Cast<FamilyInstance>().Where(elem => elem.Symbol.Family.Name.Contains("Пересечение_Стена") || elem.Symbol.Family.Name.Contains("Отв_Задание_Стены")).ToList();
                         familyInstancesH = new FilteredElementCollector(doc)
                                 .OfClass(typeof(FamilyInstance))
                                 .OfCategory(BuiltInCategory.OST_GenericModel)
                                 .Cast<FamilyInstance>()
-                                .Where(f => ((f as FamilyInstance).Symbol.Family.Name.Contains("Пересечение_") || (f as FamilyInstance).Symbol.Family.Name.Contains("Отв_Задание_")) && (f as FamilyInstance).LookupParameter("Рзм.ВысотаБазовогоУровня") != null).ToList();
+                                .Where(f => (f.Symbol.Family.Name.Contains("Пересечение_") || f.Symbol.Family.Name.Contains("Отв_Задание_")) && f.LookupParameter("Рзм.ВысотаБазовогоУровня") != null).ToList();
                         familyInstancesD = new FilteredElementCollector(doc)
                                 .OfClass(typeof(FamilyInstance))
                                 .Cast<FamilyInstance>()
-                                .Where(f => (f as FamilyInstance).Symbol.Family.Name.Contains("КУ1301") || (f as FamilyInstance).Symbol.Family.Name.Contains("CYNENIA_GM_Подрезка")).ToList();
+                                .Where(f => f.Symbol.Family.Name.Contains("КУ1301") || f.Symbol.Family.Name.Contains("CYNENIA_GM_Подрезка")).ToList();
                     }
                     else if (TaskDialogResult.CommandLink2 == tResult1)
                     {
                         holesH = new FilteredElementCollector(doc, doc.ActiveView.Id).OfClass(typeof(FamilyInstance))
-                            .Cast<FamilyInstance>().Where(elem => (elem as FamilyInstance).Symbol.Family.Name.Contains("Пересечение_Стена") || (elem as FamilyInstance).Symbol.Family.Name.Contains("Отв_Задание_Стены")).ToList();
+                            .Cast<FamilyInstance>().Where(elem => elem.Symbol.Family.Name.Contains("Пересечение_Стена") || elem.Symbol.Family.Name.Contains("Отв_Задание_Стены")).ToList();
                         familyInstancesH = new FilteredElementCollector(doc, doc.ActiveView.Id)
                                 .OfClass(typeof(FamilyInstance))
                                 .OfCategory(BuiltInCategory.OST_GenericModel)
                                 .Cast<FamilyInstance>()
-                                .Where(f => ((f as FamilyInstance).Symbol.Family.Name.Contains("Пересечение_") || (f as FamilyInstance).Symbol.Family.Name.Contains("Отв_Задание_")) && (f as FamilyInstance).LookupParameter("Рзм.ВысотаБазовогоУровня") != null).ToList();
+                                .Where(f => (f.Symbol.Family.Name.Contains("Пересечение_") || f.Symbol.Family.Name.Contains("Отв_Задание_")) && f.LookupParameter("Рзм.ВысотаБазовогоУровня") != null).ToList();
                         familyInstancesD = new FilteredElementCollector(doc, doc.ActiveView.Id)
                                 .OfClass(typeof(FamilyInstance))
                                 .Cast<FamilyInstance>()
-                                .Where(f => (f as FamilyInstance).Symbol.Family.Name.Contains("КУ1301") || (f as FamilyInstance).Symbol.Family.Name.Contains("CYNENIA_GM_Подрезка")).ToList();
+                                .Where(f => f.Symbol.Family.Name.Contains("КУ1301") || f.Symbol.Family.Name.Contains("CYNENIA_GM_Подрезка")).ToList();
                     }
                     else if (TaskDialogResult.CommandLink3 == tResult1)
                     {
