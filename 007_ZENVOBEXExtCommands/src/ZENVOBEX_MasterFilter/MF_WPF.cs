@@ -102,7 +102,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_MasterFilter
                         }
                     }
                 }
-                catch (Exception aj)
+                catch (Exception)
                 {
                     try
                     {
