@@ -170,7 +170,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
             List<string> InfoLine = new List<string>();
             // Square feet per square metre. Revit returns area in square feet, so dividing by this
             // gives m²: 107.639 ft² / 10.7639 = 10 m².
-            double footToMetr = 10.7639104167097;
+            double squareFeetPerSquareMeter = 10.7639104167097;
             // Sorting by panel name makes the report lines group by panel. Boxes on no circuit
             // were left out above; FirstOrDefault returning null here would throw out of Execute.
             freeElements.Sort((x, y) => MainService.GetElectricalSystemsFromFamilyInstances(x as FamilyInstance, ElectricalEquipmentCircuitType.Normal).FirstOrDefault().PanelName.CompareTo(MainService.GetElectricalSystemsFromFamilyInstances(y as FamilyInstance, ElectricalEquipmentCircuitType.Normal).FirstOrDefault().PanelName));
@@ -246,7 +246,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
                         }
                         else
                         {
-                            InfoLine.Add($"{panel} - Площадь изменилась на {Math.Round(((newArea - oldArea) / footToMetr), 3)}м²");
+                            InfoLine.Add($"{panel} - Площадь изменилась на {Math.Round(((newArea - oldArea) / squareFeetPerSquareMeter), 3)}м²");
                         }
                         // Each write has its own small transaction inside the group. A failure
                         // throws into the outer catch, so the box is skipped and not counted,
@@ -282,9 +282,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_AreaCalculate
                             // Load = area in m² × specific power. For example, 538.2 ft² is 50 m²,
                             // and 50 × 0.1 gives 5.0. The result is rounded to 1 decimal and
                             // labelled кВт.
-                            double pp = Math.Round((newArea * ppr) / footToMetr, 1);
+                            double pp = Math.Round((newArea * ppr) / squareFeetPerSquareMeter, 1);
 
-                            string calcStr = $"Pp = {Math.Round((newArea / footToMetr), 2)}м² х {ppr} кВт/м² = {pp}кВт";
+                            string calcStr = $"Pp = {Math.Round((newArea / squareFeetPerSquareMeter), 2)}м² х {ppr} кВт/м² = {pp}кВт";
 
                             using (Transaction trans = new Transaction(doc, Caption))
                             {

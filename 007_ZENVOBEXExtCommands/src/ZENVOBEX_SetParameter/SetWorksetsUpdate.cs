@@ -33,9 +33,9 @@ internal class SetWorksetsUpdate
             int IdWS = worksets.Where(ws => ws.Name.Contains("Общие уровни и сетки")).First().Id.IntegerValue;
 
             List<Element> grids = new FilteredElementCollector(doc).WhereElementIsNotElementType().OfClass(typeof(Grid)).ToList();
-            List<Element> maingrids = new FilteredElementCollector(doc).WhereElementIsNotElementType().OfClass(typeof(Level)).ToList();
+            List<Element> levels = new FilteredElementCollector(doc).WhereElementIsNotElementType().OfClass(typeof(Level)).ToList();
             List<Element> logicalgrids = new FilteredElementCollector(doc).WhereElementIsNotElementType().OfClass(typeof(MultiSegmentGrid)).ToList();
-            grids.AddRange(maingrids);
+            grids.AddRange(levels);
             grids.AddRange(logicalgrids);
 
             using (Transaction t = new Transaction(doc))
