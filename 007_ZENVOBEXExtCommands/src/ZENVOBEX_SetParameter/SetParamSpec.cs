@@ -120,8 +120,8 @@ internal class SetParamSpec: SetLamps
                 }
                 foreach (var duct in ductforduct)
                 {
-                    double volume = duct.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() * 0.3048;
-                    duct.LookupParameter("CYNENIA_Спецификация количество").Set(Math.Round(volume , 3));                   
+                    double length = duct.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() * 0.3048;
+                    duct.LookupParameter("CYNENIA_Спецификация количество").Set(Math.Round(length , 3));                   
                     // Copies the name from the duct type; if the type lacks "EKF_Наименование"
                     // this throws.
                     duct.LookupParameter("ADSK_Наименование").Set(duct.DuctType.LookupParameter("EKF_Наименование").AsString());
@@ -129,8 +129,8 @@ internal class SetParamSpec: SetLamps
                 }
                 foreach (var duct in ducts)
                 {
-                    double volume = duct.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() * 0.3048;
-                    duct.LookupParameter("CYNENIA_Спецификация количество").Set(Math.Round(volume , 3));                   
+                    double length = duct.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble() * 0.3048;
+                    duct.LookupParameter("CYNENIA_Спецификация количество").Set(Math.Round(length , 3));                   
                     if (duct.DuctType.LookupParameter("EKF_Наименование") != null)
                         duct.LookupParameter("ADSK_Наименование").Set(duct.DuctType.LookupParameter("EKF_Наименование").AsString());
                 count++;
