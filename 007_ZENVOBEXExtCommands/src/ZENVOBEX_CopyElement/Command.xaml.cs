@@ -165,13 +165,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_CopyElement
             using (Transaction transaction = new Transaction(doc, "Копировать элементы с добавление в электрическую цепь"))
             {
                 transaction.Start();
-                foreach (ElementId systems in Elsystems)
+                foreach (ElementId systemId in Elsystems)
                 {
                     //список элементов цепи
 
                     List<ElementId> el_list_systems = new List<ElementId>();                    
 
-                    ElectricalSystem electricalSys = doc.GetElement(systems) as ElectricalSystem;
+                    ElectricalSystem electricalSys = doc.GetElement(systemId) as ElectricalSystem;
 
                     ElementSet el_s = electricalSys.Elements;
                     foreach (Element el in el_s)
@@ -211,13 +211,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_CopyElement
                             {
                                 cs = (doc.GetElement(els_new) as FamilyInstance).MEPModel.ConnectorManager.Connectors;
 
-                                foreach (Connector ddd in cs)
+                                foreach (Connector connector in cs)
                                 {
                                     // Only the first electrical connector of each copy is added,
                                     // which is what links the copy into the circuit.
-                                    if (ddd.Domain == Autodesk.Revit.DB.Domain.DomainElectrical)
+                                    if (connector.Domain == Autodesk.Revit.DB.Domain.DomainElectrical)
                                     {
-                                        connectorSet.Insert(ddd);
+                                        connectorSet.Insert(connector);
                                         break;
                                     }
                                 }
