@@ -164,22 +164,22 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_Affiliation
                         filtered.Add(el);
                         continue;
                     }
-                    string id = finding.PanelName;
+                    string panelName = finding.PanelName;
                     string prefix = string.Empty;
                     // "РП" is tested first, so a name containing both markers gets the "Панель "
                     // prefix. Example: "ШУ-1" becomes "Шкаф управления ШУ-1".
                     if (dialogResult == TaskDialogResult.CommandLink1)  // Добавить префикс для панели и шкафа управления
                     {
-                        if (id.Contains("РП"))
+                        if (panelName.Contains("РП"))
                         {
                             prefix = "Панель ";
                         }
-                        else if (id.Contains("ШУ-"))
+                        else if (panelName.Contains("ШУ-"))
                         {
                             prefix = "Шкаф управления ";
                         }
                     }
-                    el.ParameterAffiliation.Set(prefix + id);
+                    el.ParameterAffiliation.Set(prefix + panelName);
                     compared.Add(el);
                 }
                 t.Commit();
