@@ -61,7 +61,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
         /// Leg lines drawn for earlier loads of the current circuit, with their laying type. Later
         /// loads may branch from them, and the map is cleared per circuit.
         /// </summary>
-        private Dictionary<Line, ElementId> _dictonary = new Dictionary<Line, ElementId>();
+        private Dictionary<Line, ElementId> _legLines = new Dictionary<Line, ElementId>();
 
         /// <summary>
         /// Finish connector points recorded per finish element for the current circuit, so a load
@@ -235,10 +235,10 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                                 BuiltInCategory.OST_GenericAnnotation,
                             };
 
-                            var sd = selection.PickObjects(ObjectType.Element,
+                            var pickedReferences = selection.PickObjects(ObjectType.Element,
                                 new FamilySelectionByElectricalSystemFilter(), "Выберите элементы электрической цепи.");
 
-                            foreach (Reference reference in sd)
+                            foreach (Reference reference in pickedReferences)
                             {
                                 AnnotationSymbol annotationSymbol = document.GetElement(reference) as AnnotationSymbol;
 
@@ -364,7 +364,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
 
                         foreach (ElectricalSystem es in electricalSystemsElements)
                         {
-                            string number_2 = es.CircuitNumber ?? "";
+                            string selectedCircuitNumber = es.CircuitNumber ?? "";
 
                             var guid = new Guid("16c8a923-bc3a-46ef-86c0-c703dd3ae7f8");
 
@@ -387,7 +387,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
 
                                 var lines = circuitNumbers.Split('\n').ToList();
 
-                                if (lines.RemoveAll(n => n == number_2) == 0)
+                                if (lines.RemoveAll(n => n == selectedCircuitNumber) == 0)
                                 {
                                     continue;
                                 }
@@ -1675,7 +1675,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                     _totalLengthConduit6 = 0.0;
                     _totalLengthConduit7 = 0.0;
                     _iListElementId.Clear();
-                    _dictonary.Clear();
+                    _legLines.Clear();
                     _listFinish.Clear();
                     _elementIdConduit7 = null;
                     _checkLenghtBase = false;
@@ -2810,7 +2810,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
             // load of the same circuit replaces it only if it is closer to the source and also
             // closer to the load, so the cable can branch off a leg already drawn.
             var minStartDistance = (fromCurve.Distance(xyzSource));
-            foreach (Line line in _dictonary.Keys)
+            foreach (Line line in _legLines.Keys)
             {
                 var result1 = line.Distance(xyzSource);
 
@@ -2827,7 +2827,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
             // with no second condition.
             var minFinishDistance = toCurve.Distance(xyzTarget);
 
-            foreach (Line line in _dictonary.Keys)
+            foreach (Line line in _legLines.Keys)
             {
                 var result2 = line.Distance(xyzTarget);
 
@@ -3039,17 +3039,17 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                 var addLine = Line.CreateBound(xyzSource, connectorStartZ);
                 // Leg lines are stored with their laying type so later loads of the same circuit
                 // can attach to them (see the curve search above).
-                _dictonary.Add(addLine, result.Item3);
+                _legLines.Add(addLine, result.Item3);
             }
             if (connectorStartZ.DistanceTo(connectorStartZY) > 0.0027)
             {
                 var addLine = Line.CreateBound(connectorStartZ, connectorStartZY);
-                _dictonary.Add(addLine, result.Item3);
+                _legLines.Add(addLine, result.Item3);
             }
             if (connectorStartZY.DistanceTo(connectorNearlyInCableTray) > 0.0027)
             {
                 var addLine = Line.CreateBound(connectorStartZY, connectorNearlyInCableTray);
-                _dictonary.Add(addLine, result.Item3);
+                _legLines.Add(addLine, result.Item3);
             }
 
             // FindVertex swaps each connector point for the matching graph vertex. An edge to a
@@ -3093,17 +3093,17 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
             if (xyzTarget.DistanceTo(connectorFinishZ) > 0.0027)
             {
                 var addLine = Line.CreateBound(xyzTarget, connectorFinishZ);
-                _dictonary.Add(addLine, result.Item5);
+                _legLines.Add(addLine, result.Item5);
             }
             if (connectorFinishZ.DistanceTo(connectorFinishZY) > 0.0027)
             {
                 var addLine = Line.CreateBound(connectorFinishZ, connectorFinishZY);
-                _dictonary.Add(addLine, result.Item5);
+                _legLines.Add(addLine, result.Item5);
             }
             if (connectorFinishZY.DistanceTo(connectorNearlyInCableTrayFinish) > 0.0027)
             {
                 var addLine = Line.CreateBound(connectorFinishZY, connectorNearlyInCableTrayFinish);
-                _dictonary.Add(addLine, result.Item5);
+                _legLines.Add(addLine, result.Item5);
             }
 
             // Wires the projected load point to every recorded finish point of this finish
@@ -3206,7 +3206,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                 // Each run is kept both as a nearby line, which can make the load look closer than
                 // any tray, and as a leg line later loads can branch from.
                 _linesConduitNear.Add(lineStart1);
-                _dictonary.Add(lineStart1, result.Item3);
+                _legLines.Add(lineStart1, result.Item3);
             }
 
             if (Math.Abs(dif2Start) > 0.0027)
@@ -3214,7 +3214,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                 lineStart2 = Line.CreateBound(new XYZ(xyzStart.X, xyzStart.Y, (xyzStart.Z - dif1Start)),
                     new XYZ(xyzStart.X, (xyzStart.Y - dif2Start), (xyzStart.Z - dif1Start)));
                 _linesConduitNear.Add(lineStart2);
-                _dictonary.Add(lineStart2, result.Item3);
+                _legLines.Add(lineStart2, result.Item3);
             }
 
             if (Math.Abs(dif3Start) > 0.0027)
@@ -3222,7 +3222,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                 lineStart3 = Line.CreateBound(new XYZ(xyzStart.X, (xyzStart.Y - dif2Start), (xyzStart.Z - dif1Start)),
                     new XYZ((xyzStart.X - dif3Start), (xyzStart.Y - dif2Start), (xyzStart.Z - dif1Start)));
                 _linesConduitNear.Add(lineStart3);
-                _dictonary.Add(lineStart3, result.Item3);
+                _legLines.Add(lineStart3, result.Item3);
             }
 
             // Start and end coincide, so success is reported with zero length.
