@@ -1,6 +1,7 @@
 using System.Globalization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Miratia.Common;
 
 namespace BIMTools.Tests
 {
@@ -31,7 +32,7 @@ namespace BIMTools.Tests
         /// <summary>A 10 ft tray of the given size in millimetres carrying the circuits.</summary>
         public static string Tray(int id, string circuits, double heightMm, double widthMm)
         {
-            string Feet(double mm) => (mm / 304.8).ToString(CultureInfo.InvariantCulture);
+            string Feet(double mm) => (mm / MainConstants.MillimeterMultiplier).ToString(CultureInfo.InvariantCulture);
             return $"{{id:{id},class:'CableTray',category:'OST_CableTray',location:{{curve:[[0,0,3],[10,0,3]]}},height:{Feet(heightMm)},width:{Feet(widthMm)},parameters:[" +
                 $"{{name:'CYNENIA_КНК_Номер цепи',value:'{circuits}'}},{{name:'Длина',type:'Double',value:10,builtIn:'RBS_CURVE_LENGTH_PARAM'}}," +
                 "{name:'CYNENIA_КНК_Заполняемость лотка (%)',type:'Double',value:0},{name:'CYNENIA_КНК_Объём горючей массы (л/м)',type:'Double',value:0}," +

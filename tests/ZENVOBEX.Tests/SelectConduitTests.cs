@@ -18,7 +18,7 @@ namespace ZENVOBEX.Tests
         private const string CommandName = "ZENVOBEX.ExtCommands.ZENVOBEX_SelectConduit.Command";
 
         private static string Size(double nominal, double inner) =>
-            $"{{ 'nominalDiameter': {nominal / 304.8}, 'innerDiameter': {inner / 304.8} }}";
+            $"{{ 'nominalDiameter': {nominal / MainConstants.MillimeterMultiplier}, 'innerDiameter': {inner / MainConstants.MillimeterMultiplier} }}";
 
         private static string Line(int id, int veins, double section, string mark, string laying) =>
             $"{{ 'id': {id}, 'class': 'FamilyInstance', 'parameters': [ {{ 'name': 'Количество жил', 'type': 'Integer', 'value': {veins} }}, " +
