@@ -499,9 +499,9 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.ViewModels
         /// Applies the circuits in the left list to the runs picked at startup, then closes the
         /// window.
         /// </summary>
-        public ICommand DoneCommand => new RelayCommand<IClosable>(Action);
+        public ICommand DoneCommand => new RelayCommand<IClosable>(ApplyAndClose);
 
-        private async void Action(IClosable win)
+        private async void ApplyAndClose(IClosable win)
         {
             try
             {
@@ -529,13 +529,13 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.ViewModels
             }
         }
 
-        public ICommand SelectNewElementsCommand => new RelayCommand<IClosable>(Execute);
+        public ICommand SelectNewElementsCommand => new RelayCommand<IClosable>(SelectNewElementsAndApply);
 
         /// <summary>
         /// Closes the window, asks the user to pick new runs, and applies the left list to them. If
         /// the pick is cancelled, the method returns without saving or applying anything.
         /// </summary>
-        private async void Execute(IClosable win)
+        private async void SelectNewElementsAndApply(IClosable win)
         {
             try
             {
