@@ -21,8 +21,7 @@ namespace Miratia.Common
                 MainContent = string.IsNullOrEmpty(mainContent) ? string.Empty : mainContent,
             };
 
-            // The result is ignored because the dialog offers no choice that callers act on.
-            var result = td.Show();
+            td.Show();
         }
 
         public static void ShowInformationClose(string caption, string mainInstruction, string mainContent = null)
@@ -35,7 +34,7 @@ namespace Miratia.Common
                 MainContent = string.IsNullOrEmpty(mainContent) ? string.Empty : mainContent,
             };
 
-            var result = td.Show();
+            td.Show();
         }
 
         public static void ShowWarningClose(string caption, string mainInstruction, string mainContent = null)
@@ -48,7 +47,7 @@ namespace Miratia.Common
                 MainContent = string.IsNullOrEmpty(mainContent) ? string.Empty : mainContent,
             };
 
-            var result = td.Show();
+            td.Show();
         }
 
         /// <summary>
@@ -65,7 +64,7 @@ namespace Miratia.Common
                 CommonButtons = TaskDialogCommonButtons.Ok,
             };
 
-            var result = td.Show();
+            td.Show();
         }
 
         /// <summary>
@@ -81,9 +80,7 @@ namespace Miratia.Common
 
             // Closing the dialog without picking a link yields a result other than both command
             // links, so callers should treat that as cancel.
-            TaskDialogResult tResult = mainDialog.Show();
-
-            return tResult;
+            return mainDialog.Show();
         }
     }
 }
