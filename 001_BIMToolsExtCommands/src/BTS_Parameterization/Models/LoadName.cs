@@ -111,7 +111,7 @@ public class LoadName : IParameterizationCommand
 			{
 				var electricalSystem = group.FirstOrDefault();
 
-				var break1 = false;
+				var skipCircuit = false;
 
 				var names = new List<string>();
 
@@ -155,7 +155,7 @@ public class LoadName : IParameterizationCommand
 							{
 								// With the lighting option off, any circuit containing a light
 								// fixture is left untouched entirely.
-								break1 = true;
+								skipCircuit = true;
 							}
 
 							break;
@@ -176,7 +176,7 @@ public class LoadName : IParameterizationCommand
 					}
 				}
 
-				if (break1)
+				if (skipCircuit)
 				{
 					continue;
 				}
