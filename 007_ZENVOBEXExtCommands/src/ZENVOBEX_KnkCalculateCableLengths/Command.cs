@@ -3260,12 +3260,6 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
             {
                 if (line.Intersect(line1) != SetComparisonResult.Equal) continue;
 
-                XYZ temp1 = line1.GetEndPoint(0);
-                XYZ temp2 = line1.GetEndPoint(1);
-
-                XYZ temp3 = line.GetEndPoint(0);
-                XYZ temp4 = line.GetEndPoint(1);
-
                 // If the new segment is shorter than a coincident one already counted, all of it
                 // is treated as already counted and the search stops.
                 if (line.Length < line1.Length)
@@ -3279,9 +3273,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                 // returns that length.
                 if (local > line1.Length) { continue; }
 
-                var previousValue = line1.Length;
                 local = line1.Length;
-                result = UnitUtils.ConvertFromInternalUnits(previousValue, UnitTypeId.Meters);
+                result = UnitUtils.ConvertFromInternalUnits(line1.Length, UnitTypeId.Meters);
             }
 
             return result;
