@@ -96,9 +96,9 @@ namespace BIMTools.ExtCommands.BTS_CreateReferencePlane.ViewModels
                     CheckCountReferencePlane(ReferencePlanes);
                 });
             }
-            catch
+            catch (Exception ex)
             {
-                throw;
+                MessageUtils.ShowWarningClose(Title, ex.Message);
             }
         }
 

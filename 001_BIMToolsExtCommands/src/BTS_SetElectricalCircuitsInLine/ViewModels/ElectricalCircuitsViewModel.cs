@@ -568,7 +568,6 @@ namespace BIMTools.ExtCommands.BTS_SetElectricalCircuitsInLine.ViewModels
             catch (Exception e)
             {
                 MessageUtils.ShowWarningClose(_pluginSettings.PluginName, e.Message);
-                throw;
             }
         }
         
