@@ -106,9 +106,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_ChangeVoltage
               {
                 FamilyInstance element = document.GetElement(reference) as FamilyInstance;
                 ISet<ElectricalSystem> electricalSystems = element.MEPModel.GetElectricalSystems();
-                // Reads the circuit found in the first pass or the previous iteration, then clears
-                // it, so an element with no circuit to change is skipped below.
-                string name = electricalSystem?.Name;
+                // The circuit found for the previous element is cleared, so an element with no
+                // circuit to change is skipped below.
                 electricalSystem = null;
                 // For a panel, the circuit it feeds from is taken, not one it supplies: systems
                 // whose panel name equals this panel's own name are skipped.
