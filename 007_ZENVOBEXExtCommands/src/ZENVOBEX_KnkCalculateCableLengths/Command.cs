@@ -685,7 +685,9 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
                                     pathCircuit = GetPathCircuit(
                                         document,
                                         _connectorStart, _connectorEnd,
-                                        outherLength,
+                                        // Both legs are credited by the leg accounting below, so
+                                        // the route adds none of its own.
+                                        0.0,
                                         typeObjectAdd,
                                         typeObjectAdd2,
                                         out bool checlTypeConduitNumber);
@@ -1997,7 +1999,7 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_KnkCalculateCableLengths
             }
 
             // With no path, the extra length is credited to every slot whose type matches either
-            // leg type.
+            // leg type; the one caller passes none, as it credits the legs itself.
             if (path == null)
             {
                 if (pathCircuit.ConduitType1 != null)
