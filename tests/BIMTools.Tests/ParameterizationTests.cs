@@ -32,7 +32,9 @@ namespace BIMTools.Tests
         [Fact]
         public void ChosenSteps_FillTheirParameters()
         {
-            var doc = Model();
+            const string group = "parameters:[{name:'ADSK_Группирование'},{name:'CYNENIA_Сортировка'}]}";
+            var doc = Model(",{id:60,class:'CableTray',category:'OST_CableTray',location:{curve:[[0,0,0],[1,0,0]]}," + group +
+                ",{id:61,class:'Conduit',category:'OST_Conduit',location:{curve:[[0,1,0],[1,1,0]]}," + group);
             var vm = new ParameterizationViewModel("Параметризация") { IsLevelName = true, IsGrouping = true, IsLoadName = true, IsQuantity = true };
 
             var errors = Run(doc, vm);
@@ -41,6 +43,8 @@ namespace BIMTools.Tests
             Assert.All(errors, e => Assert.Empty(e.Ids));
             Assert.Equal("Этаж 1", doc.Get(42).LookupParameter("CYNENIA_Имя уровня").AsString());
             Assert.Equal("99", doc.Get(42).LookupParameter("CYNENIA_Сортировка").AsString());
+            Assert.Equal("Системы кабеленесущие", doc.Get(60).LookupParameter("ADSK_Группирование").AsString());
+            Assert.Equal("5", doc.Get(61).LookupParameter("CYNENIA_Сортировка").AsString());
             Assert.Equal(1.0, doc.Get(42).LookupParameter("CYNENIA_Количество").AsDouble());
             Assert.Equal("Розетка; Холодильник", LoadName(doc, 30));
             Assert.Equal("Чайник", LoadName(doc, 31));

@@ -52,13 +52,14 @@ internal class Grouping : IParameterizationCommand
                 {
                     if (element != null)
                     {
-                        // Non-family-instance elements are left unchanged.
-                        if (element is not FamilyInstance instance) continue;
+                        // Elements that are not family instances (trays, conduits) have no family
+                        // name to check and go straight to the category switch.
+                        var instance = element as FamilyInstance;
                         // Families whose name contains none of the listed markers, or contains
                         // "x_OSTEC", fall into the catch-all group with sort value "99"; because
                         // of the || the "x_OSTEC" check overrides the exclusions. Only the listed
                         // families reach the category switch.
-                        if (!instance.Symbol.FamilyName.Contains("(нагрузка)")
+                        if (instance != null && (!instance.Symbol.FamilyName.Contains("(нагрузка)")
                             && !instance.Symbol.FamilyName.Contains("Вспомог")  
                             && !instance.Symbol.FamilyName.Contains("Отверстие")
                             && !instance.Symbol.FamilyName.Contains("OSTEC_MB")      
@@ -67,7 +68,7 @@ internal class Grouping : IParameterizationCommand
                             && !instance.Symbol.FamilyName.Contains("OSTEC_MW")      
                             && !instance.Symbol.FamilyName.Contains("OSTEC_MWV")     
                             && !instance.Symbol.FamilyName.Contains("OSTEC_MM")     
-                            || instance.Symbol.FamilyName.Contains("x_OSTEC"))
+                            || instance.Symbol.FamilyName.Contains("x_OSTEC")))
                         {
                             element?.LookupParameter(_familyParameterNames.Grouping)?.Set("Прочее");
                             element?.LookupParameter(_familyParameterNames.Sorting)?.Set("99");
