@@ -53,6 +53,7 @@ namespace ZENVOBEX.Tests
             var vm = Calculated(Model(12), 250, 300, 2);
             Assert.Equal(new[] { "Не выполняется" }, new[] { vm.CheckPeregruzka, vm.CheckNorm, vm.CheckMin, vm.CheckZ }.Distinct());
             Assert.Equal("Выполняется", vm.Check40); // 7.5 A against 2 A
+            Assert.Equal("Не выполняется", Calculated(Model(0), 150, 160, 40).CheckZ); // 0.085 Ω, below a quarter of 0.4 Ω
 
             vm = Calculated(Model(2), 0, 0, 0);
             Assert.Equal(new[] { "Не производится" }, new[] { vm.CheckPeregruzka, vm.Check40, vm.CheckNorm, vm.CheckMin, vm.Check5 }.Distinct());
@@ -79,6 +80,19 @@ namespace ZENVOBEX.Tests
             Assert.Equal("200 > 150\nВыполняется", Column("Столбец 8"));
             Assert.Equal("10; 12; 13; 11", Column("Id расчётных аппаратов"));
             Assert.EndsWith("Вывод: Измерительные ТТ работают в заданном классе точности", doc.Elements.OfType<TextNote>().Single().Text);
+        }
+
+        [Fact]
+        public void WriteResult_ACancelledPickOrAMissingParameter_IsNoSuccess()
+        {
+            UserScript.Reset();
+            var doc = Model(2);
+            Assert.Equal(Result.Cancelled, Calculated(doc, 150, 160, 40).WriteResult());
+
+            var el = new System.Func<int, Element>(i => doc.GetElement(new ElementId(i)));
+            Assert.Equal(Result.Failed, new MainViewModel(new UIDocument(doc), new TTModel(el(12), el(11), el(12), el(13))).WriteResult());
+            Assert.Contains(UserScript.Shown, s => s.StartsWith("[TaskDialog] Проверить ТТ:"));
+            Assert.DoesNotContain(doc.Elements.OfType<FamilyInstance>(), e => e.Symbol?.Name == "CYNENIA_Таблица_Проверка коэффициентов трансформации");
         }
     }
 }

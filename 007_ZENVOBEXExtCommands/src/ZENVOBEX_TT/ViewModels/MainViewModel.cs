@@ -399,7 +399,8 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TT.ViewModels
                 {
                     t.Start();
                     // The point is picked inside an open transaction; cancelling the pick throws,
-                    // the outer catch swallows it and the transaction is disposed without commit.
+                    // the outer catch returns Cancelled and the transaction is disposed without
+                    // commit.
                     var point = _uiDoc.Selection.PickPoint("Выберите точку вставки расчета");
                     FamilyInstance headerInstance = document.Create.NewFamilyInstance(point, headerSybmol, document.ActiveView);
                     document.Regenerate();
@@ -508,12 +509,15 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TT.ViewModels
                 }
 
             }
-            catch
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
-
+                return Result.Cancelled;
             }
-            // Succeeded is also returned when an exception was swallowed above, so callers cannot
-            // tell a failed write from a successful one.
+            catch (Exception ex)
+            {
+                TaskDialog.Show(Command.Caption, ex.Message);
+                return Result.Failed;
+            }
             return Result.Succeeded;
         }
 
@@ -659,11 +663,13 @@ namespace ZENVOBEX.ExtCommands.ZENVOBEX_TT.ViewModels
                 {
                     CheckZ = "Не производится";
                 }
-                else if (TTZ > Znagruzka)
+                // The load must lie between a quarter of the rated load and the rated load, as in
+                // the note that WriteResult prints.
+                else if (TTZ > Znagruzka && Znagruzka >= TTZ * 0.25)
                 {
                     CheckZ = "Выполняется";
                 }
-                else if (TTZ < Znagruzka)
+                else if (TTZ < Znagruzka || Znagruzka < TTZ * 0.25)
                 {
                     CheckZ = "Не выполняется";
                 }
