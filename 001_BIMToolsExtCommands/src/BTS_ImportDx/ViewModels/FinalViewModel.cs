@@ -89,9 +89,9 @@ namespace BIMTools.ExtCommands.BTS_ImportDx.ViewModels
 
                     if (catalogfile1 != null && match != null)
                     {
-                        // Substring test against the upper-cased photometric file, so the import
-                        // file name must already be upper case to match.
-                        if (catalogfile1.Contains(match))
+                        // Substring test against the upper-cased photometric file, with the
+                        // import file name upper-cased too.
+                        if (catalogfile1.Contains(match.ToUpper()))
                         {
                             comparelum = familyname1 + " : " + fullname1;
                             continue;
