@@ -247,18 +247,19 @@ namespace Miratia.Common
 
                 try
                 {
-                    // A cancelled point pick ends the command quietly; every other failure is
-                    // swallowed by the outer catch.
+                    // A cancelled point pick ends the command quietly; every other failure goes
+                    // on to the caller.
                     KnkService.DeleteSection(doc);
                     CreateSection(doc, gMList, sel);
                 }
-                catch (OperationCanceledException)
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
                 {
                     return;
                 }
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
