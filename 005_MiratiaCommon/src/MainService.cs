@@ -591,8 +591,8 @@ namespace Miratia.Common
                         .Set(textFont);
                     newTextNoteType.get_Parameter(BuiltInParameter.TEXT_SIZE)
                         .Set(UnitUtils.ConvertToInternalUnits(textSize, UnitTypeId.Millimeters));
-                    // The width factor is set from the size converted to internal units.
-                    newTextNoteType.get_Parameter(BuiltInParameter.TEXT_WIDTH_SCALE)
+                    // The tab size is twice the text size, converted to internal units.
+                    newTextNoteType.get_Parameter(BuiltInParameter.TEXT_TAB_SIZE)
                         .Set(UnitUtils.ConvertToInternalUnits(textSize * 2, UnitTypeId.Millimeters));
                     newTextNoteType.get_Parameter(BuiltInParameter.TEXT_BOLD)
                         .Set(0);

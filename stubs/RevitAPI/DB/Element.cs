@@ -9,7 +9,7 @@ namespace Autodesk.Revit.DB
 {
     public class Element : IDisposable
     {
-        private readonly List<Parameter> _parameters = new List<Parameter>();
+        private protected List<Parameter> _parameters = new List<Parameter>();
         private readonly Dictionary<Guid, Entity> _entities = new Dictionary<Guid, Entity>();
         private string _name = "";
 
@@ -107,6 +107,7 @@ namespace Autodesk.Revit.DB
         {
             Document.CheckModifiable();
             var copy = (ElementType)MemberwiseClone();
+            copy._parameters = new List<Parameter>();
             copy.Name = name;
             Document.CopyParameters(this, copy);
             return (ElementType)Document.AddElement(copy);

@@ -113,6 +113,7 @@ namespace Autodesk.Revit.DB
         TEXT_FONT = -1000050,
         TEXT_ITALIC = -1000051,
         TEXT_SIZE = -1000052,
+        TEXT_TAB_SIZE = -1000058,
         TEXT_UNDERLINE = -1000053,
         TEXT_WIDTH_SCALE = -1000054,
         VIEW_NAME = -1000055,
