@@ -59,6 +59,9 @@ public class Command : IExternalCommand
                 elements_all.Add(element);
                 ids.Clear();
             }
+            // Link positions are saved with no transaction open, after the published coordinates
+            // are committed.
+            t.Commit();
 
             foreach (RevitLinkType type in all_type_elements)
             {
@@ -72,7 +75,6 @@ public class Command : IExternalCommand
                     type.SavePositions(sharedCoordinatesCallback);
                 }
             }
-            t.Commit();
         }
         #endregion
         // Singular and plural wording differ in the message, so a count of one gets its own text.
