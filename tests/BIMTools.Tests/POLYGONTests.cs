@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Xunit;
 
@@ -16,6 +19,14 @@ namespace BIMTools.Tests
             // Only family instances count; a shared end is listed by each run.
             Assert.Equal(4, UserScript.Shown[1].Split('\n').Length);
             Assert.Contains("(5.000000000 4.000000000 0.000000000)", UserScript.Shown[1]);
+        }
+
+        [Fact]
+        public void SortByAStar_GivesTheStartThenEveryPointByDistance()
+        {
+            var points = new List<XYZ> { new XYZ(3, 0, 0), new XYZ(1, 0, 0), new XYZ(2, 0, 0) };
+
+            Assert.Equal(new[] { 0.0, 1, 2, 3 }, new ExtCommands.POLYGON.SortByAStar().Sort(XYZ.Zero, points).Select(p => p.X));
         }
     }
 }

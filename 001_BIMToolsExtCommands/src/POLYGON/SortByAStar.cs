@@ -9,8 +9,8 @@ namespace BIMTools.ExtCommands.POLYGON
 	{
 		/// <summary>
 		/// Picks the open node with the lowest accumulated distance each round and returns
-		/// positions in the order they were taken, stopping once the list has as many entries as
-		/// points.
+		/// positions in the order they were taken, starting point first, stopping once the list
+		/// holds it and every point.
 		/// </summary>
 		public List<XYZ> Sort(XYZ startingPoint, List<XYZ> points)
 		{
@@ -47,8 +47,8 @@ namespace BIMTools.ExtCommands.POLYGON
 					list.Add(currentNode.Position);
 				}
 
-				// Если в списке 'list' уже все точки, то завершаем цикл
-				if (list.Count == points.Count) break;
+				// Если в списке 'list' уже все точки и начальная, то завершаем цикл
+				if (list.Count == points.Count + 1) break;
 
 				foreach (var neighborPoint in points)
 				{
